@@ -1,0 +1,10 @@
+namespace Garmenix.Com.Android.Helpers
+{
+    /// <summary>
+    /// Single no-argument callback that an implementer invokes back on its caller.
+    /// </summary>
+    public interface ICallbackHelper
+    {
+        void InvokeCallerBack();
+    }
+}

@@ -1,0 +1,13 @@
+namespace Garmenix.Com.Droid.Helpers
+{
+    /// <summary>
+    /// isCalledFromPaymentus tells the implementer which flow triggered the update.
+    /// </summary>
+    public interface IAutoPayHelper
+    {
+
+        void UpdateAutoPayDetails(bool isCalledFromPaymentus);
+        void CheckAndUpdateAutoPayDetails();
+
+    }
+}
