@@ -1,4 +1,4 @@
-namespace Garmenix.Com.Android;
+namespace Garmenix.Com.Droid;
 
 internal class GraphDataBinding : global::Com.Telerik.Widget.Chart.Engine.Databinding.DataPointBinding
 {
@@ -18,39 +18,39 @@ internal class GraphDataBinding : global::Com.Telerik.Widget.Chart.Engine.Databi
         // are doubles.
         if (propertyName == "Label")
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).Label;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).Label;
         }
         if (propertyName == "Value0")
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).Value0;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).Value0;
         }
         if (propertyName == "Value1")
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).Value1;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).Value1;
         }
         if (propertyName == "ValueOvernightPeak")
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).ValueOvernightPeak;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).ValueOvernightPeak;
         }
         if (propertyName == "Value2")
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).Value2;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).Value2;
         }
         if (propertyName == "Value3")
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).Value3;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).Value3;
         }
         if (propertyName == "Value4")
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).Value4;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).Value4;
         }
         if (propertyName == "EmptyBar")
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).EmptyBar;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).EmptyBar;
         }
         else
         {
-            return (Java.Lang.Object)((Garmenix.Com.Android.GraphResult)p0).Value5;
+            return (Java.Lang.Object)((Garmenix.Com.Droid.GraphResult)p0).Value5;
         }
     }
 }

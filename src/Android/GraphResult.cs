@@ -1,4 +1,4 @@
-namespace Garmenix.Com.Android;
+namespace Garmenix.Com.Droid;
 
 /// <summary>
 /// One chart category: a label plus per-series values that GraphDataBinding reads by property name.

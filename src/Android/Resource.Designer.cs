@@ -1,4 +1,4 @@
-namespace Garmenix.Com.Android;
+namespace Garmenix.Com.Droid;
 
 public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant
 {

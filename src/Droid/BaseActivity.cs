@@ -32,7 +32,7 @@ namespace Garmenix.Com.Droid
         public override void OnUserInteraction()
         {
             base.OnUserInteraction();
-            Helpers.SessionManager.Instance.ExtendSession();
+            SessionManagement.Instance.ExtendSession();
         }
 
         protected override void OnStart()

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -92,8 +91,8 @@ namespace Garmenix.Com.Droid
             global::Garmenix.Com.Helpers.AppSettings.XDRFunctionKey = "YOUR_DR_FUNCTION_KEY";
             global::Garmenix.Com.Helpers.AppSettings.DRStatusCheckApiCode = "YOUR_DR_STATUS_CHECK_API_CODE";
             global::Garmenix.Com.Helpers.AppSettings.CSSUser = "MOBAPP";
-            global::Garmenix.Com.Helpers.AppSettings.GarmenixArticleUrl = $"{global::Garmenix.Com.Helpers.AppSettings.SitecoreBaseURL}articlelist";
-            global::Garmenix.Com.Helpers.AppSettings.WaysToSaveEnergyUrl = $"{global::Garmenix.Com.Helpers.AppSettings.SitecoreBaseURL}ways%20to%20save%20energy";
+            global::Garmenix.Com.Helpers.AppSettings.GarmenixArticleUrl = $"{(global::Garmenix.Com.Helpers.AppSettings.SitecoreBaseURL)}articlelist";
+            global::Garmenix.Com.Helpers.AppSettings.WaysToSaveEnergyUrl = $"{(global::Garmenix.Com.Helpers.AppSettings.SitecoreBaseURL)}ways%20to%20save%20energy";
             if (global::Garmenix.Com.Helpers.AppSettings.Environment == "prod" || global::Garmenix.Com.Helpers.AppSettings.Environment == "preprod")
             {
                 global::Garmenix.Com.Helpers.AppSettings.PublicKey = "-----BEGIN PUBLIC KEY-----\r\nMIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAvUtwor1o2KAQcxZT5veI\r\nW2iyvdIRXC1oUNNDMHmSdCAlGxFsuyIVlGGNG6FqhQcCd6sYmyL6GwZPSNbrkvYO\r\nEYePhDrarf2O7PauJDbbCosAEZLqJGv2RqBCcbRNDxfbxP3Fl8tHf2CILivDpYO1\r\naiFYYYADGEFoKd6wOwBSeTKr+L5DFnQXkAdu/6qRiq1Olq2VJPaWmZpw1UmfkKQ0\r\n7pZCGHPOXA8+vPFX0OlJy0V3Pe0fXI8yvMZxCUCnq1zl6M+ZfMJQPTh+KUbojD6d\r\nEeAyiZMbR9bPwe66yEFYHe9P1nNxXBEZwWOdeUMtXppG5CWOu2YTgvpTLfrKdsbT\r\nNwIDAQAB\r\n-----END PUBLIC KEY-----";

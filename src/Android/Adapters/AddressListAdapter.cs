@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using RecyclerViewAdapter = AndroidX.RecyclerView.Widget.RecyclerView.Adapter;
 
-namespace Garmenix.Com.Android.Adapters
+namespace Garmenix.Com.Droid.Adapters
 {
     class AddressListAdapter :  RecyclerViewAdapter
     {
@@ -40,7 +40,7 @@ namespace Garmenix.Com.Android.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var itemView = LayoutInflater.From(parent.Context).
-                        Inflate(Com.Internet.Android.Resource.Layout.address_item, parent, false);
+                        Inflate(Resource.Layout.address_item, parent, false);
 
             var vh = new AddressListViewHolder(itemView, OnClick);
             return vh;

@@ -6,7 +6,7 @@ using Java.Lang;
 using System;
 using RecyclerViewHolder = AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder;
 
-namespace Garmenix.Com.Android.Adapters
+namespace Garmenix.Com.Droid.Adapters
 {
     public class AddressListViewHolder : RecyclerViewHolder
     {

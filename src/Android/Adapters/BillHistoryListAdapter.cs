@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using Garmenix.Com.Helpers;
 
-namespace Garmenix.Com.Android.Adapters
+namespace Garmenix.Com.Droid.Adapters
 {
     public class BillHistoryListAdapter : RecyclerViewAdapter
     {
@@ -35,7 +35,7 @@ namespace Garmenix.Com.Android.Adapters
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var itemView = LayoutInflater.From(parent.Context).
-                        Inflate(Com.Internet.Android.Resource.Layout.bill_history_item, parent, false);
+                        Inflate(Resource.Layout.bill_history_item, parent, false);
 
             var vh = new BillHistoryListViewHolder(itemView, OnClick);
             return vh;

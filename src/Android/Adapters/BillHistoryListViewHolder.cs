@@ -6,7 +6,7 @@ using System;
 using Java.Lang;
 using RecyclerViewHolder = AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder;
 
-namespace Garmenix.Com.Android.Adapters
+namespace Garmenix.Com.Droid.Adapters
 {
     public class BillHistoryListViewHolder : RecyclerViewHolder
     {

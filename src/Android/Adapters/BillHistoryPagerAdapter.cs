@@ -3,7 +3,7 @@ using AndroidX.RecyclerView.Widget;
 using System.Collections.Generic;
 using Fragment = AndroidX.Fragment.App.Fragment;
 
-namespace Garmenix.Com.Android.Adapters
+namespace Garmenix.Com.Droid.Adapters
 {
     /// <summary>
     /// Pages are the caller's fragment instances, returned as given. Count and order follow that

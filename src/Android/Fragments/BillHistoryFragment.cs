@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Android.OS;
 using Android.Views;
-using Garmenix.Com.Android.Adapters;
+using Garmenix.Com.Droid.Adapters;
 using AndroidX.RecyclerView.Widget;
 using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Models.ViewBill;
 using Microsoft.AppCenter.Analytics;
 
-namespace Garmenix.Com.Android.Fragments;
+namespace Garmenix.Com.Droid.Fragments;
 
 public class BillHistoryFragment : BaseFragment
 {

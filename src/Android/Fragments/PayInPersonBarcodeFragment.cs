@@ -9,18 +9,18 @@ using Android.Text.Style;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Garmenix.Com.Android.Helpers;
+using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Droid;
 using Garmenix.Com.Droid.Activities.Home;
 using Garmenix.Com.Droid.Fragments;
-using Garmenix.Com.Droid.Utils;
+using Garmenix.Com.Droid.Util;
 using Garmenix.Com.Helpers;
 using Plugin.CurrentActivity;
 using System;
 using ZXing;
 using ZXing.Common;
 
-namespace Garmenix.Com.Android.Fragments
+namespace Garmenix.Com.Droid.Fragments
 {
     public class PayInPersonBarcodeFragment : BaseFragment
     {
@@ -138,7 +138,7 @@ namespace Garmenix.Com.Android.Fragments
             SetBrightnessToDefault();
         }
 
-        public override void OnConfigurationChanged(Configuration newConfig)
+        public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
             bool isLandscape = Activity.Resources.Configuration.Orientation == global::Android.Content.Res.Orientation.Landscape;

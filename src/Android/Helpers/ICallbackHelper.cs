@@ -1,4 +1,4 @@
-namespace Garmenix.Com.Android.Helpers
+namespace Garmenix.Com.Droid.Helpers
 {
     /// <summary>
     /// Single no-argument callback that an implementer invokes back on its caller.

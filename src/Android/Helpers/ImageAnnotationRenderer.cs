@@ -1,6 +1,6 @@
 using Android.Graphics;
 
-namespace Garmenix.Com.Android.Helpers;
+namespace Garmenix.Com.Droid.Helpers;
 
 /// <summary>
 /// Draws a Bitmap annotation at its natural size. Null content measures as RadSize.Empty and draws

@@ -2,7 +2,7 @@ using Android.Content;
 using Android.Util;
 using Android.Views;
 
-namespace Garmenix.Com.Android.Helpers
+namespace Garmenix.Com.Droid.Helpers
 {
     public class NonSwipeableViewPager : AndroidX.ViewPager.Widget.ViewPager
     {

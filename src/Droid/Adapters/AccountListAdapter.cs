@@ -60,7 +60,7 @@ namespace Garmenix.Com.Droid.Adapters
         {
             AccountListViewHolder holder = viewHolder as AccountListViewHolder;
             KeyValuePair<string, string> kvPairs = suggestions[position];
-            if (String.IsNullOrEmpty(kvPairs.Value))
+            if (string.IsNullOrEmpty(kvPairs.Value))
             {
                 holder.AccountNickname.Text = kvPairs.Key.ToString();
             }

@@ -20,9 +20,9 @@ namespace Garmenix.Com.Droid.Adapters
         private const int TYPE_ITEM = 1;
         private const int TYPE_FOOTER = 2;
         public event EventHandler<ClickEventArgs> ItemClick;
-        List<NewServiceAddress.Value> suggestions;
+        List<Models.NewServiceAddress.Value> suggestions;
 
-        public AddressSuggestAdapter(Activity activity, List<NewServiceAddress.Value> suggestions)
+        public AddressSuggestAdapter(Activity activity, List<Models.NewServiceAddress.Value> suggestions)
         {
 
             this.suggestions = suggestions;
@@ -31,7 +31,7 @@ namespace Garmenix.Com.Droid.Adapters
         /// <summary>
         /// Appends to the current suggestions rather than replacing them, so repeated calls add up.
         /// </summary>
-        public void UpdateData(List<NewServiceAddress.Value> sugs)
+        public void UpdateData(List<Models.NewServiceAddress.Value> sugs)
         {
             suggestions.AddRange(sugs);
             NotifyDataSetChanged();

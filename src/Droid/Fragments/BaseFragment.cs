@@ -10,8 +10,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.Core.Content;
-using Garmenix.Com.Droid.Activities.BillHistory;
-using Garmenix.Com.Droid.Fragments.BillDetail;
 using Garmenix.Com.Droid.Fragments.IdamLogin;
 using Garmenix.Com.Droid.Util;
 using Google.Android.Material.TextField;

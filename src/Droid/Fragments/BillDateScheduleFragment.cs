@@ -3,7 +3,6 @@ using System.Timers;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Garmenix.Com.Droid.Factory.Chat;
 using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Helpers;
 using Timer = System.Timers.Timer;

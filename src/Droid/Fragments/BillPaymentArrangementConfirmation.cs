@@ -1,7 +1,7 @@
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Garmenix.Com.Droid.Utils;
+using Garmenix.Com.Droid.Util;
 using Garmenix.Com.Helpers;
 using Microsoft.AppCenter.Analytics;
 using System;

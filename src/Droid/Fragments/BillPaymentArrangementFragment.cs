@@ -14,7 +14,7 @@ using Garmenix.Com.Models;
 using Garmenix.Com.Models.BillPayment;
 using Garmenix.Com.ViewModels.BillPayment;
 using Microsoft.AppCenter.Analytics;
-using static Garmenix.Com.Droid.Constants;
+using static Garmenix.Com.Helpers.Constants;
 using static Android.Resource;
 using Activity = Android.App.Activity;
 using AndroidX.Fragment.App;

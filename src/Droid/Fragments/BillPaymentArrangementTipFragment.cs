@@ -6,18 +6,13 @@ using Android.Views;
 using Garmenix.Com.Helpers;
 
 using Microsoft.AppCenter.Analytics;
-using static Garmenix.Com.Droid.Fragments.AssetManagementDetailsFragment;
 using Android.Content;
-using Garmenix.Com.Models.Tools;
 using Android.Text;
 using Android.Text.Style;
 using Android.Graphics;
 using Android.Text.Method;
 using Android.Content.Res;
-using Garmenix.Com.ViewModels.Account;
-using Garmenix.Com.ViewModels.Account.ViewModelData;
 using Android.Telephony;
-using Garmenix.Com.Models.Account;
 
 
 namespace Garmenix.Com.Droid.Fragments

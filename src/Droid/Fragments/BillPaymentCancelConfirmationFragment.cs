@@ -5,7 +5,7 @@ using Android.Widget;
 using System;
 using Android.Views;
 using Garmenix.Com.Helpers;
-using Garmenix.Com.Droid.Utils;
+using Garmenix.Com.Droid.Util;
 using Android.Graphics;
 using AndroidX.Fragment.App;
 

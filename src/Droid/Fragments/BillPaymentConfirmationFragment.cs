@@ -9,9 +9,9 @@ using Garmenix.Com.Helpers;
 using AndroidX.Fragment.App;
 using Microsoft.AppCenter.Analytics;
 using System.Collections.Generic;
-using Garmenix.Com.Droid.Utils;
+using Garmenix.Com.Droid.Util;
 using System.Threading.Tasks;
-using static Garmenix.Com.Droid.Fragments.SettingsFragment;
+using static Garmenix.Com.Droid.Fragments.Settings.SettingsFragment;
 
 namespace Garmenix.Com.Droid.Fragments
 {

@@ -12,7 +12,6 @@ using AndroidX.Fragment.App;
 using Garmenix.Com.Droid.Fragments.AutoPay;
 using Garmenix.Com.Helpers;
 using Garmenix.Com.Models.BillPayment;
-using Garmenix.Com.Models.PaymentUS;
 using Garmenix.Com.ViewModels;
 using Garmenix.Com.ViewModels.Dashboard;
 using Garmenix.Com.ViewModels.PaymentUS;

@@ -1,11 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Globalization;
-using Garmenix.Com.Android.Adapters;
-using Garmenix.Com.Android.Fragments;
-using Garmenix.Com.Android.Fragments.Usage;
-using Garmenix.Com.Android.Helpers;
-using Garmenix.Com.Droid.Activities.LogIn;
+using Garmenix.Com.Droid.Adapters;
+using Garmenix.Com.Droid.Fragments;
+using Garmenix.Com.Droid.Fragments.Usage;
+using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Fragments.AutoPay;
@@ -16,7 +15,6 @@ using Garmenix.Com.Droid.Fragments.Webview;
 using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Droid.Util;
 using Garmenix.Com.Helpers;
-using Garmenix.Com.Models.Agentis;
 using Garmenix.Com.ViewModels;
 using Garmenix.Com.ViewModels.BillPayment;
 using Garmenix.Com.ViewModels.BudgetEnrolment;
@@ -40,7 +38,7 @@ using Microsoft.Maui.ApplicationModel;
 
 namespace Garmenix.Com.Droid.Fragments
 {
-    public class DummyHomeFragment : BaseFragment, Droid.Helpers.IViewPdf, Garmenix.Com.Android.Helpers.ICallbackHelper, ViewTreeObserver.IOnScrollChangedListener
+    public class DummyHomeFragment : BaseFragment, Droid.Helpers.IViewPdf, Garmenix.Com.Droid.Helpers.ICallbackHelper, ViewTreeObserver.IOnScrollChangedListener
     {
         // Overview
         private int activeBlackAlertsCount; // when it gets to 0 need to reset the primary color.
@@ -976,18 +974,18 @@ namespace Garmenix.Com.Droid.Fragments
             }
         }
 
-        private Garmenix.Com.Android.Fragments.BillHistoryFragment GetBillHistorySliderObj(List<Garmenix.Com.Models.ViewBill.BillPaymentHistoryList> billList)
+        private Garmenix.Com.Droid.Fragments.BillHistoryFragment GetBillHistorySliderObj(List<Garmenix.Com.Models.ViewBill.BillPaymentHistoryList> billList)
         {
             try
             {
                 // A page that cannot be built becomes an empty page, so the page count and the
                 // dots still agree.
-                return new Garmenix.Com.Android.Fragments.BillHistoryFragment(billList);
+                return new Garmenix.Com.Droid.Fragments.BillHistoryFragment(billList);
             }
             catch (Exception)
             {
                 Analytics.TrackEvent("Dashboard", new Dictionary<string, string> { { "Bill History", "Exception" } });
-                return new Garmenix.Com.Android.Fragments.BillHistoryFragment(new List<Garmenix.Com.Models.ViewBill.BillPaymentHistoryList>());
+                return new Garmenix.Com.Droid.Fragments.BillHistoryFragment(new List<Garmenix.Com.Models.ViewBill.BillPaymentHistoryList>());
             }
         }
 

@@ -49,7 +49,7 @@ namespace Garmenix.Com.Droid.Fragments
             GetViewReferences(view);
             SetDataDictionaryData(view);
             btnSubmit.Click += SubmitNewOutageAddress;
-            view.FindViewById<TextView>(Resource.Id.txt_title).Text = Helpers.DataDictionary.GetShortSiteCoreDescription("RPT_LBL_ADDNEWADDR");
+            view.FindViewById<TextView>(Resource.Id.txt_title).Text = Garmenix.Com.Helpers.DataDictionary.GetShortSiteCoreDescription("RPT_LBL_ADDNEWADDR");
             view.FindViewById<ImageView>(Resource.Id.action_cancel).Visibility = ViewStates.Visible;
             view.FindViewById<ImageView>(Resource.Id.action_cancel).Click += CloseCurrentFrag_Click;
 
@@ -62,9 +62,9 @@ namespace Garmenix.Com.Droid.Fragments
                 {
                     ((Activities.Home.HomePageDummyActivity)this.Activity).FragEnterNewAddr = this;
                 }
-                else if (this.Activity.Class.SimpleName.Equals(typeof(Activities.SplashActivity).Name))
+                else if (this.Activity.Class.SimpleName.Equals(typeof(SplashActivity).Name))
                 {
-                    ((Activities.SplashActivity)this.Activity).FragEnterNewAddr = this;
+                    ((SplashActivity)this.Activity).FragEnterNewAddr = this;
                 }
             }
             catch (System.Exception e)
@@ -230,13 +230,13 @@ namespace Garmenix.Com.Droid.Fragments
                 {
                     // Dismisses the loading dialog on failure so it does not stay on screen.
                     DismissDialog();
-                    Helpers.Logging.LogManager.Error(ex.Message);
+                    Garmenix.Com.Helpers.Logging.LogManager.Error(ex.Message);
                 }
             }
         }
         private void SetDataDictionaryData(View view)
         {
-            btnSubmit.Text = Helpers.DataDictionary.GetShortSiteCoreDescription("RPT_LBL_ADDADDR");
+            btnSubmit.Text = Garmenix.Com.Helpers.DataDictionary.GetShortSiteCoreDescription("RPT_LBL_ADDADDR");
         }
         private bool IsValidInput()
         {
@@ -244,12 +244,12 @@ namespace Garmenix.Com.Droid.Fragments
             // zip. Only the zip code is required; every other field may be empty.
             if (!IsOnline(this.Activity))
             {
-                ShowError(tvError, Helpers.DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"));
+                ShowError(tvError, Garmenix.Com.Helpers.DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"));
                 return false;
             }
             else if (string.IsNullOrEmpty(etZipCode.Text))
             {
-                ShowError(tvError, Helpers.DataDictionary.GetShortSiteCoreDescription("RPT_LBL_INVZIP"));
+                ShowError(tvError, Garmenix.Com.Helpers.DataDictionary.GetShortSiteCoreDescription("RPT_LBL_INVZIP"));
                 SetETError(etZipCode);
                 return false;
             }

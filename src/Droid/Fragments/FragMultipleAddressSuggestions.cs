@@ -112,9 +112,9 @@ namespace Garmenix.Com.Droid.Fragments
             {
                 ((Activities.Home.HomePageDummyActivity)this.Activity).ClearEnterAddressFragmentData();
             }
-            else if (this.Activity.Class.SimpleName.Equals(typeof(Activities.SplashActivity).Name))
+            else if (this.Activity.Class.SimpleName.Equals(typeof(SplashActivity).Name))
             {
-                ((Activities.SplashActivity)this.Activity).ClearEnterAddressFragmentData();
+                ((SplashActivity)this.Activity).ClearEnterAddressFragmentData();
             }
             // Flag 1 is the inclusive pop, which removes the entry with this name as well as every
             // entry above it.

@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Garmenix.Com.Constants;
 using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Helpers;

@@ -22,7 +22,6 @@ using Garmenix.Com.ViewModels.Usage;
 using Garmenix.Com.ViewModels.ReportOutage;
 using Garmenix.Com.ViewModels;
 using Garmenix.Com.Droid.Helpers;
-using Garmenix.Com.Helpers.Models;
 
 namespace Garmenix.Com.Droid.Fragments
 {

@@ -5,7 +5,6 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Garmenix.Com.Droid.Activities.Outages;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 

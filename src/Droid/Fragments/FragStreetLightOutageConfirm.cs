@@ -10,7 +10,7 @@ using Microsoft.AppCenter.Analytics;
 using Garmenix.Com.Droid.Listeners;
 using AndroidX.Core.App;
 using Android.Graphics;
-using Garmenix.Com.Droid.Utils;
+using Garmenix.Com.Droid.Util;
 using AndroidX.Core.Content;
 using Android;
 using DataDictionary = Garmenix.Com.Helpers.DataDictionary;

@@ -3,7 +3,6 @@ using Garmenix.Com.Droid.Activities.FingerprintAuthentication;
 using Garmenix.Com.Droid.Activities.PasscodeAuthentication;
 using Garmenix.Com.Droid.Activities.Settings;
 using Garmenix.Com.Droid.Fragments.BiometricAuthentication;
-using Garmenix.Com.Droid.Fragments.Login;
 using Garmenix.Com.Droid.Fragments.Settings;
 using Garmenix.Com.Helpers;
 using AndroidX.Fragment.App;

@@ -15,7 +15,6 @@ using Garmenix.Com.ViewModels;
 using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
 using Garmenix.Com.Droid.Helpers.ToolTip;
-using Garmenix.Com.Droid.Services;
 using Garmenix.Com.Droid.Util;
 using Garmenix.Com.Helpers;
 using Google.Android.Material.TextField;

@@ -153,8 +153,8 @@ namespace Garmenix.Com.Droid.Fragments
         {
             try
             {
-                Bitmap bitmap = Utils.SaveImage.GetBitmapFromView(registrationConfirmation);
-                Utils.SaveImage.SaveBitmap(Activity, bitmap,
+                Bitmap bitmap = Util.SaveImage.GetBitmapFromView(registrationConfirmation);
+                Util.SaveImage.SaveBitmap(Activity, bitmap,
                     $"RegistrationConfirmation_{DateTime.Now.Subtract(DateTime.MinValue).TotalSeconds.ToString()}.png");
                 isPrintClicked = false;
             }

@@ -28,7 +28,7 @@ using Google.Android.Material.TextField;
 using Android.Text.Style;
 using Garmenix.Com.Droid.Helpers.ToolTip;
 using Java.Lang;
-using Garmenix.Com.Android;
+using Garmenix.Com.Droid;
 using Garmenix.Com.Droid.Activities;
 
 namespace Garmenix.Com.Droid.Fragments

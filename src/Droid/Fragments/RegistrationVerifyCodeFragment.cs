@@ -15,7 +15,6 @@ using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Droid.Util;
 using Garmenix.Com.Helpers;
 using Garmenix.Com.Models;
-using Garmenix.Com.Models.ForgotPasscode;
 using Garmenix.Com.Models.UserRegistration;
 using Garmenix.Com.ViewModels;
 using Java.Lang;
@@ -23,7 +22,6 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Networking;
 using System;
 using System.Collections.Specialized;
-using System.Diagnostics;
 using static Android.Views.View;
 
 namespace Garmenix.Com.Droid.Fragments

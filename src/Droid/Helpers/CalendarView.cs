@@ -101,7 +101,7 @@ namespace Garmenix.Com.Droid.Helpers
         {
             TypedArray a = context.ObtainStyledAttributes(attrs, _Microsoft.Android.Resource.Designer.ResourceConstant.Styleable.calendar_view);
 
-            this.Orientation = Orientation.Vertical;
+            this.Orientation = Android.Widget.Orientation.Vertical;
             // Defaults are loaded first because each attribute read below falls back to them.
             initDefaultStyles();
             isShowWeekLabel = a.GetBoolean(_Microsoft.Android.Resource.Designer.ResourceConstant.Styleable.calendar_view_calendar_showWeekLabel, DEFAULT_SHOW_WEEKLABEL);

@@ -76,7 +76,7 @@ namespace Garmenix.Com.Droid.Helpers {
         /// </summary>
         public MonthlyCalendarSelection (Context context, IAttributeSet attrs) : base (context, attrs) {
             var typedArray = context.ObtainStyledAttributes (attrs, _Microsoft.Android.Resource.Designer.ResourceConstant.Styleable.calendar_view);
-            Orientation = Orientation.Vertical;
+            Orientation = Android.Widget.Orientation.Vertical;
             initDefaultStyles ();
             isShowWeekLabel = typedArray.GetBoolean (_Microsoft.Android.Resource.Designer.ResourceConstant.Styleable.calendar_view_show_week_label, DEFAULT_SHOW_WEEKLABEL);
             bgColorOfWeek = (int) typedArray.GetColor (_Microsoft.Android.Resource.Designer.ResourceConstant.Styleable.calendar_view_bg_of_week_label, DEFAULT_BG_WEEKLABEL);

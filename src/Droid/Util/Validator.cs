@@ -106,9 +106,9 @@ namespace Garmenix.Com.Droid.Util
     }
    
 
-    class WindowManager 
+    static class WindowManager 
     {
-        internal static void SetStatusBarColor(Activity activity, Android.Graphics.Color white)
+        internal static void SetStatusBarColor(this Activity activity, Android.Graphics.Color white)
         { 
             // The translucent flag is cleared and the bar-background flag is added so the colour
             // takes effect. This runs only on API 21 and later.

@@ -9,7 +9,7 @@ using Android.Views;
 using Android.Widget;
 using Microsoft.Maui.Devices;
 
-namespace Garmenix.Com.Droid.Utils
+namespace Garmenix.Com.Droid.Util
 {
     /// <summary>
     /// Turns a view into a bitmap, writes it to storage, and offers to open the saved receipt.

@@ -5,8 +5,8 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using Garmenix.Com.Android;
-using Garmenix.Com.Android.Adapters;
+using Garmenix.Com.Droid;
+using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid;
 using Garmenix.Com.Droid.Activities.Home;
 using Garmenix.Com.Droid.Adapters;
@@ -23,7 +23,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using static Garmenix.Com.Helpers.Configurations;
 
-namespace Garmenix.Com.Android.Fragments.Usage
+namespace Garmenix.Com.Droid.Fragments.Usage
 {
     public class UsageWrapper : BaseFragment
     {

@@ -15,7 +15,6 @@ using Garmenix.Com.Helpers;
 using Java.IO;
 using Javax.Crypto;
 using System;
-using Garmenix.Com.Models.ConfigParams;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.Maui.Storage;

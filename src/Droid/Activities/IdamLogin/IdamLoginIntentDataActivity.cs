@@ -5,8 +5,8 @@ namespace Garmenix.Com.Droid.Activities.IdamLogin
     using Android.Content.PM;
     using Android.Graphics;
     using Android.OS;
+    using Android.Views;
     using Android.Widget;
-    using Garmenix.Com.Droid.Activities.Base;
     using Garmenix.Com.Droid.Activities.PasscodeAuthentication;
     using Garmenix.Com.Droid.Helpers;
     using Garmenix.Com.Helpers;

@@ -27,7 +27,6 @@ using Garmenix.Com.Droid.Activities.Home;
 using AndroidX.Preference;
 using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Activities.BiometricAuthentication;
-using static Constants;
 
 
 namespace Garmenix.Com.Droid.Activities.PasscodeAuthentication

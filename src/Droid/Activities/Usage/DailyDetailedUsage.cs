@@ -3,7 +3,7 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Garmenix.Com.Android;
+using Garmenix.Com.Droid;
 using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Helpers;
@@ -250,7 +250,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
         /// Handles OnConfigurationChanged() event
         /// </summary>
         /// <param name="newConfig"></param>
-        public override void OnConfigurationChanged(Configuration newConfig)
+        public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
         {
             // An open tooltip is closed on any configuration change, for the same reason as on
             // scroll.

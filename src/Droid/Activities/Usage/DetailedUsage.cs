@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Garmenix.Com.Android.Helpers;
+using Garmenix.Com.Droid.Helpers;
 using Android.OS;
 using Android.Views;
 using Google.Android.Material.Tabs;
@@ -9,7 +9,6 @@ using AndroidX.ViewPager.Widget;
 using static AndroidX.ViewPager.Widget.ViewPager;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using Garmenix.Com.Droid.Models;
 using Garmenix.Com.Droid.Fragments;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using Microsoft.AppCenter.Analytics;
@@ -59,7 +58,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
             base.OnDestroy();
         }
 
-        public override void OnConfigurationChanged(Configuration newConfig)
+        public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
             var isLandscape = this.Activity.Resources.Configuration.Orientation == global::Android.Content.Res.Orientation.Landscape;

@@ -27,7 +27,7 @@ using Com.Telerik.Widget.Chart.Visualization.CartesianChart.Axes;
 using Com.Telerik.Widget.Chart.Visualization.CartesianChart.Series.Categorical;
 using Com.Telerik.Widget.Chart.Visualization.Common;
 using Com.Telerik.Widget.Palettes;
-using Garmenix.Com.Android;
+using Garmenix.Com.Droid;
 using Garmenix.Com.Helpers;
 using Garmenix.Com.Models.Usage;
 using Garmenix.Com.ViewModels.Usage;
@@ -577,7 +577,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
                         var value = (temp.Value0 + temp.Value1 + temp.Value2 + temp.Value3 + temp.Value4 + temp.Value5 + temp.ValueOvernightPeak);
                         labelMargin = (yaxisMaxValue - value) / 2;
                     }
-                    monthResults.Add(new Garmenix.Com.Android.GraphResult(temp.Label, temp.Value0, temp.Value1, temp.ValueOvernightPeak, temp.Value2, temp.Value3, temp.Value4, temp.Value5, temp.Label1, temp.Name0, temp.IsMissingRead, temp.Total, labelMargin));
+                    monthResults.Add(new Garmenix.Com.Droid.GraphResult(temp.Label, temp.Value0, temp.Value1, temp.ValueOvernightPeak, temp.Value2, temp.Value3, temp.Value4, temp.Value5, temp.Label1, temp.Name0, temp.IsMissingRead, temp.Total, labelMargin));
                 }
             }
             var hAxis = new CategoricalAxis();
@@ -785,7 +785,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
                         var value = (temp.Value0 + temp.Value1 + temp.Value2 + temp.Value3 + temp.Value4 + temp.Value5 + temp.ValueOvernightPeak);
                         labelMargin = (yaxisMaxValue - value) / 2;
                     }
-                    monthResults.Add(new Garmenix.Com.Android.GraphResult(temp.Label, temp.Value0, temp.Value1, temp.ValueOvernightPeak, temp.Value2, temp.Value3, temp.Value4, temp.Value5, temp.Label1, temp.Name0, temp.IsMissingRead, temp.Total, labelMargin));
+                    monthResults.Add(new Garmenix.Com.Droid.GraphResult(temp.Label, temp.Value0, temp.Value1, temp.ValueOvernightPeak, temp.Value2, temp.Value3, temp.Value4, temp.Value5, temp.Label1, temp.Name0, temp.IsMissingRead, temp.Total, labelMargin));
                 }
             }
             var hAxis = new CategoricalAxis();
@@ -1167,7 +1167,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
                 startDate = sim.Parse(dateVal);
                 formattedDate = result.Format(startDate);
             }
-            catch (ParseException e)
+            catch (Java.Text.ParseException e)
             {
                 e.PrintStackTrace();
             }

@@ -135,7 +135,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
             Activity.OnBackPressed();
         }
 
-        private void CalendarOnDateChange(object sender, CalendarView.DateChangeEventArgs args)
+        private void CalendarOnDateChange(object sender, Android.Widget.CalendarView.DateChangeEventArgs args)
         {
             // CalendarView months are zero-based, hence +1. Padding gives MM/dd, so month 2, day 5
             // becomes "03/05/" followed by the year.

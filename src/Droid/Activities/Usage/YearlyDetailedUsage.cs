@@ -14,7 +14,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
 using AndroidX.RecyclerView.Widget;
-using Garmenix.Com.Android;
+using Garmenix.Com.Droid;
 using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Helpers;
@@ -317,7 +317,7 @@ public class YearlyDetailedUsage : BaseFragment
         }
     }
 
-    public override void OnConfigurationChanged(Configuration newConfig)
+    public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
     {
         base.OnConfigurationChanged(newConfig);
         // The tooltip is closed before the charts are rebuilt, so it is not left attached to a

@@ -4,7 +4,6 @@ using Garmenix.Com.Droid.Activities.Home;
 using System.Linq;
 using static Garmenix.Com.Helpers.DataDictionary;
 using System;
-using Garmenix.Com.Models.PaymentUS;
 using Android.Content;
 using Android.Graphics;
 using Android.Net;

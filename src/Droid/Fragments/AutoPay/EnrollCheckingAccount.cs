@@ -160,10 +160,10 @@ public class EnrollCheckingAccount : BaseFragment, IViewPdf
                     {
                         ValidateBankAccountInfoReq = new ValidateBankAccountInfoReq
                         {
-                            AccountId = Garmenix.Com.Droid.Session.AccountId,
-                            PersonId = Garmenix.Com.Droid.Session.PersonId,
-                            Email = Garmenix.Com.Droid.Session.emailId,
-                            UserName = Garmenix.Com.Droid.Session.UserName,
+                            AccountId = Session.AccountId,
+                            PersonId = Session.PersonId,
+                            Email = Session.emailId,
+                            UserName = Session.UserName,
                             CssUser = "MOBAPP",
                             PaymentType = "27",
                             BankRoutingNumber = editRoutingNumber.Text,
@@ -416,10 +416,10 @@ public class EnrollCheckingAccount : BaseFragment, IViewPdf
                         {
                             UpdateAutoPayDtls = new UpdateAutoPayDtls
                             {
-                                AccountId = Garmenix.Com.Droid.Session.AccountId,
-                                PersonId = Garmenix.Com.Droid.Session.PersonId,
-                                EmailAddress = Garmenix.Com.Droid.Session.emailId,
-                                UserName = Garmenix.Com.Droid.Session.UserName,
+                                AccountId = Session.AccountId,
+                                PersonId = Session.PersonId,
+                                EmailAddress = Session.emailId,
+                                UserName = Session.UserName,
                                 CssUser = "MOBAPP",
                                 AutoPayInfo = new AutoPayInfo
                                 {
@@ -429,7 +429,7 @@ public class EnrollCheckingAccount : BaseFragment, IViewPdf
 									AutoPaySource = editRoutingNumber.Text + "C",
                                     BankRoutingNumber = editRoutingNumber.Text,
                                     BankAccountNum = editBankAccNumber.Text,
-                                    Name = Garmenix.Com.Droid.Session.FirstName,
+                                    Name = Session.FirstName,
                                     MaxWithdrawAmount = "0",
                                     CardType = "",
                                     EncrExternalAccountID = "",

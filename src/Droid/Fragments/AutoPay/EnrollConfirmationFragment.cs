@@ -11,7 +11,7 @@ using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using Garmenix.Com.Droid.Helpers;
-using Garmenix.Com.Droid.Utils;
+using Garmenix.Com.Droid.Util;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,6 @@ using AndroidX.Core.Content;
 using AndroidX.Core.App;
 using Microsoft.Maui.ApplicationModel;
 using static AndroidX.RecyclerView.Widget.RecyclerView.LayoutManager;
-using Garmenix.Com.Droid.Fragments.Letters;
 using Microsoft.AppCenter.Analytics;
 
 #endregion

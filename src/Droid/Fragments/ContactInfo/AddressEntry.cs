@@ -13,10 +13,7 @@ using Android.Views;
 using Android.Widget;
 using Garmenix.Com.Droid.Activities;
 using Garmenix.Com.Droid.Adapters;
-using Garmenix.Com.Droid.Controllers;
 using Garmenix.Com.Droid.Helpers;
-using Garmenix.Com.Droid.Local;
-using Garmenix.Com.Droid.Settings;
 using Garmenix.Com.Helpers;
 using Garmenix.Com.Models.ContactInfo;
 using Garmenix.Com.Models.NewServiceAddress;
@@ -49,7 +46,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
         private ContactInfoSummary callback;
         private GBLineClearableInputEditTextLeftAlign etAddress, etFloor;
         private EditText etNewZipCode,etNewCity, etStreet, etFloorSuit, etNewState, etCountry;
-        private List<NewServiceAddress.Value> suggestions;
+        private List<Models.NewServiceAddress.Value> suggestions;
         private RecyclerView rvPlaceSuggestions;
         private RecyclerView.LayoutManager layoutManager;
         private CardView cardSuggestions;
@@ -68,7 +65,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
         private Spinner spnCountry;
         private Button btnSave, btnNewSave;
 
-        private NewServiceAddress.Value SelectedAddressValueObj;
+        private Models.NewServiceAddress.Value SelectedAddressValueObj;
         #region For Bing Location Service
         /// <summary>
         /// Static, like selectedAddress below; the value set by one screen is still seen by the
@@ -186,7 +183,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
             llMailingAddress.SetOnTouchListener(this);
             SetSpinnerAdapter(spnCountry, countryData, "Country.json");
             #region bing location suggestion
-            suggestions = new List<NewServiceAddress.Value>();
+            suggestions = new List<Models.NewServiceAddress.Value>();
             layoutManager = new LinearLayoutManager(Activity);
             rvPlaceSuggestions.SetLayoutManager(layoutManager);
             adapter = new AddressSuggestAdapter(Activity, suggestions);
@@ -318,10 +315,10 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
         /// </summary>
         private void GetSelectedStateAndCountryCode(bool isFreeTxt, string stateText, ref string stateCode, ref string countryCode)
         {
-            ObservableCollection<CountryStates> CountryStates = new ObservableCollection<CountryStates>();
+            ObservableCollection<Models.ContactInfo.CountryStates> CountryStates = new ObservableCollection<Models.ContactInfo.CountryStates>();
             using (StreamReader sr = new StreamReader(Activity.Assets.Open("country_states.json")))
             {
-                CountryStates = JsonConvert.DeserializeObject<ObservableCollection<CountryStates>>(sr.ReadToEnd());
+                CountryStates = JsonConvert.DeserializeObject<ObservableCollection<Models.ContactInfo.CountryStates>>(sr.ReadToEnd());
             }
 
             if (isFreeTxt)
@@ -365,7 +362,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                         if (CountryStates[i].CountryName == selectedCountry)
                         {
                             countryCode = CountryStates[i].CountryCode;
-                            CountryStates countryInfo = CountryStates[i] as CountryStates;
+                            Models.ContactInfo.CountryStates countryInfo = CountryStates[i] as Models.ContactInfo.CountryStates;
                             if (countryInfo != null && countryInfo.stateNames != null && !string.IsNullOrEmpty(stateText))
                             {
                                 foreach (var stateInfo in countryInfo.stateNames)

@@ -11,7 +11,6 @@ using Garmenix.Com.ViewModels.ContactInfo;
 using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Helpers;
 using System.Collections.ObjectModel;
-using Garmenix.Com.Models.Download;
 
 namespace Garmenix.Com.Droid.Fragments.ContactInfo
 {

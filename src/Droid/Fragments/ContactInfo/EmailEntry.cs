@@ -12,7 +12,6 @@ using Garmenix.Com.ViewModels;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.Maui.Networking;
 using AndroidX.Fragment.App;
-using Garmenix.Com.Droid.Fragments.Common;
 
 namespace Garmenix.Com.Droid.Fragments.ContactInfo
 {

@@ -2,7 +2,7 @@ using Android.OS;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Garmenix.Com.Android.Helpers;
+using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Helpers;
 using System;
 using AndroidX.SwipeRefreshLayout.Widget;

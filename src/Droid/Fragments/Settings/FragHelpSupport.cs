@@ -8,9 +8,8 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
-using Garmenix.Com.Android.Customize;
-using Garmenix.Com.Android.Fragments;
-using Garmenix.Com.Android.Helpers;
+using Garmenix.Com.Droid.Fragments;
+using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Helpers;
 using Newtonsoft.Json;
 

@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using Garmenix.Com.Android;
+using Garmenix.Com.Droid;
 using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid.Fragments.ContactInfo;
 using Garmenix.Com.Droid.Fragments.Webview;
@@ -168,7 +168,7 @@ namespace Garmenix.Com.Droid.Fragments.Settings
             llLoginSecurity.Click += (o, s) =>
             {
                 FragmentTransaction ft = this.FragmentManager.BeginTransaction();
-                Fragment mFrag = new Settings.LoginSecurityFragment();
+                Fragment mFrag = new LoginSecurityFragment();
                 ft.Replace(Resource.Id.container, mFrag);
                 ft.SetTransition(FragmentTransaction.TransitFragmentFade);
                 ft.AddToBackStack(null);

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Threading;
 using AndroidX.SwipeRefreshLayout.Widget;
-using Garmenix.Com.Android.Customize;
 using Android.App;
 using Android.Graphics;
 using Android.OS;
@@ -10,9 +9,9 @@ using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Garmenix.Com.Android.Fragments;
-using Garmenix.Com.Android.Fragments.Usage;
-using Garmenix.Com.Android.Helpers;
+using Garmenix.Com.Droid.Fragments;
+using Garmenix.Com.Droid.Fragments.Usage;
+using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Helpers;
 
 namespace Garmenix.Com.Droid.Fragments.Webview

@@ -43,7 +43,7 @@ namespace Garmenix.Com.Droid.Helpers.ToolTip
             // For Top, Bottom and Left, 15 px on the right are kept out of the triangle. A width
             // of 45 gives a base of 30 with the tip at 15.
             int halfWidth = (Width - 15) / 2;
-            Path path = new Path();
+            Android.Graphics.Path path = new Android.Graphics.Path();
             width = Width-15;
             // 0x70 is the vertical gravity mask. It is tested first, so Top and Bottom win over
             // Left and Right.

@@ -1,0 +1,7 @@
+namespace Garmenix.Com.Helpers.Configuration
+{
+    public interface IConfigurationStreamProviderFactory
+    {
+        IConfigurationStreamProvider Create();
+    }
+}

@@ -1,0 +1,18 @@
+namespace Garmenix.Com.Helpers
+{
+    /// <summary>
+    /// Stand-in for the app store's in-app review prompt: the request is recorded and nothing is shown.
+    /// </summary>
+    public class StoreReviewManager
+    {
+        public static int RequestCount { get; private set; }
+
+        public static StoreReviewManager Init() => new StoreReviewManager();
+
+        public Task RequestReview()
+        {
+            RequestCount++;
+            return Task.CompletedTask;
+        }
+    }
+}

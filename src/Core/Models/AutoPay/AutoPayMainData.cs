@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.AutoPay;
+
+public class AutoPayMainData
+{
+    public AutoPayResInfo AutoPayInfo { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.AutoPay;
+
+public class ManageAutoPaySetupReq
+{
+    public UpdateAutoPayDtls UpdateAutoPayDtls { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.AutoPay;
+
+public class ManageAutoPaySetupRes
+{
+    public AutoPayMainData MainData { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.AutoPay;
+
+public class ManageAutoPaySetupResponse
+{
+    public ManageAutoPaySetupRes ManageAutoPaySetupRes { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.AutoPay;
+
+public class PauseAutoPayResponse
+{
+    public StopScheduledAutoPaymentResponse StopScheduledAutoPaymentResponse { get; set; }
+}

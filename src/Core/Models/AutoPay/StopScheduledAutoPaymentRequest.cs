@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.AutoPay;
+
+public class StopScheduledAutoPaymentRequest
+{
+    public StopScheduleAutpPaymentReq StopScheduleAutpPaymentReq { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.AutoPay;
+
+public class UpdateAutoPayRequest
+{
+    public ManageAutoPaySetupRequest ManageAutoPaySetupRequest { get; set; }
+}

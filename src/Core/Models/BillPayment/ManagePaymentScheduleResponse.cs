@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BillPayment;
+
+public class ManagePaymentScheduleResponse
+{
+    public ManagePaymentScheduleRes ManagePaymentScheduleRes { get; set; }
+}

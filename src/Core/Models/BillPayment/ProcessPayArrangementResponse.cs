@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BillPayment;
+
+public class ProcessPayArrangementResponse
+{
+    public ProcessPaymentArrangementResponse ProcessPaymentArrangementResponse { get; set; }
+}

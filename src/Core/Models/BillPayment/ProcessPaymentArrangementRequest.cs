@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BillPayment;
+
+public class ProcessPaymentArrangementRequest
+{
+    public ProcessPaymentArrangementReq ProcessPaymentArrangementReq { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BillPayment;
+
+public class ReturnLastUsedBankAccountDetailsResponse
+{
+    public RetLastUsedBankAccountDetRes RetLastUsedBankAccountDetRes { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BillPayment;
+
+public class ServiceTaskTypeItem
+{
+    public string ServiceTaskType { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BillPayment;
+
+public class ValidateBankAccountInfoRes
+{
+    public string IsMatchFound { get; set; }
+}

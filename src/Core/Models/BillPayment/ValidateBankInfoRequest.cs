@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BillPayment;
+
+public class ValidateBankInfoRequest
+{
+    public ValidateBankAccountInfoRequest ValidateBankAccountInfoRequest { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BudgetEnrolment;
+
+public class BudgetEnrolmentDetailsResponse
+{
+    public GetBudgetEnrolmentDetailsResponse GetBudgetEnrolmentDetailsResponse { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.BudgetEnrolment;
+
+public class GetBudgetEnrolmentDetailsRes
+{
+    public string EligibleForBudget { get; set; }
+}

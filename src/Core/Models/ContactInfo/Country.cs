@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ContactInfo;
+
+public class Country
+{
+    public string name { get; set; }
+}

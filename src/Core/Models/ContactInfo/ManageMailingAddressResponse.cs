@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ContactInfo;
+
+public class ManageMailingAddressResponse
+{
+    public ManageMailingAddressRes manageMailingAddressRes { get; set; }
+}

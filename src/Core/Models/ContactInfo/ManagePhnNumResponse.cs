@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ContactInfo;
+
+public class ManagePhnNumResponse
+{
+    public ManagePhoneNumberResponse ManagePhoneNumberResponse { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ContactInfo;
+
+public class ManagePhoneNumberRequest
+{
+    public ManagePhoneNumberReq ManagePhoneNumberReq { get; set; }
+}

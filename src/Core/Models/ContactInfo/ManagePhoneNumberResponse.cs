@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ContactInfo;
+
+public class ManagePhoneNumberResponse
+{
+    public ManagePhoneNumberRes ManagePhoneNumberRes { get; set; }
+}

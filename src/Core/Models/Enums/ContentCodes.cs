@@ -1,0 +1,22 @@
+namespace Garmenix.Com.Models.Enums;
+
+/// <summary>Label keys of the CMS dictionary, used by name.</summary>
+public enum ContentCodes
+{
+    BILL_ERR_EMPTY_ROUTINGNO,
+    BILL_ERR_INVALID_ACC_NO,
+    BILL_ERR_INV_BANKINFO,
+    BILL_ERR_INV_ROUTINGNO,
+    BILL_ERR_SEL_BANKACCTYPE,
+    PAY_LBL_BANKACCNO,
+    PAY_LBL_BANKACCTYPE,
+    PAY_LBL_CHECKACT,
+    PAY_LBL_CNCL,
+    PAY_LBL_DIFFBNKACT,
+    PAY_LBL_ROUTABANO,
+    PAY_LBL_SAVACT,
+    PAY_LBL_SAVE_BANK_ACCINFO,
+    PAY_LBL_SELBNKTYPE,
+    PAY_LBL_SELECTTYPE,
+    REG_LBL_NXT,
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ForgetUsername;
+
+public class ForgetUsernameRequestVo
+{
+    public string EmailID { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace Garmenix.Com.Models.ManualLogin;
+
+public class LoginResponse
+{
+    public string AccessToken { get; set; }
+    public string RefreshToken { get; set; }
+}

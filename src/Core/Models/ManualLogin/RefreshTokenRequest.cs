@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ManualLogin;
+
+public class RefreshTokenRequest
+{
+    public string RefreshToken { get; set; }
+}

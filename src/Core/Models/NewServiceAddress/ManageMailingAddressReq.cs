@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.NewServiceAddress;
+
+public class ManageMailingAddressReq
+{
+    public UpdateMailingAddress updateMailigAddress { get; set; }
+}

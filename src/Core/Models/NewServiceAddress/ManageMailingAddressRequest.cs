@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.NewServiceAddress;
+
+public class ManageMailingAddressRequest
+{
+    public ManageMailingAddressReq manageMailingAddressReq { get; set; }
+}

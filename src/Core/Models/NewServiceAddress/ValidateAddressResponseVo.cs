@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.NewServiceAddress;
+
+public class ValidateAddressResponseVo
+{
+    public ValidateAddressResult validateAddressResponse { get; set; }
+}

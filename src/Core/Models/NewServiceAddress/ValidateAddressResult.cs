@@ -1,0 +1,7 @@
+namespace Garmenix.Com.Models.NewServiceAddress;
+
+public class ValidateAddressResult
+{
+    public ValidatedAddressDetails addressDetails { get; set; }
+    public string returnCode { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.OutageAlerts.UpdateModel;
+
+public class ManageNotificationsPreferenceReq
+{
+    public UpdateBillNotifications UpdateBillNotifications { get; set; }
+}

@@ -1,0 +1,11 @@
+namespace Garmenix.Com.Models.OutageAlerts.UpdateModel;
+
+public class NotificationTypes
+{
+    public string ContactId { get; set; }
+    public string DeliveryType { get; set; }
+    public List<NotificationElement> NotificationElements { get; set; }
+    public string NotificationPrefId { get; set; }
+    public string NotificationType { get; set; }
+    public string SubscriptionFlag { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ReportOutage;
+
+public class OutageResponse
+{
+    public List<TroubleTicketResult> TroubleTickets { get; set; }
+}

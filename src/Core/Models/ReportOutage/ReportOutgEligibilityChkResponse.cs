@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ReportOutage;
+
+public class ReportOutgEligibilityChkResponse
+{
+    public ReportOutgEligibilityChkRes ReportOutgEligibilityChkRes { get; set; }
+}

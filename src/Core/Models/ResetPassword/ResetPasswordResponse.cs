@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ResetPassword;
+
+public class ResetPasswordResponse
+{
+    public bool IsSuccess { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models;
+
+public class RoutingNumberRequest
+{
+    public string RoutingNumber { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models;
+
+public class RoutingNumberResponse
+{
+    public ValidateRoutingNumberResponse ValidateRoutingNumberResponse { get; set; }
+}

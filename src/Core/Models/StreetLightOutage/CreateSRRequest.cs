@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.StreetLightOutage;
+
+public class CreateSRRequest
+{
+    public ServiceRequest ServiceRequest { get; set; }
+}

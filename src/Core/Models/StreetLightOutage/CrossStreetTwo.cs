@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.StreetLightOutage;
+
+public class CrossStreetTwo
+{
+    public AddressStreet AddressStreet { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.StreetLightOutage;
+
+public class StreetLightOutageRequest
+{
+    public CreateSRRequest CreateSRRequest { get; set; }
+}

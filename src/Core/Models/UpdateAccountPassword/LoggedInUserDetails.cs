@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UpdateAccountPassword;
+
+public class LoggedInUserDetails
+{
+    public ChangeUserPassword changeUserPassword { get; set; }
+}

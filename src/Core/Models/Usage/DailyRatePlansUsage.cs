@@ -1,0 +1,17 @@
+namespace Garmenix.Com.Models.Usage;
+
+public class DailyRatePlansUsage
+{
+    public bool IsMissing { get; set; }
+    public decimal? OffPeakEstimated { get; set; }
+    public decimal? OffPeakUsage { get; set; }
+    public decimal? OnPeakEstimated { get; set; }
+    public decimal? OnPeakUsage { get; set; }
+    public decimal? OtherPeakEstimated { get; set; }
+    public decimal? OtherPeakUsage { get; set; }
+    public decimal? OvernightPeakEstimated { get; set; }
+    public decimal? OvernightPeakUsage { get; set; }
+    public decimal? ProdMeterTotalUsage { get; set; }
+    public string Time { get; set; }
+    public decimal? TotalUsage { get; set; }
+}

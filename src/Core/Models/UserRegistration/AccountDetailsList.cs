@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class AccountDetailsList
+{
+    public string AccountID { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class AccountList
+{
+    public string AccountId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class CompleteUserProfileRequest
+{
+    public CreateGarmenixCustomerProfileRequest createGarmenixCustomerProfileRequest { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class JointAccountHolders
+{
+    public List<PersonDetailsList> personDetailsList { get; set; }
+}

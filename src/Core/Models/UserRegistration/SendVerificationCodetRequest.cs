@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class SendVerificationCodetRequest
+{
+    public SendVerificationCodeRequest sendVerificationCodeRequest { get; set; }
+}

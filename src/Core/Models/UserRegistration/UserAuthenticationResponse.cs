@@ -1,0 +1,10 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class UserAuthenticationResponse
+{
+    public string personId { get; set; }
+    public string personName { get; set; }
+    public string returnCode { get; set; }
+    public string returnMessage { get; set; }
+    public string webUserId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class ValidateEmailAddressResponse
+{
+    public ValidateEmailAddressResult validateEmailAddressResponse { get; set; }
+}

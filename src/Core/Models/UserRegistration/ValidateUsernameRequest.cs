@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class ValidateUsernameRequest
+{
+    public string Username { get; set; }
+}

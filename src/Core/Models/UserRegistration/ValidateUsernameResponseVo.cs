@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.UserRegistration;
+
+public class ValidateUsernameResponseVo
+{
+    public ValidateUsernameResponse validateUsernameResponse { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models;
+
+public class ValidateRoutingNumberResponse
+{
+    public ValidateRoutingNumberRes ValidateRoutingNumberRes { get; set; }
+}

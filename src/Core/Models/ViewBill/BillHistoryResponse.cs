@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ViewBill;
+
+public class BillHistoryResponse
+{
+    public GetPaymentHistoryResponse GetPaymentHistoryResponse { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Garmenix.Com.Models.ViewBill;
+
+public class GetPaymentHistoryResponse
+{
+    public GetPaymentHistoryRes GetPaymentHistoryRes { get; set; }
+}

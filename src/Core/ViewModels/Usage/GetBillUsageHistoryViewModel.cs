@@ -1,0 +1,36 @@
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using Garmenix.Com.Helpers;
+using Garmenix.Com.Models.Usage;
+using Garmenix.Com.Services;
+
+namespace Garmenix.Com.ViewModels.Usage;
+
+/// <summary>Reads the billed usage per bill cycle into Session.BilledUsageHistoryResponseCache.</summary>
+public class GetBillUsageHistoryViewModel
+{
+    public ObservableCollection<Bill> Bills { get; } = new();
+    public ObservableCollection<string> ErrorResponse { get; } = new();
+    public ICommand GetBilledUsageHistoryCommand { get; }
+
+    public GetBillUsageHistoryViewModel()
+    {
+        GetBilledUsageHistoryCommand = new Command(_ => Results.Call(
+            () => ApiClient.GetAsync<List<Bill>>(Results.Query(Routes.BilledUsageHistory, ("accountId", Results.AccountId), ("saId", Results.SaId))),
+            bills =>
+            {
+                Session.BilledUsageHistoryResponseCache.Clear();
+                foreach (var bill in bills)
+                {
+                    Session.BilledUsageHistoryResponseCache.Add(bill);
+                }
+                Session.IsBilledUsageHistoryApiLoaded = true;
+                Results.Reset(Bills);
+                foreach (var bill in bills)
+                {
+                    Bills.Add(bill);
+                }
+            },
+            ErrorResponse));
+    }
+}

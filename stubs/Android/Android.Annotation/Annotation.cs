@@ -1,0 +1,9 @@
+// Stand-in for android.annotation.TargetApi.
+namespace Android.Annotation
+{
+    [System.AttributeUsage(System.AttributeTargets.All)]
+    public sealed class TargetApiAttribute : System.Attribute
+    {
+        public int Value { get; set; }
+    }
+}

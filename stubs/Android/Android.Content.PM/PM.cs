@@ -1,0 +1,84 @@
+// Stand-in for android.content.pm: package name, version and <meta-data> read from the app's AndroidManifest.xml.
+using System;
+using System.IO;
+using System.Xml.Linq;
+using Android.OS;
+using Garmenix.Stubs;
+
+namespace Android.Content.PM
+{
+    [Flags]
+    public enum PackageInfoFlags { MetaData = 128, Activities = 1 }
+
+    [Flags]
+    public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, KeyboardHidden = 32, Keyboard = 16, UiMode = 512, Locale = 4 }
+
+    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+
+    public enum Permission { Denied = -1, Granted = 0 }
+
+    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, FullSensor = 10 }
+
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public Bundle MetaData { get; internal set; }
+        public string PackageName { get; internal set; }
+    }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; internal set; }
+        public string VersionName { get; internal set; }
+        public int VersionCode { get; internal set; }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        internal static readonly PackageManager Current = new PackageManager();
+        static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
+
+        XElement Manifest()
+        {
+            var file = Path.Combine(Device.AppDir, "AndroidManifest.xml");
+            return File.Exists(file) ? XDocument.Load(file).Root : new XElement("manifest");
+        }
+
+        internal string PackageNameFromManifest => (string)Manifest().Attribute("package") ?? "com.garmenix.droid";
+
+        public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
+        {
+            if (packageName != PackageNameFromManifest) throw new NameNotFoundException(packageName);
+            var meta = new Bundle();
+            foreach (var e in Manifest().Element("application")?.Elements("meta-data") ?? new XElement[0])
+            {
+                var name = (string)e.Attribute(A + "name");
+                var value = (string)e.Attribute(A + "value");
+                if (name == null) continue;
+                if (int.TryParse(value, out var i)) meta.PutInt(name, i);
+                else meta.PutString(name, value);
+            }
+            return new ApplicationInfo { PackageName = packageName, MetaData = flags.HasFlag(PackageInfoFlags.MetaData) ? meta : null };
+        }
+
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            if (packageName != PackageNameFromManifest) throw new NameNotFoundException(packageName);
+            var m = Manifest();
+            return new PackageInfo
+            {
+                PackageName = packageName,
+                VersionName = (string)m.Attribute(A + "versionName") ?? "1.0",
+                VersionCode = int.TryParse((string)m.Attribute(A + "versionCode"), out var c) ? c : 1,
+            };
+        }
+
+        public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
+
+        public class NameNotFoundException : Android.Util.AndroidException
+        {
+            public NameNotFoundException() { }
+            public NameNotFoundException(string name) : base(name) { }
+        }
+    }
+}
+

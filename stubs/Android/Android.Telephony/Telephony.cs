@@ -1,0 +1,5 @@
+// Stand-in for android.telephony (imported only).
+namespace Android.Telephony
+{
+    public class TelephonyManager : Java.Lang.Object { }
+}

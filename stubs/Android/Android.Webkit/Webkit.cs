@@ -1,0 +1,113 @@
+// Stand-in for android.webkit: a WebView records the URLs it is asked to load and runs its client's page callbacks.
+using System;
+using Android.Content;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Util;
+using Android.Widget;
+using Garmenix.Stubs;
+
+namespace Android.Webkit
+{
+    public enum CacheModes { Default = -1, Normal = 0, CacheElseNetwork = 1, NoCache = 2, CacheOnly = 3 }
+    public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
+
+    public interface IWebResourceRequest
+    {
+        Android.Net.Uri Url { get; }
+    }
+
+    public interface IDownloadListener
+    {
+        void OnDownloadStart(string url, string userAgent, string contentDisposition, string mimetype, long contentLength);
+    }
+
+    public class WebSettings : Java.Lang.Object
+    {
+        public bool JavaScriptEnabled { get; set; }
+        public bool DomStorageEnabled { get; set; }
+        public bool AllowFileAccess { get; set; }
+        public bool AllowFileAccessFromFileURLs { get; set; }
+        public bool AllowUniversalAccessFromFileURLs { get; set; }
+        public bool BuiltInZoomControls { get; set; }
+        public bool LoadWithOverviewMode { get; set; }
+        public bool UseWideViewPort { get; set; }
+        public CacheModes CacheMode { get; set; }
+        public MixedContentHandling MixedContentMode { get; set; }
+        public void SetSupportZoom(bool support) => zoom = support;
+        public bool SupportZoom() => zoom;
+        public void SetAppCacheEnabled(bool flag) { }
+        public void SetSupportMultipleWindows(bool support) { }
+        bool zoom = true;
+    }
+
+    public class WebViewClient : Java.Lang.Object
+    {
+        public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
+        public virtual bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request) => ShouldOverrideUrlLoading(view, request.Url.ToString());
+        public virtual void OnPageStarted(WebView view, string url, Bitmap favicon) { }
+        public virtual void OnPageFinished(WebView view, string url) { }
+    }
+
+    public class WebView : AbsoluteLayout
+    {
+        WebViewClient client;
+        IDownloadListener downloadListener;
+
+        public WebView(Context context) : base(context) { }
+        public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public WebView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        protected WebView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public WebSettings Settings { get; } = new WebSettings();
+        public string Url { get; private set; }
+        /// <summary>HTML handed over with LoadData.</summary>
+        public string Data { get; private set; }
+
+        public void SetWebViewClient(WebViewClient client) => this.client = client;
+        public void SetDownloadListener(IDownloadListener listener) => downloadListener = listener;
+
+        /// <summary>Records the URL (WebView.Url, Device.OpenedUrls); the page callbacks follow on the main thread.</summary>
+        public void LoadUrl(string url)
+        {
+            Url = url;
+            lock (Device.OpenedUrls) Device.OpenedUrls.Add(url);
+            PageLoad(url);
+        }
+
+        public void LoadData(string data, string mimeType, string encoding)
+        {
+            Data = data;
+            PageLoad("data:" + mimeType);
+        }
+
+        public void Reload() { if (Url != null) PageLoad(Url); }
+        public void ClearCache(bool includeDiskFiles) { }
+
+        void PageLoad(string url)
+        {
+            var c = client;
+            if (c == null) return;
+            Device.Post(() =>
+            {
+                c.OnPageStarted(this, url, null);
+                c.OnPageFinished(this, url);
+            });
+        }
+
+        /// <summary>A tap on a link in the page: the client may take it, else the page loads.</summary>
+        internal void FollowLink(string url)
+        {
+            if (client != null && client.ShouldOverrideUrlLoading(this, new Request(url))) return;
+            LoadUrl(url);
+        }
+
+        sealed class Request : Java.Lang.Object, IWebResourceRequest
+        {
+            public Request(string url) { Url = Android.Net.Uri.Parse(url); }
+            public Android.Net.Uri Url { get; }
+        }
+
+        protected internal override string Describe() => Url != null ? "url=" + Url : Data != null ? "html" : "";
+    }
+}

@@ -1,0 +1,54 @@
+// Stand-in for androidx.core: ContextCompat/ResourcesCompat over the app's resources; view/widget helpers.
+using System;
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+
+namespace AndroidX.Core.Content
+{
+    public class ContextCompat : Java.Lang.Object
+    {
+        public static Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
+        public static int GetColor(Context context, int id) => context.Resources.GetColor(id).ToArgb();
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
+    }
+}
+
+namespace AndroidX.Core.Content.Resources
+{
+    public static class ResourcesCompat
+    {
+        public static Typeface GetFont(Context context, int id) => Typeface.Default;
+    }
+}
+
+namespace AndroidX.Core.View
+{
+    public static class ViewCompat
+    {
+        public static void SetElevation(Android.Views.View view, float elevation) => view.Elevation = elevation;
+    }
+}
+
+namespace AndroidX.Core.Widget
+{
+    public class NestedScrollView : Android.Widget.FrameLayout
+    {
+        public NestedScrollView(Context context) : base(context) { }
+        public NestedScrollView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
+    }
+}
+
+namespace AndroidX.Core.App
+{
+    public class ComponentActivity : Android.App.Activity
+    {
+        public ComponentActivity() { }
+        protected ComponentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+
+    public class ActivityCompat : AndroidX.Core.Content.ContextCompat
+    {
+        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
+    }
+}

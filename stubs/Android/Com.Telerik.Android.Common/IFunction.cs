@@ -1,0 +1,8 @@
+// Stand-in for Telerik's com.telerik.android.common.Function: a one-argument converter.
+namespace Com.Telerik.Android.Common
+{
+    public interface IFunction
+    {
+        Java.Lang.Object Apply(Java.Lang.Object argument);
+    }
+}

@@ -1,0 +1,291 @@
+// Stand-in for the device itself: boots the app, runs the main thread, takes user commands and dumps the screen.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+namespace Garmenix.Stubs
+{
+    /// <summary>The host control API: settings the stand-ins read, the main thread, and the commands a tester gives.</summary>
+    public static class Device
+    {
+        static MainLoop loop;
+        static Application application;
+        static int toastsShown, urlsShown, errorsShown;
+
+        public static bool Online { get; set; } = true;
+        public static int ApiLevel { get; set; } = 33;
+        public static string StorageDir { get; set; } = System.IO.Path.Combine(AppContext.BaseDirectory, "storage");
+        public static string AppDir { get; set; } = System.IO.Path.Combine(AppContext.BaseDirectory, "App");
+        public static Type ResourceConstant { get; private set; }
+        public static List<string> OpenedUrls { get; } = new List<string>();
+        public static List<string> Events { get; } = new List<string>();
+        public static List<string> Toasts { get; } = new List<string>();
+        /// <summary>Exceptions that escaped code on the main thread (the app would have crashed).</summary>
+        public static List<string> Errors { get; } = new List<string>();
+        public static Action<bool> PendingFingerprint { get; set; }
+        public static TimeSpan IdleTimeout { get; set; } = TimeSpan.FromSeconds(20);
+        public static Activity CurrentActivity => Host.Top;
+
+        /// <summary>Sets the folders, the resource constants and the API level, and starts the main thread.</summary>
+        public static void Boot(string appDir, Type resourceConstant, string storageDir, int apiLevel)
+        {
+            AppDir = appDir;
+            StorageDir = storageDir;
+            ApiLevel = apiLevel;
+            ResourceConstant = resourceConstant;
+            System.IO.Directory.CreateDirectory(storageDir);
+            ResourceTable.Load(resourceConstant);
+            loop ??= new MainLoop();
+        }
+
+        /// <summary>Creates the application as Android does ((IntPtr, JniHandleOwnership) ctor) and calls OnCreate on the main thread.</summary>
+        public static void StartApplication(Type applicationType)
+        {
+            Run(() =>
+            {
+                application = (Application)Activator.CreateInstance(applicationType, IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+                Application.Context = application;
+                application.OnCreate();
+            });
+        }
+
+        /// <summary>Starts the activity marked [Activity(MainLauncher = true)] in the application's assembly.</summary>
+        public static void StartLauncher()
+        {
+            var asm = (application?.GetType() ?? throw new InvalidOperationException("StartApplication first")).Assembly;
+            var launcher = asm.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t)
+                && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
+                ?? throw new InvalidOperationException("no activity with MainLauncher = true in " + asm.GetName().Name);
+            Run(() => application.StartActivity(new Intent(application, launcher).AddFlags(ActivityFlags.NewTask)));
+        }
+
+        /// <summary>Queues an action on the main thread.</summary>
+        public static void Post(Action action)
+        {
+            if (loop == null) { action(); return; }
+            loop.Post(_ => action(), null);
+        }
+
+        public static bool IsMainThread => loop != null && loop.IsMainThread;
+
+        /// <summary>Runs an action on the main thread, then waits until the app is idle; rethrows the action's exception.</summary>
+        public static void Run(Action action)
+        {
+            if (loop == null) throw new InvalidOperationException("Device.Boot first");
+            if (loop.IsMainThread) { action(); return; }
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                loop.Post(_ => { try { action(); } catch (Exception e) { error = e; } finally { done.Set(); } }, null);
+                if (!done.Wait(IdleTimeout)) throw new TimeoutException("the main thread did not run the command in time");
+            }
+            WaitIdle();
+            if (error != null) throw new InvalidOperationException(error.Message, error);
+        }
+
+        /// <summary>Waits until the main queue is empty and no async-void work is pending; false on timeout.</summary>
+        public static bool WaitIdle()
+        {
+            if (loop == null || loop.IsMainThread) return true;
+            var until = DateTime.UtcNow + IdleTimeout;
+            while (DateTime.UtcNow < until)
+            {
+                if (loop.IsIdle)
+                {
+                    Thread.Sleep(30);
+                    if (loop.IsIdle) return true;
+                }
+                else Thread.Sleep(5);
+            }
+            return false;
+        }
+
+        /// <summary>Forgets activities, dialogs, focus and records, as when the app process ends (storage stays).</summary>
+        public static void Reset()
+        {
+            Run(() =>
+            {
+                Host.Clear();
+                Dialog.OpenDialogs.Clear();
+                View.ResetFocus();
+                Android.Content.SharedPreferences.Forget();
+                Application.ClearCallbacks();
+                Application.Context = null;
+                application = null;
+            });
+            loop.ForgetOperations();
+            OpenedUrls.Clear(); Events.Clear(); Toasts.Clear(); Errors.Clear();
+            toastsShown = urlsShown = errorsShown = 0;
+            PendingFingerprint = null;
+        }
+
+        internal static void ReportCrash(Exception e)
+        {
+            if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
+            lock (Errors) Errors.Add(e.GetType().Name + ": " + e.Message);
+            Console.Error.WriteLine("main thread exception: " + e);
+        }
+
+        // ---- commands ----
+
+        public static void Tap(string idName, int? item = null) => Run(() =>
+        {
+            var view = Find(idName);
+            Host.Top?.OnUserInteraction();
+            if (item == null) { view.Tap(); return; }
+            var children = view.ChildViews.Where(c => c.Visibility == ViewStates.Visible).ToList();
+            if (view is AdapterView adapterView)
+            {
+                if (item < 0 || item >= adapterView.ItemViews.Count) throw new ArgumentException($"{idName} has {adapterView.ItemViews.Count} items, no item {item}");
+                adapterView.ClickItem(item.Value);
+                return;
+            }
+            if (item < 0 || item >= children.Count) throw new ArgumentException($"{idName} has {children.Count} items, no item {item}");
+            children[item.Value].Tap();
+        });
+
+        public static void Type(string idName, string text) => Run(() =>
+        {
+            if (Find(idName) is not TextView tv) throw new ArgumentException($"{idName} is not a text field");
+            if (!tv.Enabled) throw new InvalidOperationException($"{idName} is disabled");
+            Host.Top?.OnUserInteraction();
+            tv.RequestFocus();
+            tv.Text = text;
+            if (tv is EditText et) et.SetSelection((text ?? "").Length);
+        });
+
+        public static void Check(string idName) => Run(() =>
+        {
+            if (Find(idName) is not CompoundButton cb) throw new ArgumentException($"{idName} is not a check box or switch");
+            Host.Top?.OnUserInteraction();
+            cb.Tap();
+        });
+
+        public static void Select(string idName, int n) => Run(() =>
+        {
+            var view = Find(idName);
+            switch (view)
+            {
+                case AdapterView av: av.SetSelection(n); break;
+                case AndroidX.ViewPager.Widget.ViewPager vp: vp.SetCurrentItem(n, false); break;
+                case Google.Android.Material.Tabs.TabLayout tl: tl.GetTabAt(n).Select(); break;
+                default: throw new ArgumentException($"{idName} is not a list, pager or tab bar");
+            }
+        });
+
+        public static void EditorDone(string idName) => Run(() =>
+        {
+            if (Find(idName) is not TextView tv) throw new ArgumentException($"{idName} is not a text field");
+            tv.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
+        });
+
+        public static void DialogButton(string text) => Run(() =>
+        {
+            var dialog = Dialog.OpenDialogs.LastOrDefault() ?? throw new InvalidOperationException("no dialog is open");
+            if (dialog.ClickButton(text)) return;
+            var view = Walk(dialog.ContentRoot, 0).Select(x => x.View)
+                .FirstOrDefault(v => v is TextView tv && string.Equals(tv.Text?.Trim(), text.Trim(), StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException($"the dialog has no button \"{text}\"");
+            view.Tap();
+        });
+
+        public static void Back() => Run(() =>
+        {
+            var dialog = Dialog.OpenDialogs.LastOrDefault();
+            if (dialog != null) { if (dialog.Cancelable) dialog.Cancel(); return; }
+            Host.Top?.OnBackPressed();
+        });
+
+        public static void Finger(bool ok) => Run(() =>
+        {
+            var pending = PendingFingerprint ?? throw new InvalidOperationException("nothing is waiting for a fingerprint");
+            PendingFingerprint = null;
+            pending(ok);
+        });
+
+        // ---- screen ----
+
+        /// <summary>The visible view tree of the current activity, open dialogs, and toasts/URLs/errors since the last call.</summary>
+        public static string Screen()
+        {
+            string result = null;
+            Run(() => result = Dump());
+            return result;
+        }
+
+        static string Dump()
+        {
+            var sb = new StringBuilder();
+            var top = Host.Top;
+            if (top != null)
+            {
+                sb.Append("activity: ").AppendLine(top.GetType().Name);
+                Print(sb, top.ContentRoot, 1);
+            }
+            foreach (var d in Dialog.OpenDialogs)
+            {
+                sb.Append("dialog: ").AppendLine(d.Summary());
+                if (d.ContentRoot != null) Print(sb, d.ContentRoot, 1);
+            }
+            lock (Toasts) { foreach (var t in Toasts.Skip(toastsShown)) sb.Append("toast: ").AppendLine(t); toastsShown = Toasts.Count; }
+            lock (OpenedUrls) { foreach (var u in OpenedUrls.Skip(urlsShown)) sb.Append("opened: ").AppendLine(u); urlsShown = OpenedUrls.Count; }
+            lock (Errors) { foreach (var e in Errors.Skip(errorsShown)) sb.Append("error: ").AppendLine(e); errorsShown = Errors.Count; }
+            return sb.ToString();
+        }
+
+        /// <summary>Prints the visible tree; children are indented under the nearest printed ancestor.</summary>
+        static void Print(StringBuilder sb, View v, int depth)
+        {
+            if (v == null || v.Visibility != ViewStates.Visible) return;
+            bool printed = Line(sb, v, depth);
+            foreach (var child in v.ChildViews.ToList()) Print(sb, child, printed ? depth + 1 : depth);
+        }
+
+        static bool Line(StringBuilder sb, View v, int depth)
+        {
+            var idName = v.Id != View.NoId ? ResourceTable.Name("Id", v.Id) : null;
+            var text = v.ScreenText;
+            var describe = v.Describe();
+            if (idName == null && string.IsNullOrEmpty(text) && string.IsNullOrEmpty(describe)) return false;
+            sb.Append(' ', depth * 2).Append(v.GetType().Name);
+            if (idName != null) sb.Append(" #").Append(idName);
+            if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+            if (!v.Enabled) sb.Append(" [disabled]");
+            if (v is CompoundButton cb && cb.Checked) sb.Append(" [checked]");
+            if (v is AdapterView av && av.SelectedItemPosition >= 0 && v is Spinner) sb.Append(" [selected ").Append(av.SelectedItemPosition).Append(']');
+            if (v is TextView tv && !string.IsNullOrEmpty(tv.Hint) && string.IsNullOrEmpty(tv.Text)) sb.Append(" hint=\"").Append(tv.Hint).Append('"');
+            if (!string.IsNullOrEmpty(describe)) sb.Append(' ').Append(describe);
+            sb.AppendLine();
+            return true;
+        }
+
+        static IEnumerable<(View View, int Depth)> Walk(View root, int depth)
+        {
+            if (root == null || root.Visibility != ViewStates.Visible) yield break;
+            yield return (root, depth);
+            foreach (var child in root.ChildViews.ToList())
+                foreach (var x in Walk(child, depth + 1)) yield return x;
+        }
+
+        static View Find(string idName)
+        {
+            var id = ResourceTable.Id("Id", idName) ?? throw new ArgumentException($"unknown id \"{idName}\" (not in Resource.Id)");
+            var roots = Dialog.OpenDialogs.AsEnumerable().Reverse().Select(d => d.ContentRoot).ToList();
+            if (Host.Top != null) roots.Add(Host.Top.ContentRoot);
+            foreach (var root in roots)
+            {
+                var hit = Walk(root, 0).Select(x => x.View).FirstOrDefault(v => v.Id == id);
+                if (hit != null) return hit;
+            }
+            throw new ArgumentException($"no visible view #{idName} on the screen");
+        }
+    }
+}
