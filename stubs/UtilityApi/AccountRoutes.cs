@@ -40,6 +40,7 @@ namespace Garmenix.UtilityApi
                         CustomerClass = account.CustomerClass,
                         CurrentBalance = Api.Money(account.Balance),
                         DueDate = account.Bills[0].DueDate.ToString("MM-dd-yyyy"),
+                        LatestBillDetails = LatestBillDetails(account.Bills[0]),
                         CashOnly = "N",
                         DelinquentDebit = Api.Money(account.Delinquent),
                         LastPaymentDate = lastPayment?.Date.ToString("MM-dd-yyyy") ?? "",
@@ -120,13 +121,7 @@ namespace Garmenix.UtilityApi
                     var latest = account.Bills[0];
                     return Api.Json(new BillDetailsResponse
                     {
-                        LatestBillDetails = new BillDetails
-                        {
-                            BillDate = Api.Day(latest.BillDate),
-                            BillDueDate = Api.Day(latest.DueDate),
-                            BillId = latest.BillId,
-                            BillPeriodBillingDays = Days(latest).ToString(CultureInfo.InvariantCulture),
-                        },
+                        LatestBillDetails = LatestBillDetails(latest),
                         LatestBill = Summary(latest, said),
                         PreviousBill = account.Bills.Count > 1 ? Summary(account.Bills[1], said) : null,
                         PreviousYearSameMonthBill = account.Bills.Count > 12 ? Summary(account.Bills[12], said) : null,
@@ -252,6 +247,14 @@ namespace Garmenix.UtilityApi
         {
             return $"{context.Request.Scheme}://{context.Request.Host}/{Routes.BillPdf}?billId={Uri.EscapeDataString(billId)}";
         }
+
+        static BillDetails LatestBillDetails(SeedBill latest) => new BillDetails
+        {
+            BillDate = Api.Day(latest.BillDate),
+            BillDueDate = Api.Day(latest.DueDate),
+            BillId = latest.BillId,
+            BillPeriodBillingDays = Days(latest).ToString(CultureInfo.InvariantCulture),
+        };
 
         internal static int Days(SeedBill bill) => (bill.PeriodEnd.Date - bill.PeriodStart.Date).Days + 1;
 

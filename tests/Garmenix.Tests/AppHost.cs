@@ -20,4 +20,18 @@ public static class AppHost
         host.Value.Execute("restart");
         return host.Value;
     }
+
+    /// <summary>
+    /// From a fresh start: signs in with the landing screen's form and skips the quick-login
+    /// choice; returns the dashboard's screen.
+    /// </summary>
+    public static string SignedIn(out DeviceHost app, string username = "jsmith", string password = "Sunny#2024")
+    {
+        app = Restarted();
+        app.Execute("tap btnLogin");
+        app.Execute($"type etxt_username {username}");
+        app.Execute($"type etxt_password {password}");
+        app.Execute("tap btn_login");
+        return app.Execute("dialog Skip");
+    }
 }

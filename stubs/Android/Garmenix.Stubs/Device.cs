@@ -189,7 +189,7 @@ namespace Garmenix.Stubs
 
         public static void DialogButton(string text) => Run(() =>
         {
-            var dialog = Dialog.OpenDialogs.LastOrDefault() ?? throw new InvalidOperationException("no dialog is open");
+            var dialog = VisibleDialogs().LastOrDefault() ?? throw new InvalidOperationException("no dialog is open");
             if (dialog.ClickButton(text)) return;
             var view = Walk(dialog.ContentRoot, 0).Select(x => x.View)
                 .FirstOrDefault(v => v is TextView tv && string.Equals(tv.Text?.Trim(), text.Trim(), StringComparison.OrdinalIgnoreCase))
@@ -199,7 +199,7 @@ namespace Garmenix.Stubs
 
         public static void Back() => Run(() =>
         {
-            var dialog = Dialog.OpenDialogs.LastOrDefault();
+            var dialog = VisibleDialogs().LastOrDefault();
             if (dialog != null) { if (dialog.Cancelable) dialog.Cancel(); return; }
             Host.Top?.OnBackPressed();
         });
@@ -230,7 +230,7 @@ namespace Garmenix.Stubs
                 sb.Append("activity: ").AppendLine(top.GetType().Name);
                 Print(sb, top.ContentRoot, 1);
             }
-            foreach (var d in Dialog.OpenDialogs)
+            foreach (var d in VisibleDialogs())
             {
                 sb.Append("dialog: ").AppendLine(d.Summary());
                 if (d.ContentRoot != null) Print(sb, d.ContentRoot, 1);
@@ -275,10 +275,13 @@ namespace Garmenix.Stubs
                 foreach (var x in Walk(child, depth + 1)) yield return x;
         }
 
+        /// <summary>Open dialogs of the activity on top; those of activities below it are hidden behind it.</summary>
+        static IEnumerable<Dialog> VisibleDialogs() => Dialog.OpenDialogs.Where(d => d.Context is not Activity owner || owner == Host.Top).ToList();
+
         static View Find(string idName)
         {
             var id = ResourceTable.Id("Id", idName) ?? throw new ArgumentException($"unknown id \"{idName}\" (not in Resource.Id)");
-            var roots = Dialog.OpenDialogs.AsEnumerable().Reverse().Select(d => d.ContentRoot).ToList();
+            var roots = VisibleDialogs().Reverse().Select(d => d.ContentRoot).ToList();
             if (Host.Top != null) roots.Add(Host.Top.ContentRoot);
             foreach (var root in roots)
             {

@@ -1,3 +1,5 @@
+using Garmenix.Com.Models.ViewBill;
+
 namespace Garmenix.Com.Models.Dashboard;
 
 public class AccountDashboardResponse
@@ -13,6 +15,7 @@ public class AccountDashboardResponse
     public string CustomerClass { get; set; }
     public string CurrentBalance { get; set; }
     public string DueDate { get; set; }
+    public BillDetails LatestBillDetails { get; set; }
     public string CashOnly { get; set; }
     public string DelinquentDebit { get; set; }
     public string LastPaymentDate { get; set; }

@@ -54,6 +54,7 @@ public class AccountDashboardViewModel
         Session.CustomerClass = dashboard.CustomerClass;
         Session.CurrentBalance = Session.currentBalance = dashboard.CurrentBalance;
         Session.DueDate = Session.dueDate = dashboard.DueDate;
+        Session.LatestBillDetails = dashboard.LatestBillDetails;
         Session.CashOnly = Session.cashOnly = dashboard.CashOnly;
         Session.DelinquentDebit = dashboard.DelinquentDebit;
         Session.LastpaymentDate = dashboard.LastPaymentDate;

@@ -1,0 +1,62 @@
+namespace Garmenix.Tests;
+
+public class SignInTests
+{
+    [Fact]
+    public void SignInChecksTheFormThenOffersQuickLogin()
+    {
+        var app = AppHost.Restarted();
+        app.Execute("tap btnLogin");
+
+        var empty = app.Execute("tap btn_login");
+        Assert.Contains("The username or password is incorrect. Please try again.", empty);
+
+        app.Execute("type etxt_username jsmith");
+        app.Execute("type etxt_password Sunny#2025");
+        var wrong = app.Execute("tap btn_login");
+        Assert.Contains("Login failed: Invalid username or password", wrong);
+
+        app.Execute("type etxt_password Sunny#2024");
+        var options = app.Execute("tap btn_login");
+        Assert.Contains("activity: IdamLoginIntentDataActivity", options);
+        Assert.Contains("Create passcode | Use biometrics | Skip", options);
+    }
+
+    [Fact]
+    public void DashboardShowsTheSeededAccount()
+    {
+        var dashboard = AppHost.SignedIn(out _);
+
+        Assert.Contains("activity: HomePageDummyActivity", dashboard);
+        Assert.Contains("#currentAccountNum \"Account: 1000000001\"", dashboard);
+        Assert.Contains("#paymentTotal \"$171.27\"", dashboard);
+        Assert.Contains("#tvBalanceDue \"Amount due \"", dashboard);
+        Assert.Matches("#dueDate \"[A-Z][a-z]{2} \\d{2}, \\d{4}\"", dashboard);
+        Assert.Contains("#row1PositiveLayoutAmount \"$111.38\"", dashboard);
+        Assert.Contains("#row2PositiveLayoutAmount \"$99.60\"", dashboard);
+    }
+
+    [Fact]
+    public void SwitchingAccountReloadsTheDashboard()
+    {
+        AppHost.SignedIn(out var app);
+
+        var second = app.Execute("tap rvAccountsList 1");
+
+        Assert.Contains("#currentAccountNum \"Account: 1000000002\"", second);
+        Assert.Contains("#paymentTotal \"$206.70\"", second);
+    }
+
+    [Fact]
+    public void LogOutReturnsToTheLandingScreen()
+    {
+        AppHost.SignedIn(out var app);
+        app.Execute("tap nav_settings");
+
+        var landing = app.Execute("tap btnLogOut");
+
+        Assert.Contains("activity: SplashActivity", landing);
+        Assert.Contains("#btnLogin \"Log in\"", landing);
+        Assert.False(Garmenix.Com.Helpers.Session.IsSessionActive);
+    }
+}
