@@ -4,6 +4,9 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using AndroidX.Fragment.App;
+using Garmenix.Com.Droid.Activities.BiometricAuthentication;
+using Garmenix.Com.Droid.Activities.FingerprintAuthentication;
+using Garmenix.Com.Droid.Activities.Login;
 using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Fragments.IdamLogin;
 using Garmenix.Com.Droid.Fragments.Settings;
@@ -13,8 +16,11 @@ using Garmenix.Com.ViewModels;
 namespace Garmenix.Com.Droid
 {
     /// <summary>
-    /// Launcher and signed-out host. It loads the label dictionary, then shows the landing screen
-    /// in content_frame under ROOT_BEFORE_LOGIN, with the bottom bar for signed-out screens.
+    /// Launcher and signed-out host. It loads the label dictionary, then hands a returning user to
+    /// the stored quick login (TOUCHID or ALL: biometric prompt from API 28, else fingerprint;
+    /// CREATEPASSCODE: passcode) unless started with data=USER_CANCEL_FP_OR_DO_MANUALLOGIN;
+    /// otherwise it shows the landing screen in content_frame under ROOT_BEFORE_LOGIN, with the
+    /// bottom bar for signed-out screens.
     /// </summary>
     [Activity(Label = "Garmenix", MainLauncher = true)]
     public class SplashActivity : BaseActivity
@@ -44,9 +50,26 @@ namespace Garmenix.Com.Droid
             dictionary.DataDictionaryCommand.Execute(null);
         }
 
-        void Dictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        async void Dictionary_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == NotifyCollectionChangedAction.Add && SupportFragmentManager.BackStackEntryCount == 0)
+            if (e.Action != NotifyCollectionChangedAction.Add || SupportFragmentManager.BackStackEntryCount != 0)
+            {
+                return;
+            }
+            var loginOption = Intent.GetStringExtra("data") == "USER_CANCEL_FP_OR_DO_MANUALLOGIN" ? null : await Session.GetLoginOptionTokenValue();
+            if (loginOption == "TOUCHID" || loginOption == "ALL")
+            {
+                StartActivity(new Intent(this, (int)Build.VERSION.SdkInt >= 28 ? typeof(BiometricAutoLoginAuthActivity) : typeof(LoginWithFingerprintActivity)));
+                Finish();
+            }
+            else if (loginOption == "CREATEPASSCODE")
+            {
+                var intent = new Intent(this, typeof(AuthenticationActivity));
+                intent.PutExtra("confirmPasscode", true);
+                StartActivity(intent);
+                Finish();
+            }
+            else
             {
                 OpenTab(0);
             }

@@ -1,6 +1,6 @@
 // The device host: does Android's part in starting the app and carries out typed commands.
-using Garmenix.Com.Droid;
-using Garmenix.Stubs;
+using System.Reflection;
+using System.Runtime.Loader;
 using Garmenix.UtilityApi;
 
 namespace Garmenix.Device;
@@ -8,31 +8,57 @@ namespace Garmenix.Device;
 /// <summary>
 /// Starts the UtilityApi stand-in, lays out the app's files with the device's settings over its
 /// assets, creates the application and starts the launcher; then runs one command a line.
+/// Each launch is a new app process: the app's assemblies (and the platform stand-in) load into a
+/// new load context, so no static survives a restart; only the storage folder does.
 /// </summary>
 public class DeviceHost
 {
     readonly string storageDir;
+    readonly string appDir;
+    int apiLevel;
+    bool online = true;
+    AppProcess process;
+    Type device;
 
     public DeviceHost(int apiLevel = 33, string storageDir = null)
     {
         this.storageDir = storageDir ?? Path.Combine(AppContext.BaseDirectory, "device-storage");
+        this.apiLevel = apiLevel;
         var baseUrl = UtilityApiServer.Start();
-        var appDir = Path.Combine(this.storageDir, "app");
+        appDir = Path.Combine(this.storageDir, "app");
         CopyFolder(Path.Combine(AppContext.BaseDirectory, "App"), appDir);
         var settings = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "assets", "appsettings.json"));
         File.WriteAllText(Path.Combine(appDir, "Assets", "appsettings.json"), settings.Replace("http://127.0.0.1:0/", baseUrl));
-        Stubs.Device.Boot(appDir, typeof(_Microsoft.Android.Resource.Designer.ResourceConstant), this.storageDir, apiLevel);
         Launch();
     }
 
+    /// <summary>Starts a new app process: loads the app, boots the device stand-in, creates the application and starts the launcher.</summary>
     void Launch()
     {
-        Stubs.Device.Run(() =>
+        process = new AppProcess();
+        var droid = process.LoadFromAssemblyName(new AssemblyName("Garmenix.Droid"));
+        device = process.LoadFromAssemblyName(new AssemblyName("Garmenix.Stubs.Android")).GetType("Garmenix.Stubs.Device", true);
+        Call("Boot", appDir, droid.GetType("_Microsoft.Android.Resource.Designer.ResourceConstant", true), storageDir, apiLevel);
+        device.GetProperty("Online").SetValue(null, online);
+        var application = droid.GetType("Garmenix.Com.Droid.MainApplication", true);
+        Call("Run", (Action)(() =>
         {
-            Stubs.Device.StartApplication(typeof(MainApplication));
-            Stubs.Device.StartLauncher();
-        });
+            Call("StartApplication", application);
+            Call("StartLauncher");
+        }));
     }
+
+    /// <summary>Ends the app process: its main thread stops and its load context is let go.</summary>
+    void End()
+    {
+        Call("Shutdown");
+        device = null;
+        process.Unload();
+        process = null;
+    }
+
+    object Call(string method, params object[] args) =>
+        device.GetMethod(method, BindingFlags.Public | BindingFlags.Static).Invoke(null, BindingFlags.DoNotWrapExceptions, null, args, null);
 
     /// <summary>
     /// Runs one command and returns what the screen shows afterwards.
@@ -48,43 +74,42 @@ public class DeviceHost
         {
             case "screen":
             case "wait":
-                Stubs.Device.WaitIdle();
+                Call("WaitIdle");
                 break;
             case "tap":
-                Stubs.Device.Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2]) : null);
+                Call("Tap", parts[1], parts.Length > 2 ? int.Parse(parts[2]) : null);
                 break;
             case "type":
-                Stubs.Device.Type(parts[1], parts.Length > 2 ? parts[2] : "");
+                Call("Type", parts[1], parts.Length > 2 ? parts[2] : "");
                 break;
             case "check":
-                Stubs.Device.Check(parts[1]);
+                Call("Check", parts[1]);
                 break;
             case "select":
-                Stubs.Device.Select(parts[1], int.Parse(parts[2]));
+                Call("Select", parts[1], int.Parse(parts[2]));
                 break;
             case "dialog":
-                Stubs.Device.DialogButton(line.Trim().Substring("dialog".Length).Trim());
+                Call("DialogButton", line.Trim().Substring("dialog".Length).Trim());
                 break;
             case "back":
-                Stubs.Device.Back();
+                Call("Back");
                 break;
             case "finger":
-                Stubs.Device.Finger(parts[1] == "ok");
+                Call("Finger", parts[1] == "ok");
                 break;
             case "offline":
-                Stubs.Device.Online = false;
-                break;
             case "online":
-                Stubs.Device.Online = true;
+                online = parts[0] == "online";
+                device.GetProperty("Online").SetValue(null, online);
                 break;
             case "restart":
-                Stubs.Device.Reset();
+                End();
                 Launch();
                 break;
             default:
                 return $"unknown command: {parts[0]}";
         }
-        return Stubs.Device.Screen();
+        return (string)Call("Screen");
     }
 
     static void CopyFolder(string from, string to)
@@ -94,6 +119,23 @@ public class DeviceHost
             var target = Path.Combine(to, Path.GetRelativePath(from, file));
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             File.Copy(file, target, true);
+        }
+    }
+
+    /// <summary>
+    /// The app process: loads the app's assemblies and the libraries they use from the output
+    /// folder, each launch anew; the framework comes from the default context.
+    /// </summary>
+    sealed class AppProcess : AssemblyLoadContext
+    {
+        static readonly string[] HostAssemblies = { "Garmenix.Device", "Garmenix.UtilityApi" };
+
+        public AppProcess() : base("app", isCollectible: true) { }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            var path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return File.Exists(path) && !HostAssemblies.Contains(name.Name) ? LoadFromAssemblyPath(path) : null;
         }
     }
 }

@@ -42,16 +42,16 @@ namespace Garmenix.UtilityApi
                         DueDate = account.Bills[0].DueDate.ToString("MM-dd-yyyy"),
                         LatestBillDetails = LatestBillDetails(account.Bills[0]),
                         CashOnly = "N",
-                        DelinquentDebit = Api.Money(account.Delinquent),
+                        DelinquentDebit = account.Delinquent > 0 ? Api.Money(account.Delinquent) : "0",
                         LastPaymentDate = lastPayment?.Date.ToString("MM-dd-yyyy") ?? "",
                         IsOnSeasHold = "N",
                         IsAccountDisconnected = false,
-                        IsAutoPayEligibleAndEnabled = true,
+                        IsAutoPayEligibleAndEnabled = !account.AutoPay.Enrolled,
                         IsAutoPaySetupAndEnabled = account.AutoPay.Enrolled,
                         IsEnrolledInBudget = account.BudgetBilling.Enrolled,
                         IsSeveranceActive = false,
                         SeveranceStartDate = "",
-                        BarcodeStr = account.AccountId + ((long)(account.Balance * 100)).ToString("00000000"),
+                        BarcodeStr = account.Barcode,
                         BillPdfUrl = PdfUrl(context, account.Bills[0].BillId),
                         PremiseDetailsList = account.Premises.Select(p => new PremiseDetails
                         {
@@ -232,14 +232,11 @@ namespace Garmenix.UtilityApi
                     throw Api.Fail("url is required");
                 }
                 var name = Uri.TryCreate(url, UriKind.Absolute, out var uri) ? Path.GetFileNameWithoutExtension(uri.AbsolutePath) : url;
-                return Results.Bytes(Pdf(new List<string>
+                if (!Api.Data.Documents.TryGetValue(name, out var lines))
                 {
-                    "Garmenix Energy",
-                    "Document: " + name,
-                    "Source: " + url,
-                    "By enrolling in AutoPay you authorize Garmenix to debit your bank account",
-                    "for the amount of each bill on its due date until you cancel.",
-                }), "application/pdf");
+                    throw Api.Fail("Document not found", 404);
+                }
+                return Results.Bytes(Pdf(new List<string> { "Garmenix Energy" }.Concat(lines).ToList()), "application/pdf");
             });
         }
 

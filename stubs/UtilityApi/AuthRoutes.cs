@@ -152,7 +152,7 @@ namespace Garmenix.UtilityApi
                 var user = Api.FindUserByEmail(request.EmailID);
                 if (user == null)
                 {
-                    return Api.Json(new ForgetUsernameResponseVo { IsSuccess = false, ReturnMessage = "No user has this email address" });
+                    throw Api.Fail("No user has this email address");
                 }
                 UtilityApiServer.Write($"EMAIL to {user.Email}: your Garmenix username is {user.Username}");
                 return Api.Json(new ForgetUsernameResponseVo { IsSuccess = true, ReturnMessage = "Username sent" });
@@ -205,7 +205,11 @@ namespace Garmenix.UtilityApi
                 var request = (await Api.Body<LoggedInUserDetails>(context))?.changeUserPassword;
                 var current = UtilityApiServer.DecryptPassword(request?.CurrentPassword);
                 var next = UtilityApiServer.DecryptPassword(request?.NewPassword);
-                if (current == null || next == null || current != user.Password || next.Length < 8)
+                if (current == null || current != user.Password)
+                {
+                    throw Api.Fail("Invalid user name or Password");
+                }
+                if (next == null || next.Length < 8)
                 {
                     return Api.Json(new ResetPasswordResponse { IsSuccess = false });
                 }
@@ -235,9 +239,13 @@ namespace Garmenix.UtilityApi
             {
                 var request = (await Api.Body<VerifyCodeRequest>(context))?.verifyCodeForResetRequest;
                 var failure = Verification.Check(request?.EmailAddress, request?.VerificationCode);
+                if (failure != null)
+                {
+                    throw Api.Fail(failure);
+                }
                 return Api.Json(new VerifyCodeResponse
                 {
-                    verifyCodeForResetResponse = new VerifyCodeForResetResponse { isVerified = failure == null, ReturnMessage = failure ?? "Verified" },
+                    verifyCodeForResetResponse = new VerifyCodeForResetResponse { isVerified = true, ReturnMessage = "Verified" },
                 });
             });
         }

@@ -66,7 +66,7 @@ namespace Garmenix.UtilityApi
                             throw Api.Fail("Phone number not found");
                         }
                         old.Number = number;
-                        old.Type = string.IsNullOrEmpty(info.NewPhoneType) ? old.Type ?? "Mobile" : info.NewPhoneType;
+                        old.Type = string.IsNullOrEmpty(info.NewPhoneType) ? old.Type ?? "CELL" : info.NewPhoneType;
                         old.Extension = info.NewExtn ?? "";
                         if (string.Equals(info.PrimaryFlag, "true", StringComparison.OrdinalIgnoreCase) || string.Equals(info.PrimaryFlag, "Y", StringComparison.OrdinalIgnoreCase) || user.Phones.Count == 1)
                         {
@@ -101,7 +101,7 @@ namespace Garmenix.UtilityApi
                 }
                 if (failure != null)
                 {
-                    return Api.Json(new UpdateEmailResponse { UpdateEmailAddressResponse = new UpdateEmailAddressResponse { IsSuccess = "false", ReturnMessage = failure } });
+                    return Api.Json(new UpdateEmailResponse { UpdateEmailAddressResponse = new UpdateEmailAddressResponse { IsSuccess = "false", ReturnMessage = Api.Data.Labels.GetValueOrDefault(failure, failure) } });
                 }
                 string previous;
                 lock (Api.Data)
@@ -158,7 +158,7 @@ namespace Garmenix.UtilityApi
                 {
                     validateAddressResponse = new ValidateAddressResult
                     {
-                        returnCode = valid ? "0" : "1",
+                        returnCode = valid ? "SingleResponseExactMatch" : "AddressNotFound",
                         addressDetails = valid
                             ? new ValidatedAddressDetails
                             {

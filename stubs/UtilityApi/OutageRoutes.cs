@@ -60,7 +60,7 @@ namespace Garmenix.UtilityApi
                 var account = Api.AccountOf(user, fetch?.AccountId);
                 lock (Subscriptions)
                 {
-                    return Api.Json(Preference(user, account, "OUTAGE"));
+                    return Api.Json(Preference(user, account, context.Request.Query["notificationType"].ToString()));
                 }
             });
 
@@ -75,7 +75,7 @@ namespace Garmenix.UtilityApi
                 {
                     foreach (var change in update.NotificationType ?? new List<NotificationTypes>())
                     {
-                        type = string.IsNullOrEmpty(change.NotificationType) ? type : change.NotificationType;
+                        type = change.NotificationType ?? "";
                         var list = List(account.AccountId, type);
                         var delivery = change.DeliveryType == "SMS" ? "SMS" : "EMAI";
                         var contact = delivery == "EMAI" ? "E-" + user.PersonId : change.ContactId;
@@ -258,7 +258,7 @@ namespace Garmenix.UtilityApi
         {
             var list = List(account.AccountId, type);
             var eligible = new List<DeliveryTypeDetail> { new DeliveryTypeDetail { ContactDetail = user.Email, ContactId = "E-" + user.PersonId, DeliveryType = "GARMENIX.COM EMAIL" } };
-            eligible.AddRange(user.Phones.Where(p => p.Type == "Mobile").Select(p => new DeliveryTypeDetail { ContactDetail = p.Number, ContactId = "P-" + p.Number, DeliveryType = "SMS" }));
+            eligible.AddRange(user.Phones.Where(p => p.Type == "CELL").Select(p => new DeliveryTypeDetail { ContactDetail = p.Number, ContactId = "P-" + p.Number, DeliveryType = "SMS" }));
             return new NotificationPreference
             {
                 ElligNtfcDelvryType = new ElligNtfcDelvryType { DeliveryTypeDetails = eligible },

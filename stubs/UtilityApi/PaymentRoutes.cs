@@ -157,7 +157,7 @@ namespace Garmenix.UtilityApi
                     var res = pa.Active
                         ? new GetActivePaymentArrangementRes
                         {
-                            AgreedInstalmntAmt = Api.Money(pa.InstallmentAmount),
+                            AgreedInstalmntAmt = Api.Money(pa.InstallmentAmount * pa.AgreedInstallments),
                             AgreedInstalmntNumber = pa.AgreedInstallments.ToString(CultureInfo.InvariantCulture),
                             PasaList = Enumerable.Range(0, pa.AgreedInstallments).Select(_ => new PasaList { AgreedInstalmntAmnt = Api.Money(pa.InstallmentAmount) }).ToList(),
                             RemainingInstalmntAmount = Api.Money(pa.InstallmentAmount * pa.RemainingInstallments),
@@ -265,9 +265,10 @@ namespace Garmenix.UtilityApi
                         {
                             throw Api.Fail("AutoPay is not set up for this account");
                         }
+                        var cancelled = AutoPay(account);
                         account.AutoPay = new SeedAutoPay { Enrolled = false };
                         UtilityApiServer.Write($"EMAIL to {user.Email}: AutoPay was cancelled for account {account.AccountId}");
-                        return Api.Json(AutoPay(account));
+                        return Api.Json(cancelled);
                     }
                     var number = info.BankAccountNum?.Trim() ?? "";
                     if (!Api.IsValidRouting(info.BankRoutingNumber?.Trim()))
@@ -308,7 +309,7 @@ namespace Garmenix.UtilityApi
                     }
                     account.AutoPay.Paused = true;
                     var reference = Api.NextId("SKIP");
-                    UtilityApiServer.Write($"EMAIL to {user.Email}: the AutoPay payment for bill {request.BillId ?? account.Bills[0].BillId} was paused ({reference})");
+                    UtilityApiServer.Write($"EMAIL to {user.Email}: the AutoPay payment for bill {(string.IsNullOrEmpty(request.BillId) ? account.Bills[0].BillId : request.BillId)} was paused ({reference})");
                     return Api.Json(new PauseAutoPayResponse
                     {
                         StopScheduledAutoPaymentResponse = new StopScheduledAutoPaymentResponse
@@ -488,7 +489,7 @@ namespace Garmenix.UtilityApi
         {
             ManagePaymentScheduleResponse = new ManagePaymentScheduleResponse
             {
-                ManagePaymentScheduleRes = new ManagePaymentScheduleRes { PaymentDetails = details, ReturnCode = "0" },
+                ManagePaymentScheduleRes = new ManagePaymentScheduleRes { PaymentDetails = details, ReturnCode = "" },
             },
         };
 

@@ -26,9 +26,12 @@ namespace Garmenix.UtilityApi
                 var holder = UserOf(person.PersonId);
                 return Api.Json(new UserAuthenticationResponse
                 {
+                    idTypeDescr = person.IdTypeDescr,
+                    jointAccountHolders = new JointAccountHolders { personDetailsList = new List<PersonDetailsList>() },
+                    oldAccountToNewAccountIDValue = account.AccountId,
                     personId = person.PersonId,
-                    personName = $"{person.FirstName} {person.LastName}",
-                    webUserId = holder?.Username ?? "",
+                    personName = $"{person.LastName},{person.FirstName}",
+                    webUserId = holder?.WebUserId ?? "",
                     returnCode = "0",
                     returnMessage = "",
                 });
@@ -66,7 +69,7 @@ namespace Garmenix.UtilityApi
                 var free = !string.IsNullOrEmpty(name) && Api.FindUser(name) == null;
                 return Api.Json(new ValidateUsernameResponseVo
                 {
-                    validateUsernameResponse = new ValidateUsernameResponse { isSuccess = free, ReturnMessage = free ? "" : "REG_ERR_USERNAMETAKEN" },
+                    validateUsernameResponse = new ValidateUsernameResponse { isSuccess = free, ReturnMessage = free ? "" : "That username is already taken. Please choose another." },
                 });
             });
 
@@ -76,7 +79,7 @@ namespace Garmenix.UtilityApi
                 var free = !string.IsNullOrEmpty(email) && Api.FindUserByEmail(email) == null;
                 return Api.Json(new ValidateEmailAddressResponse
                 {
-                    validateEmailAddressResponse = new ValidateEmailAddressResult { isSuccess = free, ReturnMessage = free ? "" : "REG_ERR_EMAILINUSE" },
+                    validateEmailAddressResponse = new ValidateEmailAddressResult { isSuccess = free, ReturnMessage = free ? "" : "That email address is already in use." },
                 });
             });
 
@@ -88,23 +91,23 @@ namespace Garmenix.UtilityApi
                 string failure = null;
                 if (person == null)
                 {
-                    failure = "REG_ERR_ACCNOTFOUND";
+                    failure = "We could not find an account with that number and last name.";
                 }
                 else if (string.IsNullOrWhiteSpace(request.Username) || Api.FindUser(request.Username) != null)
                 {
-                    failure = "REG_ERR_USERNAMETAKEN";
+                    failure = "That username is already taken. Please choose another.";
                 }
                 else if (string.IsNullOrWhiteSpace(request.EmailAddress) || Api.FindUserByEmail(request.EmailAddress) != null)
                 {
-                    failure = "REG_ERR_EMAILINUSE";
+                    failure = "That email address is already in use.";
                 }
                 else if (password == null || password.Length < 8)
                 {
-                    failure = "REG_ERR_PASSNOTMATCH";
+                    failure = "Password should have min 8 characters.";
                 }
                 else if (!Verification.TakeVerified(request.EmailAddress))
                 {
-                    failure = "REG_ERR_PIN_MISMATCH";
+                    failure = "The email address has not been verified.";
                 }
                 if (failure != null)
                 {

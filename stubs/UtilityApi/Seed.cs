@@ -17,6 +17,8 @@ namespace Garmenix.UtilityApi
         public Dictionary<string, List<SeedMonthReading>> MonthlyReadings { get; set; } = new();
         public Dictionary<string, string> Labels { get; set; } = new();
         public Dictionary<string, string> LongLabels { get; set; } = new();
+        /// <summary>Public documents (terms, bill guide) by the file name of their URL: the lines each shows.</summary>
+        public Dictionary<string, List<string>> Documents { get; set; } = new();
 
         /// <summary>Reads the seed and moves every date by the days between its AsOf and today, so "current" stays current.</summary>
         public static SeedData Load(string path)
@@ -24,10 +26,12 @@ namespace Garmenix.UtilityApi
             var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
             var data = JsonSerializer.Deserialize<SeedData>(File.ReadAllText(path), options);
             var shift = DateTime.Today - data.AsOf.Date;
+            // Months move by whole months, so no two readings land in the same month.
+            var months = (DateTime.Today.Year - data.AsOf.Year) * 12 + DateTime.Today.Month - data.AsOf.Month;
             Shift(data, shift);
             foreach (var reading in data.MonthlyReadings.Values.SelectMany(x => x))
             {
-                reading.Month = DateTime.ParseExact(reading.Month + "-01", "yyyy-MM-dd", null).AddDays(shift.Days).ToString("yyyy-MM");
+                reading.Month = DateTime.ParseExact(reading.Month + "-01", "yyyy-MM-dd", null).AddMonths(months).ToString("yyyy-MM");
             }
             return data;
         }
@@ -126,6 +130,8 @@ namespace Garmenix.UtilityApi
         public string PersonId { get; set; }
         public string CustomerClass { get; set; }
         public bool Registered { get; set; }
+        /// <summary>The pay-in-person barcode value of the account (payment network biller id + account).</summary>
+        public string Barcode { get; set; }
         public List<SeedPremise> Premises { get; set; } = new();
         /// <summary>Newest first; [0] is the current bill.</summary>
         public List<SeedBill> Bills { get; set; } = new();

@@ -26,7 +26,7 @@ namespace Garmenix.UtilityApi
                         return new Bill
                         {
                             BillCycleDate = Api.Day(bill.PeriodEnd),
-                            BillCycleEndDate = Api.Day(bill.PeriodEnd),
+                            BillCycleEndDate = Api.Day(bill.BillDate),
                             BillCycleStartDate = Api.Day(bill.PeriodStart),
                             BillID = bill.BillId,
                             BillingDays = AccountRoutes.Days(bill).ToString(CultureInfo.InvariantCulture),
@@ -100,18 +100,22 @@ namespace Garmenix.UtilityApi
                     }
                     else
                     {
+                        // The current cycle runs from the latest bill's first day to yesterday (the billed
+                        // cycle and the days since); the previous one is the bill before it, or the one
+                        // billed on billDate when it is given.
+                        var bills = account.Bills.OrderByDescending(b => b.BillDate).ToList();
                         DateTime start, end;
                         if (string.Equals(query["isCurrentCycle"], "true", StringComparison.OrdinalIgnoreCase))
                         {
-                            start = account.Bills[0].PeriodEnd.Date.AddDays(1);
+                            start = bills.Count > 0 ? bills[0].PeriodStart.Date : premise.RatePlanStart.Date;
                             end = DateTime.Today.AddDays(-1);
                         }
                         else
                         {
                             DateTime.TryParseExact(query["billDate"], "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var billDate);
-                            var bill = account.Bills.FirstOrDefault(b => b.BillDate.Date == billDate.Date || b.PeriodEnd.Date == billDate.Date) ?? account.Bills[0];
-                            start = bill.PeriodStart.Date;
-                            end = bill.PeriodEnd.Date;
+                            var bill = bills.FirstOrDefault(b => b.BillDate.Date == billDate.Date || b.PeriodEnd.Date == billDate.Date) ?? bills.Skip(1).FirstOrDefault() ?? bills.FirstOrDefault();
+                            start = bill?.PeriodStart.Date ?? DateTime.Today;
+                            end = bill?.PeriodEnd.Date ?? DateTime.Today.AddDays(-1);
                         }
                         for (var day = start; day <= end; day = day.AddDays(1))
                         {

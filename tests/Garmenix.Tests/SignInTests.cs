@@ -57,6 +57,6 @@ public class SignInTests
 
         Assert.Contains("activity: SplashActivity", landing);
         Assert.Contains("#btnLogin \"Log in\"", landing);
-        Assert.False(Garmenix.Com.Helpers.Session.IsSessionActive);
+        Assert.DoesNotContain("#btnLogOut", app.Execute("tap nav_settings"));
     }
 }

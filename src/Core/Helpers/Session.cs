@@ -86,12 +86,14 @@ namespace Garmenix.Com.Helpers
 
         // Service address
         public static string Address { get; set; }
-        public static string address { get; set; }
+        /// <summary>The address chosen on screen; the screens read it back as <see cref="Address"/>.</summary>
+        public static string address { get => Address; set => Address = value; }
         public static string SAID { get; set; }
         public static string sAID { get; set; }
         public static string SPID { get; set; }
         public static string PremiseID { get; set; }
-        public static string premiseID { get; set; }
+        /// <summary>The premise of the address chosen on screen; the outage report reads it back as <see cref="PremiseID"/>.</summary>
+        public static string premiseID { get => PremiseID; set => PremiseID = value; }
         public static string saStartDate { get; set; }
         public static string selectedServicAddress { get; set; }
         public static string selectedServicAddressKey { get; set; }

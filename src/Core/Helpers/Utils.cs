@@ -472,12 +472,8 @@ namespace Garmenix.Com.Helpers
 
         #region Device
 
-        /// <summary>The device folder for a special folder; the app's files folder stands for the documents folder.</summary>
-        public static string GetFolderPath(Environment.SpecialFolder folder)
-        {
-            var path = Environment.GetFolderPath(folder);
-            return string.IsNullOrEmpty(path) ? AppContext.BaseDirectory : path;
-        }
+        /// <summary>The device folder for a special folder: on Android the documents folder the app asks for is its own files folder.</summary>
+        public static string GetFolderPath(Environment.SpecialFolder folder) => Microsoft.Maui.Storage.FileSystem.AppDataDirectory;
 
         /// <summary>Writes a JSON text to a file, creating its folder.</summary>
         public static void writeJson(string path, string json)

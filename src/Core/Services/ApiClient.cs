@@ -9,7 +9,8 @@ namespace Garmenix.Com.Services
     /// <summary>Calls the mobile API at <see cref="AppSettings.ApiBaseUrl"/> with JSON bodies.</summary>
     public static class ApiClient
     {
-        private static readonly HttpClient Http = new HttpClient();
+        /// <summary>Over Android's default HTTP handler.</summary>
+        private static readonly HttpClient Http = new HttpClient(new Xamarin.Android.Net.AndroidMessageHandler());
 
         public static async Task<T> PostAsync<T>(string route, object body)
         {

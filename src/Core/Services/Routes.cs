@@ -12,7 +12,7 @@ namespace Garmenix.Com.Services
         /// <summary>GET (bearer) → Garmenix.Com.Models.Account.UserDetailsResponse: the signed-in user, the accounts the user may see and the default account; 401 without a valid token.</summary>
         public const string UserDetails = "api/user/details";
 
-        /// <summary>POST Garmenix.Com.Models.ForgetUsername.ForgetUsernameRequestVo → Garmenix.Com.Models.ForgetUsername.ForgetUsernameResponseVo: when EmailID belongs to a user, logs an email with the username; IsSuccess false otherwise.</summary>
+        /// <summary>POST Garmenix.Com.Models.ForgetUsername.ForgetUsernameRequestVo → Garmenix.Com.Models.ForgetUsername.ForgetUsernameResponseVo: when EmailID belongs to a user, logs an email with the username; 400 {"message"} otherwise.</summary>
         public const string ForgetUsername = "api/auth/forgot-username";
 
         /// <summary>POST Garmenix.Com.Models.ResetPassword.SendVerificationCodeRequestResetPassword → Garmenix.Com.Models.ResetPassword.SendVerificationCodeResult: makes a verification code for the email and logs it; IsSuccess false for an unknown email.</summary>
@@ -24,10 +24,10 @@ namespace Garmenix.Com.Services
         /// <summary>POST Garmenix.Com.Models.ResetPassword.ResetUserPasswordRequest → Garmenix.Com.Models.ResetPassword.ResetPasswordResponse: sets the (RSA-encrypted) password of the user with that email, only after a verified code.</summary>
         public const string ResetPassword = "api/auth/reset-password";
 
-        /// <summary>POST (bearer) Garmenix.Com.Models.UpdateAccountPassword.LoggedInUserDetails → Garmenix.Com.Models.ResetPassword.ResetPasswordResponse: changes the password when CurrentPassword (RSA-encrypted) matches; IsSuccess false otherwise.</summary>
+        /// <summary>POST (bearer) Garmenix.Com.Models.UpdateAccountPassword.LoggedInUserDetails → Garmenix.Com.Models.ResetPassword.ResetPasswordResponse: changes the password when CurrentPassword (RSA-encrypted) matches, else 400 {"message":"Invalid user name or Password"}; IsSuccess false for a new password under 8 characters.</summary>
         public const string ChangePassword = "api/user/change-password";
 
-        /// <summary>POST Garmenix.Com.Models.UserRegistration.UserAuthenticationRequest → Garmenix.Com.Models.UserRegistration.UserAuthenticationResponse: finds the account holder by AccountId and name; returnCode "0" with personId/personName/webUserId when found.</summary>
+        /// <summary>POST Garmenix.Com.Models.UserRegistration.UserAuthenticationRequest → Garmenix.Com.Models.UserRegistration.UserAuthenticationResponse: finds the account holder by AccountId and name; returnCode "0" with personId, personName ("Last,First"), idTypeDescr, the account id, the joint holders and the webUserId of an existing profile when found.</summary>
         public const string RegistrationAuthenticate = "api/registration/authenticate";
 
         /// <summary>POST Garmenix.Com.Models.UserRegistration.SSNRequest → Garmenix.Com.Models.UserRegistration.SsnResponse: checks the last digits of the id for the person; returnCode "0" and the person's accounts when they match.</summary>
@@ -42,7 +42,7 @@ namespace Garmenix.Com.Services
         /// <summary>POST Garmenix.Com.Models.UserRegistration.SendVerificationCodetRequest → Garmenix.Com.Models.UserRegistration.SendVerificationCodeResponseVo: makes a code for the email and logs it.</summary>
         public const string SendVerificationCode = "api/verification/send-code";
 
-        /// <summary>POST Garmenix.Com.Models.UserRegistration.VerifyCodeRequest → Garmenix.Com.Models.UserRegistration.VerifyCodeResponse: isVerified when the code matches the last one sent to the email.</summary>
+        /// <summary>POST Garmenix.Com.Models.UserRegistration.VerifyCodeRequest → Garmenix.Com.Models.UserRegistration.VerifyCodeResponse: isVerified when the code matches the last one sent to the email; else 400 with the failure text ("Incorrect verification code", "Verification code expired", "Email not found or expired", "Exceeded number of allowed attempts").</summary>
         public const string VerifyCode = "api/verification/verify-code";
 
         /// <summary>POST Garmenix.Com.Models.UserRegistration.CompleteUserProfileRequest → Garmenix.Com.Models.UserRegistration.CreateGARMENIXCustomerProfileResponse3: creates the user (username, RSA-encrypted password, email, accounts); isSuccess false with returnMessage when taken.</summary>
@@ -54,7 +54,7 @@ namespace Garmenix.Com.Services
         /// <summary>GET → Garmenix.Com.Models.ServerStatus.ServerStatusResponse: Enabled true while the API serves requests.</summary>
         public const string Status = "api/status";
 
-        /// <summary>GET (bearer) ?accountId=&amp;saId= → Garmenix.Com.Models.Dashboard.AccountDashboardResponse: balance, due date, flags, premises and service agreements of the account (saId picks the service address; empty = first).</summary>
+        /// <summary>GET (bearer) ?accountId=&amp;saId= → Garmenix.Com.Models.Dashboard.AccountDashboardResponse: balance, due date (DelinquentDebit "0" when nothing is past due), flags, the pay-in-person BarcodeStr, premises and service agreements of the account (saId picks the service address; empty = first).</summary>
         public const string AccountDashboard = "api/account/dashboard";
 
         /// <summary>GET (bearer) ?accountId= → Garmenix.Com.Models.Dashboard.CcbAlertsResponse: the account's alert texts (general, payment arrangement, budget billing, usage).</summary>
@@ -72,7 +72,7 @@ namespace Garmenix.Com.Services
         /// <summary>GET (bearer) ?accountId= → Garmenix.Com.Models.BillPayment.PaymentScheduleResponse: the account's scheduled payments.</summary>
         public const string PaymentSchedule = "api/payments/schedule";
 
-        /// <summary>POST (bearer) Garmenix.Com.Models.BillPayment.PaymentScheduleRequest → Garmenix.Com.Models.BillPayment.PaymentScheduleResponse: AddPaymentSchedule adds a payment (a date of today pays at once: balance drops, history gets it), UpdatePaymentSchedule changes amount/date by ReferenceId, CancelPaymentSchedule removes it; answers the affected payment in PaymentDetails[0], ReturnCode "0".</summary>
+        /// <summary>POST (bearer) Garmenix.Com.Models.BillPayment.PaymentScheduleRequest → Garmenix.Com.Models.BillPayment.PaymentScheduleResponse: AddPaymentSchedule adds a payment (a date of today pays at once: balance drops, history gets it), UpdatePaymentSchedule changes amount/date by ReferenceId, CancelPaymentSchedule removes it; answers the affected payment in PaymentDetails[0], ReturnCode "" (a non-blank code is an error the app shows).</summary>
         public const string ManagePaymentSchedule = "api/payments/schedule";
 
         /// <summary>GET (bearer) ?accountId= → Garmenix.Com.Models.BillPayment.LastUsedBankAccountResponse: the bank account of the account's last payment (masked AccountNumber).</summary>
@@ -81,10 +81,10 @@ namespace Garmenix.Com.Services
         /// <summary>POST Garmenix.Com.Models.RoutingNumberRequest → Garmenix.Com.Models.RoutingNumberResponse: Results lists the bank(s) with that routing number (empty when unknown).</summary>
         public const string ValidateRoutingNumber = "api/payments/routing-number";
 
-        /// <summary>POST (bearer) Garmenix.Com.Models.BillPayment.ValidateBankInfoRequest → Garmenix.Com.Models.BillPayment.ValidateBankInfoResponse: IsMatchFound "true" when routing number is known and the account number is 4-17 digits.</summary>
+        /// <summary>POST (bearer) Garmenix.Com.Models.BillPayment.ValidateBankInfoRequest → Garmenix.Com.Models.BillPayment.ValidateBankInfoResponse: IsMatchFound "Yes" when the routing number passes the ABA checksum and the account number is 4-17 digits, else "No".</summary>
         public const string ValidateBankInfo = "api/payments/validate-bank";
 
-        /// <summary>GET (bearer) ?accountId=&amp;mode= → Garmenix.Com.Models.PaymentUS.PaymentusUrlResponse: the payment processor page for mode E (enroll autopay), D (change autopay) or S (pay now).</summary>
+        /// <summary>GET (bearer) ?accountId=&amp;mode= → Garmenix.Com.Models.PaymentUS.PaymentusUrlResponse: the payment processor page for mode E (enroll autopay), D (change autopay), P (pay now) or S (edit a scheduled payment).</summary>
         public const string PaymentusUrl = "api/payments/paymentus-url";
 
         /// <summary>GET (bearer) ?accountId= → Garmenix.Com.Models.BillPayment.GetActivePaymentArrngResponse: the active payment arrangement (ReturnCode "0") or ReturnCode "1" when none.</summary>
@@ -99,7 +99,7 @@ namespace Garmenix.Com.Services
         /// <summary>GET (bearer) ?accountId= → Garmenix.Com.Models.AutoPay.UpdateAutoPayResponse: the account's autopay setup (MainData.AutoPayInfo null when none).</summary>
         public const string ReadAutoPay = "api/autopay";
 
-        /// <summary>POST (bearer) Garmenix.Com.Models.AutoPay.UpdateAutoPayRequest → Garmenix.Com.Models.AutoPay.UpdateAutoPayResponse: enrolls or changes autopay (ShouldCancelAutoPay "Y" cancels); answers the stored setup.</summary>
+        /// <summary>POST (bearer) Garmenix.Com.Models.AutoPay.UpdateAutoPayRequest → Garmenix.Com.Models.AutoPay.UpdateAutoPayResponse: enrolls or changes autopay (ShouldCancelAutoPay "true"/"Y" cancels); answers the stored setup, or the cancelled one after a cancel.</summary>
         public const string EnrollAutoPay = "api/autopay";
 
         /// <summary>POST (bearer) Garmenix.Com.Models.AutoPay.PauseAutoPayRequest → Garmenix.Com.Models.AutoPay.PauseAutoPayResponse: skips the autopay payment of BillId; Output.ReferenceId set on success.</summary>
@@ -129,7 +129,7 @@ namespace Garmenix.Com.Services
         /// <summary>POST (bearer) Garmenix.Com.Models.ContactInfo.ManageMailingAddrRequest → Garmenix.Com.Models.ContactInfo.ManageMailingAddrResponse: stores the new mailing address and answers it.</summary>
         public const string UpdateMailingAddress = "api/contact/mailing-address";
 
-        /// <summary>POST (bearer) Garmenix.Com.Models.NewServiceAddress.ValidateAddressRequest → Garmenix.Com.Models.NewServiceAddress.ValidateAddressResponseVo: the address normalised (upper case, split into parts); returnCode "0" when valid.</summary>
+        /// <summary>POST (bearer) Garmenix.Com.Models.NewServiceAddress.ValidateAddressRequest → Garmenix.Com.Models.NewServiceAddress.ValidateAddressResponseVo: the address normalised (upper case, split into parts); returnCode "SingleResponseExactMatch" when valid, else "AddressNotFound".</summary>
         public const string ValidateMailingAddress = "api/contact/validate-address";
 
         /// <summary>POST Garmenix.Com.Models.NewServiceAddress.AutoSuggest → List&lt;Garmenix.Com.Models.NewServiceAddress.Value&gt;: known addresses whose text contains Q.</summary>
@@ -144,7 +144,7 @@ namespace Garmenix.Com.Services
         /// <summary>GET (bearer) ?accountId=&amp;premiseId= → Garmenix.Com.Models.ReportOutage.OutageStatusResponse: the open incident at the premise (ActiveIncidentCallReply null when none).</summary>
         public const string OutageStatus = "api/outage/status";
 
-        /// <summary>POST (bearer) Garmenix.Com.Models.OutageAlerts.FetchModel.OutageAlertsFetch → Garmenix.Com.Models.OutageAlerts.NotificationPreference: the outage notification settings of the account.</summary>
+        /// <summary>POST (bearer) ?notificationType= Garmenix.Com.Models.OutageAlerts.FetchModel.OutageAlertsFetch → Garmenix.Com.Models.OutageAlerts.NotificationPreference: the account's notification settings of that type (e.g. "12" payment due).</summary>
         public const string FetchOutageAlerts = "api/outage/alerts/fetch";
 
         /// <summary>POST (bearer) Garmenix.Com.Models.OutageAlerts.UpdateModel.OutageAlertsUpdate → Garmenix.Com.Models.OutageAlerts.NotificationPreference: stores the subscription changes and answers the new settings.</summary>

@@ -34,7 +34,7 @@ public class IdamLoginViewModel
     public ObservableCollection<AccountDashboardResponse> IDAMLoginAccountChangeResponse { get; } = new();
     public ObservableCollection<string> AccountDetailsError { get; } = new();
 
-    /// <summary>Trades the stored refresh token for new tokens, then loads the user's details.</summary>
+    /// <summary>Trades the stored refresh token for new tokens (keeping the new one), then loads the user's details.</summary>
     public ICommand LoadIdamCommand { get; }
 
     public IdamLoginViewModel()
@@ -77,6 +77,7 @@ public class IdamLoginViewModel
         Results.Reset(RetrieveTokenErrorResponse);
         Session.AccessToken = tokens.AccessToken;
         Session.RefreshToken = tokens.RefreshToken;
+        await Session.SetRefreshTokenValue(tokens.RefreshToken);
         await LoadUserDetails();
     }
 

@@ -322,6 +322,8 @@ namespace Garmenix.Com.Droid.Fragments
             // one failure from stopping the other subscription.
             try
             {
+                UserRegistrationViewModel.userAuthenticationResponse.CollectionChanged -=
+                    AccountDetailsCollectionChanged;
                 UserRegistrationViewModel.userAuthenticationResponse.CollectionChanged +=
                     AccountDetailsCollectionChanged;
             }
@@ -332,6 +334,8 @@ namespace Garmenix.Com.Droid.Fragments
 
             try
             {
+                UserRegistrationViewModel.errorResponse.CollectionChanged -=
+                    ErrorOccurredCollectionChanged;
                 UserRegistrationViewModel.errorResponse.CollectionChanged +=
                     ErrorOccurredCollectionChanged;
             }

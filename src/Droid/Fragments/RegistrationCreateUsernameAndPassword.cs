@@ -497,6 +497,8 @@ namespace Garmenix.Com.Droid.Fragments
         {
             try
             {
+                UserRegistrationViewModel.validateUsernameResponseVo.CollectionChanged -= UserNameCollectionChanged;
+                UserRegistrationViewModel.errorResponse.CollectionChanged -= ErrorOccurredCollectionChanged;
                 UserRegistrationViewModel.validateUsernameResponseVo.CollectionChanged += UserNameCollectionChanged;
                 UserRegistrationViewModel.errorResponse.CollectionChanged += ErrorOccurredCollectionChanged;
             }
@@ -630,6 +632,8 @@ namespace Garmenix.Com.Droid.Fragments
         {
             try
             {
+                UserRegistrationViewModel.completeProfileResponse.CollectionChanged -= CreateProfileCollectionChanged;
+                UserRegistrationViewModel.errorResponse.CollectionChanged -= ErrorOccurredCollectionChanged;
                 UserRegistrationViewModel.completeProfileResponse.CollectionChanged += CreateProfileCollectionChanged;
                 UserRegistrationViewModel.errorResponse.CollectionChanged += ErrorOccurredCollectionChanged;
             }

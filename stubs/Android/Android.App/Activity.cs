@@ -184,8 +184,6 @@ namespace Android.App
             foreach (var c in list) action(c);
         }
 
-        internal static void ClearCallbacks() { lock (callbacks) callbacks.Clear(); }
-
         public interface IActivityLifecycleCallbacks
         {
             void OnActivityCreated(Activity activity, Bundle savedInstanceState);

@@ -64,9 +64,6 @@ namespace Android.Content
             }
         }
 
-        /// <summary>Drops the in-memory copies (a restart reads the files again).</summary>
-        public static void Forget() { lock (open) open.Clear(); }
-
         public IDictionary<string, object> All { get { lock (values) return new Dictionary<string, object>(values); } }
         public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
         public string GetString(string key, string defValue) { lock (values) return values.TryGetValue(key, out var v) && v is string s ? s : defValue; }

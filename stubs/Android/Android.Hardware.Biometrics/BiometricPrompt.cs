@@ -1,4 +1,5 @@
-// Stand-in for android.hardware.biometrics.BiometricPrompt: the system prompt; Authenticate waits for the device's next
+// Stand-in for android.hardware.biometrics.BiometricPrompt: the system prompt, shown as a dialog (title, description,
+// the negative button; "Not recognized. Try again." after a failed touch); Authenticate waits for the device's next
 // touch (Device.PendingFingerprint) and reports it to the callback through the given executor.
 using System;
 using Android.Content;
@@ -18,9 +19,12 @@ namespace Android.Hardware.Biometrics
     public class BiometricPrompt : Java.Lang.Object
     {
         const int AttemptsBeforeLockout = 5;
+        const string NotRecognized = "Not recognized. Try again.";
+        readonly Builder builder;
 
         BiometricPrompt(Builder builder)
         {
+            this.builder = builder;
             Title = builder.Title;
             Description = builder.Description;
             NegativeButtonText = builder.NegativeText?.ToString();
@@ -47,19 +51,35 @@ namespace Android.Hardware.Biometrics
             }
             int failures = 0;
             Action<bool> touch = null;
+            var prompt = new Android.App.AlertDialog.Builder(builder.Context).SetTitle(Title).SetMessage(Description).Create();
+            // The negative button hands its click to the app's executor; back cancels the prompt.
+            prompt.SetButton2(NegativeButtonText, (s, e) =>
+            {
+                Device.PendingFingerprint = null;
+                builder.NegativeExecutor.Execute(new Java.Lang.Runnable(() => builder.NegativeListener?.OnClick(prompt, e.Which)));
+            });
+            prompt.CancelEvent += (s, e) =>
+            {
+                Device.PendingFingerprint = null;
+                Report(() => callback.OnAuthenticationError(BiometricErrorCode.UserCanceled, new Java.Lang.String("Authentication canceled by user")));
+            };
             touch = ok =>
             {
-                if (ok) { Report(() => callback.OnAuthenticationSucceeded(new AuthenticationResult(crypto))); return; }
+                if (ok) { prompt.Dismiss(); Report(() => callback.OnAuthenticationSucceeded(new AuthenticationResult(crypto))); return; }
+                prompt.SetMessage(Description + "\n" + NotRecognized);
                 Report(() => callback.OnAuthenticationFailed());
                 if (++failures < AttemptsBeforeLockout) { Device.PendingFingerprint = touch; return; }
+                prompt.Dismiss();
                 Report(() => callback.OnAuthenticationError(BiometricErrorCode.Lockout, new Java.Lang.String("Too many attempts. Try again later.")));
             };
             Device.PendingFingerprint = touch;
+            prompt.Show();
             if (cancel != null)
                 cancel.CancelEvent += (s, e) =>
                 {
                     if (Device.PendingFingerprint != touch) return;
                     Device.PendingFingerprint = null;
+                    prompt.Dismiss();
                     Report(() => callback.OnAuthenticationError(BiometricErrorCode.Canceled, new Java.Lang.String("Authentication canceled")));
                 };
         }
@@ -86,13 +106,13 @@ namespace Android.Hardware.Biometrics
 
         public class Builder : Java.Lang.Object
         {
-            readonly Context context;
+            internal readonly Context Context;
             internal string Title, Description;
             internal Java.Lang.ICharSequence NegativeText;
             internal IExecutor NegativeExecutor;
             internal IDialogInterfaceOnClickListener NegativeListener;
 
-            public Builder(Context context) { this.context = context; }
+            public Builder(Context context) { Context = context; }
 
             public Builder SetTitle(string title) { Title = title; return this; }
             public Builder SetDescription(string description) { Description = description; return this; }

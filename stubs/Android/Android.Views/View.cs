@@ -90,9 +90,10 @@ namespace Android.Views
             return handled;
         }
 
-        /// <summary>A finger tap: touch listeners and Touch see Down/Up, then the click runs unless handled.</summary>
+        /// <summary>A finger tap: touch listeners and Touch see Down/Up, then the click runs unless handled. A disabled view ignores it.</summary>
         internal virtual void Tap()
         {
+            if (!Enabled) return;
             foreach (var action in new[] { MotionEventActions.Down, MotionEventActions.Up })
             {
                 var ev = new MotionEvent(action);
@@ -123,8 +124,6 @@ namespace Android.Views
             focused = null;
             FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
         }
-
-        internal static void ResetFocus() => focused = null;
 
         internal bool IsInside(View ancestor)
         {

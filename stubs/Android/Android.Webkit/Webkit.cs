@@ -1,5 +1,10 @@
-// Stand-in for android.webkit: a WebView records the URLs it is asked to load and runs its client's page callbacks.
+// Stand-in for android.webkit: a WebView records the URLs it is asked to load and runs its client's page callbacks;
+// on the bundled pdf.js viewer page it shows the text of the PDF file named in the URL.
 using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
@@ -108,6 +113,18 @@ namespace Android.Webkit
             public Android.Net.Uri Url { get; }
         }
 
-        protected internal override string Describe() => Url != null ? "url=" + Url : Data != null ? "html" : "";
+        protected internal override string Describe() => Url != null ? "url=" + Url + ViewerText(Url) : Data != null ? "html" : "";
+
+        /// <summary>What the bundled pdf.js viewer shows for its file= document: the strings the PDF's plain content streams draw.</summary>
+        static string ViewerText(string url)
+        {
+            var at = url.IndexOf("viewer.html?file=", StringComparison.Ordinal);
+            if (at < 0) return "";
+            var path = Uri.UnescapeDataString(url.Substring(at + 17).Split('#', '&')[0]);
+            if (!File.Exists(path)) return " (no file " + path + ")";
+            var pdf = Encoding.Latin1.GetString(File.ReadAllBytes(path));
+            var lines = Regex.Matches(pdf, @"\(((?:\\.|[^\\)])*)\)\s*Tj").Select(m => Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"));
+            return " pdf=\"" + string.Join(" | ", lines) + "\"";
+        }
     }
 }

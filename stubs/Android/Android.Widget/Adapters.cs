@@ -103,6 +103,7 @@ namespace Android.Widget
         IAdapter adapter;
         bool rebuildQueued;
         int selected = -1;
+        int reported = -1;
 
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -122,6 +123,8 @@ namespace Android.Widget
                 (adapter as BaseAdapter)?.Unobserve(this);
                 adapter = value;
                 (adapter as BaseAdapter)?.Observe(this);
+                // A spinner given items selects the first at once (Android's AbsSpinner.setAdapter); the listener hears of it when laid out.
+                if (this is Spinner && selected < 0 && adapter?.Count > 0) selected = 0;
                 ScheduleRebuild();
             }
         }
@@ -139,6 +142,7 @@ namespace Android.Widget
             if (adapter == null || position < 0 || position >= adapter.Count) return;
             if (position == selected) return;
             selected = position;
+            reported = position;
             if (this is Spinner) Rebuild();
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, ChildViews.FirstOrDefault(), position, adapter.GetItemId(position)));
         }
@@ -159,14 +163,13 @@ namespace Android.Widget
             {
                 if (count == 0) { selected = -1; return; }
                 if (selected >= count) selected = count - 1;
-                if (selected < 0)
-                {
-                    selected = 0;
-                    AddView(adapter.GetView(0, null, this));
-                    ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, ChildViews.FirstOrDefault(), 0, adapter.GetItemId(0)));
-                    return;
-                }
+                if (selected < 0) selected = 0;
                 AddView(adapter.GetView(selected, null, this));
+                if (selected != reported)
+                {
+                    reported = selected;
+                    ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, ChildViews.FirstOrDefault(), selected, adapter.GetItemId(selected)));
+                }
                 return;
             }
             for (int i = 0; i < count; i++) AddView(adapter.GetView(i, null, this));

@@ -113,6 +113,8 @@ namespace Android.Widget
         public void SetImageResource(int resId) => Drawable = Resources.GetDrawable(resId);
         public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
         public void SetImageBitmap(Bitmap bm) => Drawable = new BitmapDrawable(Resources, bm);
+
+        protected internal override string Describe() => Drawable is BitmapDrawable { Bitmap: Bitmap bm } && bm.DarkRuns() > 0 ? $"bitmap {bm.Width}x{bm.Height}, {bm.DarkRuns()} bars" : "";
     }
 
     public class ImageButton : ImageView

@@ -19,6 +19,7 @@ namespace Garmenix.Stubs
         static MainLoop loop;
         static Application application;
         static int toastsShown, urlsShown, errorsShown;
+        static int requests;
 
         public static bool Online { get; set; } = true;
         public static int ApiLevel { get; set; } = 33;
@@ -91,40 +92,35 @@ namespace Garmenix.Stubs
             if (error != null) throw new InvalidOperationException(error.Message, error);
         }
 
-        /// <summary>Waits until the main queue is empty and no async-void work is pending; false on timeout.</summary>
+        /// <summary>Waits until the main queue is empty, no async-void work is pending, no HTTP request is in flight, no
+        /// background work is queued and none started from the main thread (such as the app's Task.Run) runs; false on timeout.</summary>
         public static bool WaitIdle()
         {
             if (loop == null || loop.IsMainThread) return true;
             var until = DateTime.UtcNow + IdleTimeout;
             while (DateTime.UtcNow < until)
             {
-                if (loop.IsIdle)
+                if (IsIdle)
                 {
                     Thread.Sleep(30);
-                    if (loop.IsIdle) return true;
+                    if (IsIdle) return true;
                 }
                 else Thread.Sleep(5);
             }
             return false;
         }
 
-        /// <summary>Forgets activities, dialogs, focus and records, as when the app process ends (storage stays).</summary>
-        public static void Reset()
+        static bool IsIdle => loop.IsIdle && Volatile.Read(ref requests) == 0 && ThreadPool.PendingWorkItemCount == 0;
+
+        /// <summary>Counts HTTP requests in flight (Xamarin.Android.Net.AndroidMessageHandler), which the device waits for.</summary>
+        internal static void RequestStarted() => Interlocked.Increment(ref requests);
+        internal static void RequestEnded() => Interlocked.Decrement(ref requests);
+
+        /// <summary>Ends the app process: the main thread stops and work still queued or in flight is dropped (storage stays).</summary>
+        public static void Shutdown()
         {
-            Run(() =>
-            {
-                Host.Clear();
-                Dialog.OpenDialogs.Clear();
-                View.ResetFocus();
-                Android.Content.SharedPreferences.Forget();
-                Application.ClearCallbacks();
-                Application.Context = null;
-                application = null;
-            });
-            loop.ForgetOperations();
-            OpenedUrls.Clear(); Events.Clear(); Toasts.Clear(); Errors.Clear();
-            toastsShown = urlsShown = errorsShown = 0;
-            PendingFingerprint = null;
+            loop?.Stop();
+            loop = null;
         }
 
         internal static void ReportCrash(Exception e)
@@ -141,15 +137,31 @@ namespace Garmenix.Stubs
             var view = Find(idName);
             Host.Top?.OnUserInteraction();
             if (item == null) { view.Tap(); return; }
+            if (view is TextView textView && textView.TextFormatted is Android.Text.ISpanned spanned)
+            {
+                // Item N of a text is its Nth link (clickable span).
+                var links = spanned.GetSpans(0, textView.Text.Length, typeof(Android.Text.Style.ClickableSpan));
+                if (item < 0 || item >= links.Length) throw new ArgumentException($"{idName} has {links.Length} links, no link {item}");
+                ((Android.Text.Style.ClickableSpan)links[item.Value]).OnClick(textView);
+                return;
+            }
+            var list = view as AdapterView;
+            // Item N of a view repeated in each row of a list or grid (a calendar's day cells) is row N of that list.
+            for (var p = view.Parent as View; list == null && view is not ViewGroup && p != null; p = p.Parent as View) list = p as AdapterView;
             var children = view.ChildViews.Where(c => c.Visibility == ViewStates.Visible).ToList();
-            if (view is AdapterView adapterView)
+            if (list is AdapterView adapterView)
             {
                 if (item < 0 || item >= adapterView.ItemViews.Count) throw new ArgumentException($"{idName} has {adapterView.ItemViews.Count} items, no item {item}");
+                // A view of the row that takes clicks itself (a row's link) gets the finger.
+                var inRow = view == adapterView ? null : TouchOrder(adapterView.ItemViews[item.Value]).FirstOrDefault(v => v.Id == view.Id);
+                if (inRow != null && inRow.HasOnClickListeners) { inRow.Tap(); return; }
                 adapterView.ClickItem(item.Value);
                 return;
             }
             if (item < 0 || item >= children.Count) throw new ArgumentException($"{idName} has {children.Count} items, no item {item}");
-            children[item.Value].Tap();
+            // A finger on a row reaches the first view in it that takes clicks: the row itself or a link in it.
+            var row = children[item.Value];
+            (TouchOrder(row).FirstOrDefault(v => v.HasOnClickListeners) ?? row).Tap();
         });
 
         public static void Type(string idName, string text) => Run(() =>
@@ -278,6 +290,17 @@ namespace Garmenix.Stubs
         /// <summary>Open dialogs of the activity on top; those of activities below it are hidden behind it.</summary>
         static IEnumerable<Dialog> VisibleDialogs() => Dialog.OpenDialogs.Where(d => d.Context is not Activity owner || owner == Host.Top).ToList();
 
+        /// <summary>Visible views in the order a touch reaches them: a FrameLayout's children overlap, the last added (on top) first.</summary>
+        static IEnumerable<View> TouchOrder(View root)
+        {
+            if (root == null || root.Visibility != ViewStates.Visible) yield break;
+            yield return root;
+            var children = root.ChildViews.ToList();
+            if (root is FrameLayout) children.Reverse();
+            foreach (var child in children)
+                foreach (var v in TouchOrder(child)) yield return v;
+        }
+
         static View Find(string idName)
         {
             var id = ResourceTable.Id("Id", idName) ?? throw new ArgumentException($"unknown id \"{idName}\" (not in Resource.Id)");
@@ -285,7 +308,7 @@ namespace Garmenix.Stubs
             if (Host.Top != null) roots.Add(Host.Top.ContentRoot);
             foreach (var root in roots)
             {
-                var hit = Walk(root, 0).Select(x => x.View).FirstOrDefault(v => v.Id == id);
+                var hit = TouchOrder(root).FirstOrDefault(v => v.Id == id);
                 if (hit != null) return hit;
             }
             throw new ArgumentException($"no visible view #{idName} on the screen");

@@ -13,8 +13,6 @@ namespace Garmenix.Stubs
 
         public static Activity Top => stack.Count > 0 ? stack[^1] : null;
 
-        public static void Clear() => stack.Clear();
-
         public static void StartActivity(Context from, Intent intent, Android.OS.Bundle options)
         {
             if (intent.ComponentType != null)

@@ -11,20 +11,33 @@ namespace Garmenix.Stubs
         readonly Thread thread;
         int queued;
         int operations;
+        int background;
+        volatile bool stopped;
+        readonly AsyncLocal<object> origin;
 
         public MainLoop()
         {
+            // Work that flowed from the main thread (Task.Run, timers, continuations off the main thread) carries the
+            // main thread's mark; other threads count themselves busy while they run it.
+            origin = new AsyncLocal<object>(e =>
+            {
+                if (!e.ThreadContextChanged || IsMainThread) return;
+                if (e.PreviousValue == null && e.CurrentValue != null) Interlocked.Increment(ref background);
+                else if (e.PreviousValue != null && e.CurrentValue == null) Interlocked.Decrement(ref background);
+            });
             thread = new Thread(Loop) { IsBackground = true, Name = "main" };
             thread.Start();
         }
 
         public bool IsMainThread => Thread.CurrentThread == thread;
-        public bool IsIdle => Volatile.Read(ref queued) == 0 && Volatile.Read(ref operations) <= 0;
+        public bool IsIdle => Volatile.Read(ref queued) == 0 && Volatile.Read(ref operations) <= 0 && Volatile.Read(ref background) <= 0;
 
         public override void Post(SendOrPostCallback d, object state)
         {
+            if (stopped) return;
             Interlocked.Increment(ref queued);
-            queue.Add((d, state));
+            try { queue.Add((d, state)); }
+            catch (InvalidOperationException) { }
         }
 
         public override void Send(SendOrPostCallback d, object state)
@@ -41,14 +54,20 @@ namespace Garmenix.Stubs
         public override void OperationCompleted() => Interlocked.Decrement(ref operations);
         public override SynchronizationContext CreateCopy() => this;
 
-        /// <summary>Forgets pending async-void work (a restart drops the old process's work).</summary>
-        public void ForgetOperations() => Interlocked.Exchange(ref operations, 0);
+        /// <summary>Stops the thread; what is queued or posted later is dropped, as when the process ends.</summary>
+        public void Stop()
+        {
+            stopped = true;
+            queue.CompleteAdding();
+        }
 
         void Loop()
         {
+            origin.Value = this;
             SetSynchronizationContext(this);
             foreach (var (callback, state) in queue.GetConsumingEnumerable())
             {
+                if (stopped) break;
                 try { callback(state); }
                 catch (Exception e) { Device.ReportCrash(e); }
                 finally

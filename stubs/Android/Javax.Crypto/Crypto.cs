@@ -31,6 +31,8 @@ namespace Javax.Crypto
         /// <summary>Keystore keys do not reveal their material (null), as on Android.</summary>
         public string Format => Spec == null ? "RAW" : null;
         public KeyGenParameterSpec Spec { get; }
+        /// <summary>The key material, for the keystore's file.</summary>
+        internal byte[] Material => material;
         public byte[] GetEncoded() => Spec == null ? (byte[])material.Clone() : null;
     }
 

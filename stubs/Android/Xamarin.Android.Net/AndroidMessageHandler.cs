@@ -1,7 +1,25 @@
-// Stand-in for Xamarin.Android.Net.AndroidMessageHandler: .NET's own HTTP handler.
+// Stand-in for Xamarin.Android.Net.AndroidMessageHandler (Android's default HTTP handler): .NET's own HTTP handler
+// that tells the device while a request is in flight, so the device waits for it as it does for the main thread.
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using Garmenix.Stubs;
+
 namespace Xamarin.Android.Net
 {
-    public class AndroidMessageHandler : System.Net.Http.HttpClientHandler
+    public class AndroidMessageHandler : HttpClientHandler
     {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            Device.RequestStarted();
+            try
+            {
+                return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+            }
+            finally
+            {
+                Device.RequestEnded();
+            }
+        }
     }
 }

@@ -2,5 +2,6 @@ namespace Garmenix.Com.Models.ReportOutage;
 
 public class ReportOutageAndTroubleCallRequest
 {
-    public ReportOutageAndTroubleCallReq ReportOutageAndTroubleCallReq { get; set; }
+    /// <summary>Starts empty, not null: screens set its fields on a new request.</summary>
+    public ReportOutageAndTroubleCallReq ReportOutageAndTroubleCallReq { get; set; } = new();
 }

@@ -2,5 +2,6 @@ namespace Garmenix.Com.Models.ReportOutage;
 
 public class ReportOutageRequest
 {
-    public ReportOutageAndTroubleCallRequest ReportOutageAndTroubleCallRequest { get; set; }
+    /// <summary>Starts empty, not null: screens set its fields on a new request.</summary>
+    public ReportOutageAndTroubleCallRequest ReportOutageAndTroubleCallRequest { get; set; } = new();
 }

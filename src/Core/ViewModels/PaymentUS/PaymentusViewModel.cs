@@ -5,7 +5,7 @@ using Garmenix.Com.Services;
 
 namespace Garmenix.Com.ViewModels.PaymentUS;
 
-/// <summary>Asks for the payment processor page of a mode: "E" enroll autopay, "D" change autopay, "S" pay.</summary>
+/// <summary>Asks for the payment processor page of a mode: "E" enroll autopay, "D" change autopay, "P" pay now, "S" edit a scheduled payment.</summary>
 public class PaymentusViewModel
 {
     public ObservableCollection<PaymentusUrlResponse> GetPaymentusUrlResponses { get; } = new();

@@ -19,17 +19,16 @@ public class GetBillUsageHistoryViewModel
             () => ApiClient.GetAsync<List<Bill>>(Results.Query(Routes.BilledUsageHistory, ("accountId", Results.AccountId), ("saId", Results.SaId))),
             bills =>
             {
+                // The screens redraw on every change of Bills, so the answer arrives as one change:
+                // the cache is filled first and Bills gets only the latest bill.
+                Results.Reset(Bills);
                 Session.BilledUsageHistoryResponseCache.Clear();
                 foreach (var bill in bills)
                 {
                     Session.BilledUsageHistoryResponseCache.Add(bill);
                 }
                 Session.IsBilledUsageHistoryApiLoaded = true;
-                Results.Reset(Bills);
-                foreach (var bill in bills)
-                {
-                    Bills.Add(bill);
-                }
+                Bills.Add(bills.FirstOrDefault() ?? new Bill());
             },
             ErrorResponse));
     }

@@ -381,6 +381,7 @@ namespace Garmenix.Com.Droid.Activities.PasscodeAuthentication
                         {
                             await Session.SetLoginOptionTokenValue("CREATEPASSCODE");
                         }
+                        await Session.SetRefreshTokenValue(Session.RefreshToken);
                         editor = sharedPreferences.Edit();
                         editor.Remove("tmp_entered_passcode");
                         editor.Apply();

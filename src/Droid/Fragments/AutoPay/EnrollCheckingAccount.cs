@@ -332,7 +332,7 @@ public class EnrollCheckingAccount : BaseFragment, IViewPdf
         {
             view.FindViewById<TextView>(Resource.Id.AutoPay_TandCTitle).Text = DataDictionary.GetShortSiteCoreDescription("AUTO_TANDC_LBL");
             view.FindViewById<TextView>(Resource.Id.AutoPay_TandCText).Text = DataDictionary.GetShortSiteCoreDescription("AUTO_TANDC_TEXT");
-            view.FindViewById<TextView>(Resource.Id.AutoPay_TandCError).Text = DataDictionary.GetShortSiteCoreDescription("AUTO_TANDC_ERR");
+            view.FindViewById<TextView>(Resource.Id.tvTandCError).Text = DataDictionary.GetShortSiteCoreDescription("AUTO_TANDC_ERR");
             tvDownload.Text = DataDictionary.GetShortSiteCoreDescription("AUTO_DOWNLOAD_LBL");
             tvagreeCheckbox.Text = DataDictionary.GetShortSiteCoreDescription("AUTO_DISCLAIMER_TEXT");
             agreeBtn.Text = DataDictionary.GetShortSiteCoreDescription("AUTO_AGREE_BTN");

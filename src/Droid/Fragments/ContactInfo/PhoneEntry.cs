@@ -234,10 +234,10 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                 View vw = this.expandablePhnList.GetChildAt(pos);
                 if (vw != null)
                 {
-                    LinearLayout inlinePhoneError = vw.FindViewById<LinearLayout>(Resource.Id.inlinePhoneError);
-                    TextView tvInlineErrText = vw.FindViewById<TextView>(Resource.Id.tvInlineErrText);
-                    Spinner phoneType = vw.FindViewById<Spinner>(Resource.Id.spnPhnType);
-                    EditText phoneNum = vw.FindViewById<EditText>(Resource.Id.etPhoneNumber);
+                    LinearLayout inlinePhoneError = vw.FindViewById<LinearLayout>(Resource.Id.llPhoneErrorMessage);
+                    TextView tvInlineErrText = vw.FindViewById<TextView>(Resource.Id.lblPhoneErrorMessage);
+                    Spinner phoneType = vw.FindViewById<Spinner>(Resource.Id.spn_phn_type);
+                    EditText phoneNum = vw.FindViewById<EditText>(Resource.Id.et_mobile);
 
                     // The check stops at the first invalid row, so only one row error is shown at
                     // a time.

@@ -1,0 +1,43 @@
+namespace Garmenix.Tests;
+
+/// <summary>
+/// The current bill PDF and the bill history of the dashboard (J13, J14).
+/// </summary>
+public class BillTests
+{
+    [Fact]
+    public void CurrentBillShowsItsSavedPdfAndNeedsTheInternet()
+    {
+        AppHost.SignedIn(out var app);
+
+        var screen = app.Execute("tap btnCurrentBill");
+
+        Assert.Contains("WebView #vu_viewbill url=file:///android_asset/pdfjs/web/viewer.html?file=", screen);
+        var saved = screen.Split("?file=")[1].Split('#')[0];
+        Assert.StartsWith(Path.Combine(Path.GetTempPath(), "garmenix-tests-"), saved);
+        Assert.EndsWith("/files/Bill.pdf", saved);
+        Assert.Contains("pdf=\"Garmenix Energy - Bill B001202506", screen);
+        Assert.Contains("Amount due $171.27\"", screen);
+
+        app.Execute("tap tv_cancel");
+        app.Execute("offline");
+        screen = app.Execute("tap btnCurrentBill");
+        Assert.Contains("#tvErrorMessage \"No internet connection.", screen);
+        Assert.DoesNotContain("#vu_viewbill", screen);
+    }
+
+    [Fact]
+    public void BillHistoryListsNewestFirstAndOpensAPastBill()
+    {
+        AppHost.SignedIn(out var app);
+
+        var screen = app.Execute("tap rlBillHistoryHeader");
+        var amounts = new[] { "\"$171.27\"", "\"$150.25\"", "\"$159.03\"", "\"$132.68\"" }.Select(a => screen.IndexOf("#tv_bill_amount_value " + a)).ToList();
+        Assert.DoesNotContain(-1, amounts);
+        Assert.Equal(amounts.OrderBy(i => i), amounts);
+
+        screen = app.Execute("tap recyclerView 2");
+        Assert.Contains("pdf=\"Garmenix Energy - Bill B001202504", screen);
+        Assert.Contains("Amount due $159.03\"", screen);
+    }
+}

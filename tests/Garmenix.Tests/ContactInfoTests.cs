@@ -1,0 +1,68 @@
+using System.Text.RegularExpressions;
+using Garmenix.Device;
+using Garmenix.UtilityApi;
+
+namespace Garmenix.Tests;
+
+/// <summary>Contact information (J32) on jsmith, whose email the test puts back.</summary>
+public class ContactInfoTests
+{
+    [Fact]
+    public void EmailPhoneAndMailingAddressAreChangedAndReadBack()
+    {
+        var app = OpenSummary();
+        app.Execute("tap emailLayout");
+        app.Execute("type etEmail abc");
+        Assert.Contains("#tvInlineErrText \"Please enter a valid email address.\"", app.Execute("tap sendCodeBtn"));
+        Assert.Contains("#tvEmail \"jane.new@example.com\"", ChangeEmail(app, "jane.new@example.com"));
+
+        app.Execute("tap phoneLayout");
+        app.Execute("tap ll_addPhn");
+        app.Execute("select spn_phn_type 3");
+        app.Execute("type et_mobile 6025550199");
+        app.Execute("tap btnSave");
+        Assert.Contains("#et_mobile \"6025550199\"", app.Execute("tap phoneLayout"));
+        Assert.DoesNotContain("6025550199", app.Execute("tap link_phn_remove 1"));
+        app.Execute("tap btnSave");
+        Assert.EndsWith("Contact: phone numbers of jsmith are now 6025550101 (preferred), 4805550177", UtilityApiServer.Log.Last(l => l.Contains("phone numbers of jsmith")));
+
+        app.Execute("tap addressLayout");
+        app.Execute("tap tvAddNewAddress");
+        app.Execute("type etStreet 500 N Central Ave");
+        app.Execute("type etNewCity Phoenix");
+        app.Execute("type etNewState Arizona");
+        app.Execute("type etNewZipCode 8500");
+        Assert.Contains("#tvNewError \"ZIP code you entered is invalid\"", app.Execute("tap btnNewSave"));
+        app.Execute("type etNewZipCode 85004");
+        Assert.Contains("#tvAddress \"500 N CENTRAL AVE, PHOENIX, AZ, 85004\"", app.Execute("tap btnNewSave"));
+
+        var reread = OpenSummary();
+        var summary = reread.Execute("screen");
+        Assert.Contains("#tvEmail \"jane.new@example.com\"", summary);
+        Assert.Contains("#tvPhone \"Mobile 6025550101\"", summary);
+        Assert.Contains("#tvAddress \"500 N CENTRAL AVE, PHOENIX, AZ, 85004\"", summary);
+        Assert.Contains("#tvEmail \"jane.smith@example.com\"", ChangeEmail(reread, "jane.smith@example.com"));
+    }
+
+    static DeviceHost OpenSummary()
+    {
+        AppHost.SignedIn(out var app);
+        app.Execute("tap nav_settings");
+        app.Execute("tap tvUpdateContact");
+        return app;
+    }
+
+    /// <summary>Sends a code to the new email, types the logged code and confirms; returns the summary.</summary>
+    static string ChangeEmail(DeviceHost app, string email)
+    {
+        app.Execute("tap emailLayout");
+        app.Execute($"type etEmail {email}");
+        app.Execute("tap sendCodeBtn");
+        var code = Regex.Match(UtilityApiServer.Log.Last(l => l.Contains($"EMAIL to {email}: your Garmenix verification code")), @"\d{6}$").Value;
+        for (var i = 0; i < 6; i++)
+        {
+            app.Execute($"type ov_otp{i + 1} {code[i]}");
+        }
+        return app.Execute("tap confirmBtn");
+    }
+}

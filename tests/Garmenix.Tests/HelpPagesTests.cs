@@ -1,0 +1,34 @@
+namespace Garmenix.Tests;
+
+/// <summary>Help, contact us, legal and web pages (J33).</summary>
+public class HelpPagesTests
+{
+    const string NoInternet = "#tvErrorMessage \"No internet connection. Please check your connection and try again.\"";
+
+    [Fact]
+    public void WebAndLegalPagesOpenFromTheirLinksAndNeedTheInternet()
+    {
+        var app = AppHost.Restarted();
+        Assert.Contains("#webView1 url=https://www.utility.example/articlelist", app.Execute("tap garmeNixArticles"));
+        app.Execute("back");
+
+        app.Execute("tap va_login_button_settings");
+        foreach (var (row, page) in new[] { ("llHelpSupport", "help-and-support"), ("llContactus", "contact-us"), ("llPrivacyPolicy", "privacy-policy"), ("llTermsConditions", "terms-of-use") })
+        {
+            Assert.Contains("url=https://www.utility.example/" + page, app.Execute("tap " + row));
+            Assert.DoesNotContain("url=", app.Execute("back"));
+        }
+        Assert.Contains("#TxtTitle \"End User License Agreement\"", app.Execute("tap llEndUserLicense"));
+        Assert.DoesNotContain("#TxtTitle", app.Execute("back"));
+        app.Execute("offline");
+        var offline = app.Execute("tap llHelpSupport");
+        Assert.Contains(NoInternet, offline);
+        Assert.DoesNotContain("url=", offline);
+
+        AppHost.SignedIn(out app);
+        Assert.Matches(@"#webView1 url=https://www\.utility\.example/api/Mobile/Headless/PlanComparison\?accessToken=[0-9a-f]+&accountId=1000000001", app.Execute("tap llCompareAndChangePlan"));
+        app.Execute("back");
+        app.Execute("offline");
+        Assert.Contains(NoInternet, app.Execute("tap llGARMENIXNews"));
+    }
+}

@@ -1,0 +1,106 @@
+using Garmenix.UtilityApi;
+
+namespace Garmenix.Tests;
+
+public class OutageTests
+{
+    [Fact]
+    public void OutageCenterShowsTheSeededOutageOnlyOnItsPremise()
+    {
+        AppHost.SignedIn(out var app);
+
+        var camelback = app.Execute("tap nav_outages");
+        Assert.DoesNotContain("There is an outage at", camelback);
+
+        app.Execute("tap nav_home");
+        app.Execute("tap rvAddressesList 1");
+        var mill = app.Execute("tap nav_outages");
+
+        Assert.Contains("#tvOutageCtrAddress \"There is an outage at 77 E Mill Ave Apt 4, Tempe, AZ 85281", mill);
+        Assert.Contains("#tvOutageCtrCause \"Cause Equipment failure\"", mill);
+        Assert.Contains("#tvOutageCrew \"Crew status On site\"", mill);
+        Assert.Matches("#tvOutageCtrEtrTime \"\\d{2}/\\d{2}/\\d{4} 01:30 PM\"", mill);
+    }
+
+    [Fact]
+    public void ReportAtMyAddressEndsReportedAndTheCenterShowsIt()
+    {
+        AppHost.SignedIn(out var app, "mlee", "Desert!99");
+        Assert.DoesNotContain("There is an outage at", app.Execute("tap nav_outages"));
+        app.Execute("tap llReportOutage");
+
+        app.Execute("type etPhoneNum");
+        Assert.Contains("#btnRptOtgSubmit \"Submit\" [disabled]", app.Execute("screen"));
+        app.Execute("type etPhoneNum 623555");
+        Assert.Contains("Please enter a valid 10-digit phone number.", app.Execute("tap btnRptOtgSubmit"));
+
+        app.Execute("type etPhoneNum 6235550142");
+        var reported = app.Execute("tap btnRptOtgSubmit");
+        Assert.Contains("#tvOutageConfirmation \"Outage reported\"", reported);
+        Assert.Contains("#tvPowerOut \"Power off since\"", reported);
+
+        var center = app.Execute("tap btnCloseOutageConfirmation");
+        Assert.Contains("#tvOutageCtrAddress \"There is an outage at 900 S Ash Ave, Tempe, AZ 85281", center);
+        Assert.Contains("#tvOutageCrew \"Crew status Assigned\"", center);
+    }
+
+    [Fact]
+    public void SignedOutReportAtAnotherAddressGoesThroughTheSuggestions()
+    {
+        var app = AppHost.Restarted();
+        app.Execute("tap nav_outages");
+        app.Execute("tap llReportOutage");
+        Assert.Contains("[disabled]", app.Execute("type et_address_new 77 E Mill Ave"));
+
+        app.Execute("type et_phone_new 4805550199");
+        var choices = app.Execute("tap btn_submit_address_outage_data");
+        Assert.Contains("#tvSugAddress \"77 E Mill Ave Apt 4, Tempe, AZ 85281\"", choices);
+        Assert.Contains("#tvSugAddress \"77 E Mill Ave Apt 5, Tempe, AZ 85281\"", choices);
+
+        app.Execute("tap rv_muti_addr_sugg 2");
+        app.Execute("tap btn_submit_new_address");
+        app.Execute("type etPhone 4805550199");
+        var reported = app.Execute("tap btnSubmit");
+
+        Assert.Contains("#tvOutageConfirmation \"Outage reported\"", reported);
+        Assert.Contains(UtilityApiServer.Log, l => l.Contains("at 77 E Mill Ave Apt 5, Tempe, AZ 85281, call back 4805550199"));
+    }
+
+    [Fact]
+    public void StreetlightReportEndsWithItsTicketId()
+    {
+        var app = AppHost.Restarted();
+        app.Execute("tap nav_outages");
+        var form = app.Execute("tap llReportStreetLightOutage");
+        Assert.Contains("#sl_street_name hint=\"Street name\"", form);
+
+        app.Execute("type sl_street_number 1200");
+        app.Execute("type sl_street_name W Main St");
+        app.Execute("type sl_city Mesa");
+        app.Execute("check sl_public");
+        app.Execute("type sl_problem Light is out");
+        app.Execute("tap sl_next");
+        app.Execute("type et_firstname Ana");
+        app.Execute("type et_phone 4805550123");
+        var done = app.Execute("tap btn_confirm");
+
+        var ticket = System.Text.RegularExpressions.Regex.Match(done, "#success_response \"(SL\\d+)\"").Groups[1].Value;
+        Assert.NotEmpty(ticket);
+        Assert.Contains(UtilityApiServer.Log, l => l.Contains($"Streetlight: ticket {ticket} at 1200 W Main St, Mesa (Light is out)"));
+    }
+
+    [Fact]
+    public void MapShowsItsUrlAndTipsListTheirHeadings()
+    {
+        var app = AppHost.Restarted();
+        app.Execute("tap nav_outages");
+
+        var map = app.Execute("tap llOutageMap");
+        Assert.Contains("opened: https://outagemap.utility.example/outageviewer/?from=nativeapp", map);
+
+        app.Execute("back");
+        var tips = app.Execute("tap llOutageTips");
+        Assert.Contains("#tvEditTitle \"Stay away from downed lines\"", tips);
+        Assert.Contains("#tvEditTitle \"Keep a flashlight handy\"", tips);
+    }
+}

@@ -1,0 +1,89 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
+
+namespace Garmenix.Tests;
+
+/// <summary>
+/// Usage tab and its daily, monthly and yearly charts. The seed's hourly readings end yesterday:
+/// yesterday sums to 42.167 kWh, the latest bill cycle to 984.222 kWh and the part of the cycle
+/// before it that has readings to 570.479 kWh.
+/// </summary>
+public class UsageTests
+{
+    static Garmenix.Device.DeviceHost DetailedUsage()
+    {
+        AppHost.SignedIn(out var app);
+        app.Execute("tap nav_usage");
+        app.Execute("tap options_layout1");
+        return app;
+    }
+
+    [Fact]
+    public void OverviewShowsTheLatestBillsUsageInOneChart()
+    {
+        AppHost.SignedIn(out var app);
+        var overview = app.Execute("tap nav_usage");
+
+        Assert.Contains("#txtTotalEnergyUsageValue \"984\"", overview);
+        Assert.Single(Regex.Matches(overview, "series DoughnutSeries: OnPeak="));
+        Assert.Contains("#detailedUsageButton", overview);
+    }
+
+    [Fact]
+    public void DailyChartShowsYesterdaysHoursAndTodayHasNoData()
+    {
+        var app = DetailedUsage();
+        var daily = app.Execute("screen");
+        if (DateTime.Now.Hour < 8)
+        {
+            // Before 8 AM the app asks for nothing and says so.
+            Assert.Contains("#nousagetime8am \"Today's usage is available after 8 AM.\"", daily);
+            return;
+        }
+        Assert.Contains("#totalUsageKwh \"42.16\"", daily);
+        Assert.Contains("series BarSeries Value0: 12:00 AM=", daily);
+
+        // The picker shows yesterday's month; its cells start on the Sunday before the 1st.
+        var yesterday = DateTime.Today.AddDays(-1);
+        var first = new DateTime(yesterday.Year, yesterday.Month, 1);
+        app.Execute("tap selDateIcon");
+        var cell = (int)first.DayOfWeek + DateTime.Today.Day - 1;
+        if (DateTime.Today.Month != yesterday.Month)
+        {
+            app.Execute("tap btnright");
+            cell = (int)DateTime.Today.AddDays(1 - DateTime.Today.Day).DayOfWeek;
+        }
+        var today = app.Execute($"tap tvDateValue {cell}");
+
+        Assert.Contains($"#fromDate \"{DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)}\"", today);
+        Assert.Contains("#nousagetime \"No usage data available for this time\"", today);
+        Assert.Contains("#totalUsageKwh \"0.00\"", today);
+    }
+
+    [Fact]
+    public void MonthlyChartSumsEachDayAndTheArrowGoesToThePreviousCycle()
+    {
+        var app = DetailedUsage();
+        var latest = app.Execute("select tabs 1");
+        Assert.Contains("#totalUsageKwh \"984.22\"", latest);
+        Assert.DoesNotContain("#noDataMessageTextviewv", latest);
+
+        var previous = app.Execute("tap monthlyLeft");
+        Assert.Contains("#totalUsageKwh \"570.47\"", previous);
+        Assert.Contains("#monthlyRight", previous);
+    }
+
+    [Fact]
+    public void YearlyChartShowsTheBilledUsageOfTheYear()
+    {
+        var app = DetailedUsage();
+        var yearly = app.Execute("select tabs 2");
+
+        Assert.Contains("#txtFromDate", yearly);
+        // The latest bill is the first bar: off-peak plus on-peak is the cycle's 984.2 kWh.
+        var offPeak = Regex.Match(yearly, @"Value0: \w+=([\d.]+)").Groups[1].Value;
+        var onPeak = Regex.Match(yearly, @"Value1: \w+=([\d.]+)").Groups[1].Value;
+        Assert.Equal(984.2, double.Parse(offPeak, CultureInfo.InvariantCulture) + double.Parse(onPeak, CultureInfo.InvariantCulture), 1);
+        Assert.DoesNotContain("#txtNoData", yearly);
+    }
+}
