@@ -1,8 +1,6 @@
+// Stand-in for the app store's in-app review prompt: the request is recorded and nothing is shown.
 namespace Garmenix.Com.Helpers
 {
-    /// <summary>
-    /// Stand-in for the app store's in-app review prompt: the request is recorded and nothing is shown.
-    /// </summary>
     public class StoreReviewManager
     {
         public static int RequestCount { get; private set; }
