@@ -91,6 +91,9 @@ public class DeviceHost
             case "dialog":
                 Call("DialogButton", line.Trim().Substring("dialog".Length).Trim());
                 break;
+            case "link":
+                Call("Link", parts[1], parts[2]);
+                break;
             case "back":
                 Call("Back");
                 break;

@@ -10,6 +10,8 @@ public class HelpPagesTests
     {
         var app = AppHost.Restarted();
         Assert.Contains("#webView1 url=https://www.utility.example/articlelist", app.Execute("tap garmeNixArticles"));
+        Assert.Contains("opened: https://www.utility.example/guide.pdf", app.Execute("link webView1 https://www.utility.example/guide.pdf"));
+        Assert.Contains("opened: tel:8005550102", app.Execute("link webView1 tel:8005550102"));
         app.Execute("back");
 
         app.Execute("tap va_login_button_settings");

@@ -58,6 +58,7 @@ namespace Android.Webkit
     {
         WebViewClient client;
         IDownloadListener downloadListener;
+        int loads;
 
         public WebView(Context context) : base(context) { }
         public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -75,6 +76,14 @@ namespace Android.Webkit
         /// <summary>Records the URL (WebView.Url, Device.OpenedUrls); the page callbacks follow on the main thread.</summary>
         public void LoadUrl(string url)
         {
+            loads++;
+            var mimeType = DownloadType(url);
+            if (downloadListener != null && mimeType != null)
+            {
+                var listener = downloadListener;
+                Device.Post(() => listener.OnDownloadStart(url, "", "attachment", mimeType, 0));
+                return;
+            }
             Url = url;
             lock (Device.OpenedUrls) Device.OpenedUrls.Add(url);
             PageLoad(url);
@@ -100,10 +109,33 @@ namespace Android.Webkit
             });
         }
 
+        /// <summary>
+        /// The type of a URL the browser would hand to the download listener rather than show: a
+        /// data: URL, or a file other than a web page.
+        /// </summary>
+        static string DownloadType(string url)
+        {
+            if (url.StartsWith("data:", StringComparison.Ordinal))
+            {
+                return url.Substring(5).Split(';', ',')[0];
+            }
+            var path = Uri.TryCreate(url, UriKind.Absolute, out var uri) ? uri.AbsolutePath : "";
+            return System.IO.Path.GetExtension(path).ToLowerInvariant() switch
+            {
+                ".pdf" => "application/pdf",
+                ".csv" => "text/csv",
+                ".xml" => "text/xml",
+                ".zip" => "application/zip",
+                _ => null,
+            };
+        }
+
         /// <summary>A tap on a link in the page: the client may take it, else the page loads.</summary>
         internal void FollowLink(string url)
         {
-            if (client != null && client.ShouldOverrideUrlLoading(this, new Request(url))) return;
+            var before = loads;
+            // A client that loads the URL itself while letting the navigation go on leads to one load.
+            if (client != null && client.ShouldOverrideUrlLoading(this, new Request(url)) || loads != before) return;
             LoadUrl(url);
         }
 

@@ -193,6 +193,13 @@ namespace Garmenix.Stubs
             }
         });
 
+        /// <summary>A tap on a link to <paramref name="url"/> in the page a WebView shows.</summary>
+        public static void Link(string idName, string url) => Run(() =>
+        {
+            if (Find(idName) is not Android.Webkit.WebView web) throw new ArgumentException($"{idName} is not a web view");
+            web.FollowLink(url);
+        });
+
         public static void EditorDone(string idName) => Run(() =>
         {
             if (Find(idName) is not TextView tv) throw new ArgumentException($"{idName} is not a text field");
