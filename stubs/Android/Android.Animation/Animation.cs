@@ -30,7 +30,6 @@ namespace Android.Animation
     {
         readonly List<Animator> items = new List<Animator>();
         public void PlayTogether(ICollection<Animator> items) => this.items.AddRange(items);
-        public void PlayTogether(params Animator[] items) => this.items.AddRange(items);
         public override void Start() { foreach (var a in items) a.Start(); }
     }
 }

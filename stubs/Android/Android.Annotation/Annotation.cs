@@ -4,6 +4,5 @@ namespace Android.Annotation
     [System.AttributeUsage(System.AttributeTargets.All)]
     public sealed class TargetApiAttribute : System.Attribute
     {
-        public int Value { get; set; }
     }
 }

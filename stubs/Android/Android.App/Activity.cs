@@ -11,7 +11,7 @@ using Garmenix.Stubs;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { }
 
     public class Activity : ContextThemeWrapper
     {
@@ -19,7 +19,6 @@ namespace Android.App
         Window window;
 
         public Activity() { }
-        protected Activity(IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer) { }
 
         public Intent Intent { get; set; }
         public bool IsFinishing { get; private set; }
@@ -46,12 +45,6 @@ namespace Android.App
         {
             ContentRoot.RemoveAllViews();
             LayoutInflater.Inflate(layoutResID, ContentRoot, true);
-        }
-
-        public virtual void SetContentView(View view)
-        {
-            ContentRoot.RemoveAllViews();
-            ContentRoot.AddView(view);
         }
 
         public T FindViewById<T>(int id) where T : View => ContentRoot.FindViewById(id) as T;
@@ -83,12 +76,8 @@ namespace Android.App
         public void ShowDialog(int id) => OnCreateDialog(id)?.Show();
         protected virtual Dialog OnCreateDialog(int id) => null;
 
-        public void SetResult(Result resultCode) { }
-        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
-
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
-        protected virtual void OnRestart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
@@ -97,7 +86,6 @@ namespace Android.App
         public virtual void OnBackPressed() => Finish();
         public virtual void OnUserInteraction() { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
-        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
 
         /// <summary>Moves hosted fragments along: 2 created, 3 started, 4 resumed, 0 destroyed.</summary>
         internal virtual void DispatchState(int state) { }
@@ -164,7 +152,6 @@ namespace Android.App
     {
         static readonly List<IActivityLifecycleCallbacks> callbacks = new List<IActivityLifecycleCallbacks>();
 
-        public Application() { }
         public Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         /// <summary>The running application (set by the device host at start).</summary>
@@ -202,11 +189,7 @@ namespace Android.App
         public string Label { get; set; }
         public string Name { get; set; }
         public string Theme { get; set; }
-        public string Icon { get; set; }
-        public string RoundIcon { get; set; }
         public bool MainLauncher { get; set; }
-        public bool NoHistory { get; set; }
-        public bool Exported { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
@@ -216,11 +199,5 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute
     {
-        public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
-        public bool AllowBackup { get; set; }
-        public bool Debuggable { get; set; }
-        public bool UsesCleartextTraffic { get; set; }
     }
 }

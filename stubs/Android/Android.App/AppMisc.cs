@@ -5,7 +5,7 @@ using Garmenix.Stubs;
 
 namespace Android.App
 {
-    public enum DownloadVisibility { Visible = 0, VisibleNotifyCompleted = 1, Hidden = 2, VisibleNotifyOnlyCompletion = 3, Completed = 1, VisibleNotCompleted = 0 }
+    public enum DownloadVisibility { Completed = 1, VisibleNotCompleted = 0 }
 
     public class DownloadManager : Java.Lang.Object
     {
@@ -24,9 +24,6 @@ namespace Android.App
             public Android.Net.Uri Uri { get; }
             public void AllowScanningByMediaScanner() { }
             public Request SetNotificationVisibility(DownloadVisibility visibility) => this;
-            public Request SetDestinationInExternalPublicDir(string dirType, string subPath) => this;
-            public Request SetTitle(string title) => this;
-            public Request SetMimeType(string mimeType) => this;
         }
     }
 
@@ -36,10 +33,10 @@ namespace Android.App
         public bool IsKeyguardSecure => true;
     }
 
-    public enum FragmentTransit { None = 0, FragmentOpen = 4097, FragmentClose = 8194, FragmentFade = 4099 }
+    public enum FragmentTransit { FragmentFade = 4099 }
 
     [Flags]
-    public enum PopBackStackFlags { None = 0, Inclusive = 1 }
+    public enum PopBackStackFlags { Inclusive = 1 }
 
     public class ActionBar : Java.Lang.Object
     {

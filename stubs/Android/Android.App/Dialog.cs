@@ -18,7 +18,6 @@ namespace Android.App
 
         public Context Context { get; }
         public bool IsShowing => OpenDialogs.Contains(this);
-        public Window Window { get; } = new Window();
         internal bool Cancelable { get; private set; } = true;
         internal string TitleText { get; set; }
 
@@ -52,15 +51,11 @@ namespace Android.App
             Dismiss();
         }
 
-        public void Hide() => OpenDialogs.Remove(this);
         public void SetCancelable(bool flag) => Cancelable = flag;
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public virtual void SetTitle(string title) => TitleText = title;
-        public virtual void SetTitle(int titleId) => TitleText = Context.Resources.GetString(titleId);
         public void SetContentView(int layoutResId) => content = LayoutInflater.From(Context).Inflate(layoutResId, null);
-        public void SetContentView(View view) => content = view;
         public T FindViewById<T>(int id) where T : View => ContentRoot?.FindViewById(id) as T;
-        public View FindViewById(int id) => ContentRoot?.FindViewById(id);
 
         /// <summary>One line for the screen dump.</summary>
         internal virtual string Summary() => TitleText ?? "";
@@ -79,19 +74,13 @@ namespace Android.App
         internal readonly AlertContent Alert = new AlertContent();
 
         protected internal AlertDialog(Context context) : base(context) { }
-        protected internal AlertDialog(Context context, int themeResId) : base(context) { }
 
         public void SetMessage(string message) => Alert.Message = message;
-        public void SetMessage(Java.Lang.ICharSequence message) => Alert.Message = message?.ToString();
         public override void SetTitle(string title) { base.SetTitle(title); Alert.Title = title; }
         public void SetIcon(int iconId) { }
-        public void SetIcon(Android.Graphics.Drawables.Drawable icon) { }
         public void SetView(View view) => Alert.View = view;
         public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) => Alert.SetButton(-1, text, handler);
-        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) => Alert.SetButton(whichButton, text, handler);
         public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => Alert.SetButton(-2, text, handler);
-        public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler) => Alert.SetButton(-3, text, handler);
-        public Button GetButton(int whichButton) => Alert.ButtonView(this, whichButton);
 
         internal override View ContentRoot => Alert.View;
         internal override string Summary() => Alert.Summary(TitleText);
@@ -104,28 +93,14 @@ namespace Android.App
             bool cancelable = true;
 
             public Builder(Context context) { this.context = context; }
-            public Builder(Context context, int themeResId) : this(context) { }
 
-            public Context Context => context;
             public Builder SetTitle(string title) { spec.Title = title; return this; }
-            public Builder SetTitle(int titleId) { spec.Title = context.Resources.GetString(titleId); return this; }
             public Builder SetMessage(string message) { spec.Message = message; return this; }
-            public Builder SetMessage(int messageId) { spec.Message = context.Resources.GetString(messageId); return this; }
-            public Builder SetMessage(Java.Lang.ICharSequence message) { spec.Message = message?.ToString(); return this; }
-            public Builder SetIcon(int iconId) => this;
             public Builder SetView(View view) { spec.View = view; return this; }
-            public Builder SetView(int layoutResId) { spec.View = LayoutInflater.From(context).Inflate(layoutResId, null); return this; }
             public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { spec.SetButton(-1, text, handler); return this; }
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(context.Resources.GetString(textId), handler);
-            public Builder SetPositiveButton(string text, IDialogInterfaceOnClickListener listener) { spec.SetButton(-1, text, listener); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { spec.SetButton(-2, text, handler); return this; }
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(context.Resources.GetString(textId), handler);
-            public Builder SetNegativeButton(string text, IDialogInterfaceOnClickListener listener) { spec.SetButton(-2, text, listener); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { spec.SetButton(-3, text, handler); return this; }
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { spec.SetItems(items, -1, handler, null, false); return this; }
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, IDialogInterfaceOnClickListener listener) { spec.SetItems(items, checkedItem, null, listener, true); return this; }
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { spec.SetItems(items, checkedItem, handler, null, true); return this; }
 
             public AlertDialog Create()
             {
@@ -160,7 +135,6 @@ namespace Android.App
         public IDialogInterfaceOnClickListener ItemListener;
 
         public void SetButton(int which, string text, EventHandler<DialogClickEventArgs> handler) => Buttons[which] = (text, handler, null);
-        public void SetButton(int which, string text, IDialogInterfaceOnClickListener listener) => Buttons[which] = (text, null, listener);
         public void SetItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler, IDialogInterfaceOnClickListener listener, bool single)
         {
             Items = items; CheckedItem = checkedItem; ItemHandler = handler; ItemListener = listener; SingleChoice = single;
@@ -201,13 +175,6 @@ namespace Android.App
                     return true;
                 }
             return false;
-        }
-
-        public Button ButtonView(Dialog dialog, int which)
-        {
-            var b = new Button(dialog.Context) { Text = Buttons.TryGetValue(which, out var x) ? x.Text : "" };
-            b.Click += (s, e) => Click(dialog, b.Text);
-            return b;
         }
 
         static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);

@@ -8,16 +8,16 @@ using Garmenix.Stubs;
 namespace Android.Content.PM
 {
     [Flags]
-    public enum PackageInfoFlags { MetaData = 128, Activities = 1 }
+    public enum PackageInfoFlags { MetaData = 128 }
 
     [Flags]
-    public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, KeyboardHidden = 32, Keyboard = 16, UiMode = 512, Locale = 4 }
+    public enum ConfigChanges { Orientation = 128, ScreenSize = 1024 }
 
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum LaunchMode { SingleInstance = 3 }
 
-    public enum Permission { Denied = -1, Granted = 0 }
+    public enum Permission { Granted = 0 }
 
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, FullSensor = 10 }
+    public enum ScreenOrientation { Portrait = 1, User = 2, Sensor = 4, FullSensor = 10 }
 
     public class ApplicationInfo : Java.Lang.Object
     {
@@ -76,7 +76,6 @@ namespace Android.Content.PM
 
         public class NameNotFoundException : Android.Util.AndroidException
         {
-            public NameNotFoundException() { }
             public NameNotFoundException(string name) : base(name) { }
         }
     }

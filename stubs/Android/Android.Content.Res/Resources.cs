@@ -24,10 +24,6 @@ namespace Android.Content.Res
             return ResourceTable.Resolve(ResourceTable.Value("string", name), "string") ?? "";
         }
 
-        public string GetString(int id, params Java.Lang.Object[] formatArgs) => ResourceTable.JavaFormat(GetString(id), formatArgs);
-
-        public string GetText(int id) => GetString(id);
-
         public Color GetColor(int id) => GetColor(id, null);
         public Color GetColor(int id, Theme theme)
         {
@@ -50,14 +46,6 @@ namespace Android.Content.Res
             return new Drawable { ResourceName = name ?? ("0x" + id.ToString("x")) };
         }
 
-        public float GetDimension(int id)
-        {
-            var name = ResourceTable.Name("Dimension", id) ?? throw new NotFoundException("Dimension resource ID #0x" + id.ToString("x"));
-            return ParseDimension(ResourceTable.Value("dimen", name), DisplayMetrics);
-        }
-
-        public int GetDimensionPixelSize(int id) => (int)Math.Round(GetDimension(id));
-
         internal static float ParseDimension(string raw, DisplayMetrics metrics)
         {
             raw = ResourceTable.Resolve(raw, "dimen");
@@ -67,16 +55,6 @@ namespace Android.Content.Res
             var v = float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture);
             return m.Groups[2].Value switch { "dp" or "dip" or "sp" => v * metrics.Density, _ => v };
         }
-
-        public string[] GetStringArray(int id)
-        {
-            var name = ResourceTable.Name("Array", id) ?? throw new NotFoundException("Array resource ID #0x" + id.ToString("x"));
-            return (ResourceTable.Array(name) ?? new global::System.Collections.Generic.List<string>())
-                .Select(s => ResourceTable.Resolve(s, "string")).ToArray();
-        }
-
-        public int GetInteger(int id) => int.Parse(ResourceTable.Resolve(ResourceTable.Value("integer", ResourceTable.Name("Integer", id)), "integer") ?? "0");
-        public bool GetBoolean(int id) => ResourceTable.Resolve(ResourceTable.Value("bool", ResourceTable.Name("Boolean", id)), "bool") == "true";
 
         public class NotFoundException : Java.Lang.RuntimeException
         {
@@ -89,7 +67,6 @@ namespace Android.Content.Res
             internal Theme(Context context) { this.context = context; }
             public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes)
                 => new TypedArray(context, set, attrs);
-            public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(context, null, attrs);
         }
     }
 
@@ -106,14 +83,11 @@ namespace Android.Content.Res
 
         string At(int index) => index >= 0 && index < raw.Length ? raw[index] : null;
 
-        public int Length() => raw.Length;
-        public bool HasValue(int index) => At(index) != null;
         public Color GetColor(int index, int defValue)
         {
             var v = ResourceTable.Resolve(At(index), "color");
             return v != null && v.StartsWith("#") ? Color.ParseColor(v) : new Color(defValue);
         }
-        public Color GetColor(int index, Color defValue) => GetColor(index, defValue.ToArgb());
         public bool GetBoolean(int index, bool defValue)
         {
             var v = ResourceTable.Resolve(At(index), "bool");
@@ -124,16 +98,6 @@ namespace Android.Content.Res
             var v = At(index);
             return v == null ? defValue : Resources.ParseDimension(v, Resources.Current.DisplayMetrics);
         }
-        public int GetDimensionPixelSize(int index, int defValue)
-        {
-            var v = At(index);
-            return v == null ? defValue : (int)Math.Round(Resources.ParseDimension(v, Resources.Current.DisplayMetrics));
-        }
-        public int GetInt(int index, int defValue)
-        {
-            var v = ResourceTable.Resolve(At(index), "integer");
-            return int.TryParse(v, out var i) ? i : defValue;
-        }
         public string GetString(int index) => ResourceTable.Resolve(At(index), "string");
         public void Recycle() { }
     }
@@ -142,14 +106,9 @@ namespace Android.Content.Res
     {
         internal static readonly AssetManager Current = new AssetManager();
         public Stream Open(string fileName) => File.OpenRead(global::System.IO.Path.Combine(Device.AppDir, "Assets", fileName));
-        public string[] List(string path)
-        {
-            var dir = global::System.IO.Path.Combine(Device.AppDir, "Assets", path ?? "");
-            return Directory.Exists(dir) ? Directory.GetFileSystemEntries(dir).Select(global::System.IO.Path.GetFileName).ToArray() : new string[0];
-        }
     }
 
-    public enum Orientation { Undefined = 0, Portrait = 1, Landscape = 2, Square = 3 }
+    public enum Orientation { Portrait = 1, Landscape = 2 }
 
     public class Configuration : Java.Lang.Object
     {

@@ -28,20 +28,15 @@ namespace Android.Content
         public virtual Java.Util.Concurrent.IExecutor MainExecutor => MainThreadExecutor.Instance;
 
         public virtual void StartActivity(Intent intent) => Host.StartActivity(this, intent, null);
-        public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
         public string GetString(int resId) => Resources.GetString(resId);
-        public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id);
-        public Android.Graphics.Color GetColor(int id) => Resources.GetColor(id);
 
         public virtual Java.Lang.Object GetSystemService(string name) => SystemServices.Get(this, name);
 
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);
 
         public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs) => new TypedArray(this, set, attrs);
-        public TypedArray ObtainStyledAttributes(IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray(this, set, attrs);
-        public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(this, null, attrs);
 
         public virtual Android.Content.PM.Permission CheckSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
     }
@@ -52,7 +47,6 @@ namespace Android.Content
         public ContextWrapper(Context @base) { baseContext = @base; }
         protected ContextWrapper(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
         protected ContextWrapper() { }
-        public Context BaseContext => baseContext;
         internal void AttachBaseContext(Context context) => baseContext = context;
         public override void StartActivity(Intent intent)
         {
@@ -61,7 +55,7 @@ namespace Android.Content
         }
     }
 
-    public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 32768 }
+    public enum FileCreationMode { Private = 0 }
 
     /// <summary>Runs commands on the main thread (Context.MainExecutor).</summary>
     sealed class MainThreadExecutor : Java.Lang.Object, Java.Util.Concurrent.IExecutor

@@ -5,8 +5,6 @@ namespace Android.Content
 {
     public interface IDialogInterface
     {
-        void Cancel();
-        void Dismiss();
     }
 
     public interface IDialogInterfaceOnClickListener
@@ -25,17 +23,8 @@ namespace Android.Content
         public int Which { get; }
     }
 
-    public class DialogMultiChoiceClickEventArgs : EventArgs
-    {
-        public DialogMultiChoiceClickEventArgs(int which, bool isChecked) { Which = which; IsChecked = isChecked; }
-        public int Which { get; }
-        public bool IsChecked { get; }
-    }
-
     /// <summary>Clip data (copy and paste); only the type exists.</summary>
     public class ClipData : Java.Lang.Object
     {
-        public static ClipData NewPlainText(string label, string text) => new ClipData { Text = text };
-        public string Text { get; private set; }
     }
 }

@@ -8,8 +8,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        GrantReadUriPermission = 1, GrantWriteUriPermission = 2, NoHistory = 1073741824, SingleTop = 536870912,
-        NewTask = 268435456, ClearTop = 67108864, ClearTask = 32768, NoAnimation = 65536,
+        GrantReadUriPermission = 1, NewTask = 268435456, ClearTop = 67108864, ClearTask = 32768,
     }
 
     public class ComponentName : Java.Lang.Object
@@ -24,11 +23,7 @@ namespace Android.Content
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionDial = "android.intent.action.DIAL";
-        public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionSendto = "android.intent.action.SENDTO";
         public const string CategoryAppEmail = "android.intent.category.APP_EMAIL";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
 
         readonly Bundle extras = new Bundle();
 
@@ -36,11 +31,6 @@ namespace Android.Content
         public Intent(string action) { Action = action; }
         public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
         public Intent(Context packageContext, Type type) { ComponentType = type; }
-        public Intent(Intent o)
-        {
-            Action = o.Action; Data = o.Data; Type = o.Type; Flags = o.Flags; ComponentType = o.ComponentType;
-            Categories.AddRange(o.Categories); extras.PutAll(o.extras);
-        }
 
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
@@ -49,13 +39,10 @@ namespace Android.Content
         public List<string> Categories { get; } = new List<string>();
         /// <summary>The activity class this intent names (Intent(Context, Type) or SetClass).</summary>
         public Type ComponentType { get; private set; }
-        public Bundle Extras => extras.IsEmpty ? null : extras;
 
-        public Intent SetClass(Context packageContext, Type type) { ComponentType = type; return this; }
         public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
-        public Intent SetType(string type) { Type = type; return this; }
         public Intent AddCategory(string category) { Categories.Add(category); return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
@@ -66,16 +53,9 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) { extras.PutString(name, value); return this; }
         public Intent PutExtra(string name, bool value) { extras.PutBoolean(name, value); return this; }
         public Intent PutExtra(string name, int value) { extras.PutInt(name, value); return this; }
-        public Intent PutExtra(string name, long value) { extras.PutLong(name, value); return this; }
-        public Intent PutExtra(string name, double value) { extras.PutDouble(name, value); return this; }
-        public Intent PutExtras(Bundle bundle) { extras.PutAll(bundle); return this; }
 
         public string GetStringExtra(string name) => extras.GetString(name);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras.GetBoolean(name, defaultValue);
         public int GetIntExtra(string name, int defaultValue) => extras.GetInt(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => extras.GetLong(name, defaultValue);
-        public bool HasExtra(string name) => extras.ContainsKey(name);
-
-        public static Intent CreateChooser(Intent target, string title) => target;
     }
 }

@@ -12,22 +12,14 @@ namespace Android.Content
         ISharedPreferencesEditor Edit();
         string GetString(string key, string defValue);
         bool GetBoolean(string key, bool defValue);
-        int GetInt(string key, int defValue);
-        long GetLong(string key, long defValue);
-        float GetFloat(string key, float defValue);
         bool Contains(string key);
-        IDictionary<string, object> All { get; }
     }
 
     public interface ISharedPreferencesEditor
     {
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
         ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
         void Apply();
     }
@@ -64,13 +56,9 @@ namespace Android.Content
             }
         }
 
-        public IDictionary<string, object> All { get { lock (values) return new Dictionary<string, object>(values); } }
         public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
         public string GetString(string key, string defValue) { lock (values) return values.TryGetValue(key, out var v) && v is string s ? s : defValue; }
         public bool GetBoolean(string key, bool defValue) { lock (values) return values.TryGetValue(key, out var v) && v is bool b ? b : defValue; }
-        public int GetInt(string key, int defValue) { lock (values) return values.TryGetValue(key, out var v) && v is int i ? i : defValue; }
-        public long GetLong(string key, long defValue) { lock (values) return values.TryGetValue(key, out var v) && (v is long || v is int) ? Convert.ToInt64(v) : defValue; }
-        public float GetFloat(string key, float defValue) { lock (values) return values.TryGetValue(key, out var v) && (v is float || v is int) ? Convert.ToSingle(v) : defValue; }
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
         void Save(Dictionary<string, object> changes, List<string> removals, bool clear)
@@ -95,11 +83,7 @@ namespace Android.Content
             ISharedPreferencesEditor Put(string key, object value) { removals.Remove(key); changes[key] = value; return this; }
             public ISharedPreferencesEditor PutString(string key, string value) => value == null ? Remove(key) : Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) { changes.Remove(key); removals.Add(key); return this; }
-            public ISharedPreferencesEditor Clear() { clear = true; return this; }
             public bool Commit() { owner.Save(changes, removals, clear); return true; }
             public void Apply() => owner.Save(changes, removals, clear);
         }

@@ -16,7 +16,6 @@ namespace Android.Graphics.Drawables
 
     public class BitmapDrawable : Drawable
     {
-        public BitmapDrawable() { Bitmap = Bitmap.Blank(); }
         public BitmapDrawable(Android.Content.Res.Resources res, Bitmap bitmap) { Bitmap = bitmap; }
         public Bitmap Bitmap { get; }
     }

@@ -12,8 +12,8 @@ namespace Android.Hardware.Biometrics
 {
     public enum BiometricErrorCode
     {
-        HwUnavailable = 1, UnableToProcess = 2, Timeout = 3, NoSpace = 4, Canceled = 5,
-        Lockout = 7, Vendor = 8, LockoutPermanent = 9, UserCanceled = 10, NoBiometrics = 11, HwNotPresent = 12,
+        Timeout = 3, Canceled = 5,
+        Lockout = 7, LockoutPermanent = 9, UserCanceled = 10,
     }
 
     public class BiometricPrompt : Java.Lang.Object
@@ -36,9 +36,6 @@ namespace Android.Hardware.Biometrics
 
         public void Authenticate(CancellationSignal cancel, IExecutor executor, AuthenticationCallback callback) =>
             Start(null, cancel, executor, callback);
-
-        public void Authenticate(CryptoObject crypto, CancellationSignal cancel, IExecutor executor, AuthenticationCallback callback) =>
-            Start(crypto, cancel, executor, callback);
 
         void Start(CryptoObject crypto, CancellationSignal cancel, IExecutor executor, AuthenticationCallback callback)
         {
@@ -86,8 +83,6 @@ namespace Android.Hardware.Biometrics
 
         public class CryptoObject : Java.Lang.Object
         {
-            public CryptoObject(Javax.Crypto.Cipher cipher) { Cipher = cipher; }
-            public Javax.Crypto.Cipher Cipher { get; }
         }
 
         public class AuthenticationResult : Java.Lang.Object
@@ -100,7 +95,6 @@ namespace Android.Hardware.Biometrics
         {
             public virtual void OnAuthenticationError([GeneratedEnum] BiometricErrorCode errorCode, Java.Lang.ICharSequence errString) { }
             public virtual void OnAuthenticationFailed() { }
-            public virtual void OnAuthenticationHelp([GeneratedEnum] BiometricAcquiredStatus helpCode, Java.Lang.ICharSequence helpString) { }
             public virtual void OnAuthenticationSucceeded(AuthenticationResult result) { }
         }
 
@@ -133,6 +127,4 @@ namespace Android.Hardware.Biometrics
             }
         }
     }
-
-    public enum BiometricAcquiredStatus { Good = 0, Partial = 1, Insufficient = 2, ImagerDirty = 3, TooSlow = 4, TooFast = 5, Vendor = 6 }
 }

@@ -10,12 +10,11 @@ namespace Android.Hardware.Fingerprints
 {
     public enum FingerprintState
     {
-        ErrorHwUnavailable = 1, ErrorUnableToProcess = 2, ErrorTimeout = 3, ErrorNoSpace = 4,
-        ErrorCanceled = 5, ErrorLockout = 7, ErrorVendor = 8, ErrorLockoutPermanent = 9,
+        ErrorCanceled = 5, ErrorLockout = 7,
     }
 
     [Flags]
-    public enum FingerprintAuthenticationFlags { None = 0 }
+    public enum FingerprintAuthenticationFlags { }
 
     public class FingerprintManager : Java.Lang.Object
     {
@@ -66,7 +65,6 @@ namespace Android.Hardware.Fingerprints
         {
             public virtual void OnAuthenticationError([GeneratedEnum] FingerprintState errorCode, Java.Lang.ICharSequence errString) { }
             public virtual void OnAuthenticationFailed() { }
-            public virtual void OnAuthenticationHelp([GeneratedEnum] FingerprintState helpCode, Java.Lang.ICharSequence helpString) { }
             public virtual void OnAuthenticationSucceeded(AuthenticationResult result) { }
         }
     }

@@ -14,9 +14,6 @@ namespace Android.Net
 
         public static Uri Parse(string uriString) => new StringUri(uriString);
         public static Uri FromFile(Java.IO.File file) => new StringUri("file://" + file.AbsolutePath);
-        public string Scheme => ToString().Contains(':') ? ToString().Substring(0, ToString().IndexOf(':')) : null;
-        public string Path => System.Uri.TryCreate(ToString(), System.UriKind.Absolute, out var u) ? u.AbsolutePath : ToString();
-        public string Host => System.Uri.TryCreate(ToString(), System.UriKind.Absolute, out var u) ? u.Host : null;
     }
 
     public class ConnectivityManager : Java.Lang.Object
@@ -28,7 +25,6 @@ namespace Android.Net
     public class NetworkInfo : Java.Lang.Object
     {
         public bool IsConnected => Device.Online;
-        public bool IsConnectedOrConnecting => Device.Online;
     }
 }
 
@@ -36,6 +32,5 @@ namespace Android.Net.Wifi
 {
     public class WifiManager : Java.Lang.Object
     {
-        public bool IsWifiEnabled => Device.Online;
     }
 }

@@ -20,6 +20,5 @@ namespace AndroidX.Preference
 
     public abstract class PreferenceFragmentCompat : AndroidX.Fragment.App.Fragment
     {
-        public abstract void OnCreatePreferences(Android.OS.Bundle savedInstanceState, string rootKey);
     }
 }

@@ -5,7 +5,7 @@ using Java.Security.Spec;
 namespace Android.Security.Keystore
 {
     [Flags]
-    public enum KeyStorePurpose { Encrypt = 1, Decrypt = 2, Sign = 4, Verify = 8 }
+    public enum KeyStorePurpose { Encrypt = 1, Decrypt = 2 }
 
     public static class KeyProperties
     {

@@ -15,13 +15,10 @@ namespace Android.Text
 
     public interface ISpannable : ISpanned
     {
-        void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags);
     }
 
     public interface IEditable : ISpannable
     {
-        IEditable Append(string text);
-        void Clear();
     }
 
     public interface INoCopySpan { }
@@ -41,14 +38,12 @@ namespace Android.Text
     }
 
     [Flags]
-    public enum SpanTypes { ExclusiveExclusive = 33, ExclusiveInclusive = 34, InclusiveExclusive = 17, InclusiveInclusive = 18, Paragraph = 51 }
+    public enum SpanTypes { ExclusiveExclusive = 33 }
 
     [Flags]
     public enum InputTypes
     {
-        Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4,
-        TextVariationEmailAddress = 32, TextVariationPassword = 128, TextVariationVisiblePassword = 144,
-        NumberFlagDecimal = 8192, TextFlagCapSentences = 16384, TextFlagNoSuggestions = 524288,
+        ClassText = 1, ClassNumber = 2, ClassPhone = 3, TextVariationPassword = 128, TextVariationVisiblePassword = 144,
     }
 
     public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
@@ -66,13 +61,11 @@ namespace Android.Text
         }
 
         public int Length() => Chars.Length;
-        public char CharAt(int index) => Chars[index];
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags)
         {
             if (start < 0 || end > Chars.Length || start > end) throw new IndexOutOfRangeException($"setSpan ({start} ... {end}) ends beyond length {Chars.Length}");
             Spans.Add((what, start, end));
         }
-        public void RemoveSpan(Java.Lang.Object what) => Spans.RemoveAll(s => s.What == what);
         public object[] GetSpans(int start, int end, Type type)
             => Spans.Where(s => s.Start < end && s.End > start || s.Start == start).Select(s => (object)s.What).Where(type.IsInstanceOfType).ToArray();
         public override string ToString() => Chars.ToString();
@@ -81,7 +74,6 @@ namespace Android.Text
     public class SpannableStringBuilder : SpannableString, IEditable
     {
         public SpannableStringBuilder() : base("") { }
-        public SpannableStringBuilder(string text) : base(text) { }
         public SpannableStringBuilder(ICharSequence text) : base(text) { }
 
         public SpannableStringBuilder Append(ICharSequence text)
@@ -92,8 +84,6 @@ namespace Android.Text
             return this;
         }
         public SpannableStringBuilder Append(string text) { Chars.Append(text); return this; }
-        IEditable IEditable.Append(string text) => Append(text);
-        public void Clear() { Chars.Clear(); Spans.Clear(); }
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -115,7 +105,6 @@ namespace Android.Text
     public static class TextUtils
     {
         public static bool IsEmpty(string str) => string.IsNullOrEmpty(str);
-        public static bool IsEmpty(ICharSequence str) => str == null || str.Length() == 0;
     }
 
     public static class Html
@@ -154,10 +143,6 @@ namespace Android.Text.Method
     {
         public static LinkMovementMethod Instance { get; } = new LinkMovementMethod();
     }
-    public class PasswordTransformationMethod : Java.Lang.Object
-    {
-        public static PasswordTransformationMethod Instance { get; } = new PasswordTransformationMethod();
-    }
 }
 
 namespace Android.Text.Style
@@ -182,7 +167,6 @@ namespace Android.Text.Style
     {
         public URLSpan(string url) { URL = url; }
         public string URL { get; }
-        public string Url => URL;
         /// <summary>Opens the link (recorded among the device's opened URLs).</summary>
         public override void OnClick(View widget)
         {
@@ -193,7 +177,6 @@ namespace Android.Text.Style
     public class ForegroundColorSpan : CharacterStyle
     {
         public ForegroundColorSpan(Color color) { ForegroundColor = color; }
-        public ForegroundColorSpan(int color) : this(new Color(color)) { }
         public Color ForegroundColor { get; }
     }
 
@@ -202,8 +185,6 @@ namespace Android.Text.Style
         public StyleSpan(TypefaceStyle style) { Style = style; }
         public TypefaceStyle Style { get; }
     }
-
-    public class UnderlineSpan : CharacterStyle { }
 }
 
 namespace Android.Text
@@ -211,7 +192,6 @@ namespace Android.Text
     public class TextPaint : Android.Graphics.Paint
     {
         public int BgColor { get; set; }
-        public int LinkColor { get; set; }
     }
 }
 
@@ -219,6 +199,5 @@ namespace Android.Text.Format
 {
     public static class DateUtils
     {
-        public const long SecondInMillis = 1000;
     }
 }

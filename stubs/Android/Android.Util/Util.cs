@@ -6,9 +6,6 @@ namespace Android.Util
 {
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
-        string GetAttributeName(int index);
-        string GetAttributeValue(int index);
         string GetAttributeValue(string namespaceUri, string name);
     }
 
@@ -16,13 +13,9 @@ namespace Android.Util
     public sealed class XmlAttributeSet : IAttributeSet
     {
         public const string AndroidNs = "http://schemas.android.com/apk/res/android";
-        public const string AppNs = "http://schemas.android.com/apk/res-auto";
         readonly List<(string Ns, string Name, string Value)> items = new List<(string, string, string)>();
         public XmlAttributeSet() { }
         public void Add(string ns, string name, string value) => items.Add((ns, name, value));
-        public int AttributeCount => items.Count;
-        public string GetAttributeName(int index) => items[index].Name;
-        public string GetAttributeValue(int index) => items[index].Value;
         public string GetAttributeValue(string namespaceUri, string name)
         {
             foreach (var it in items)
@@ -44,16 +37,12 @@ namespace Android.Util
         public float Density { get; set; } = 2.625f;
         public int WidthPixels { get; set; } = 1080;
         public int HeightPixels { get; set; } = 2340;
-        public float ScaledDensity { get; set; } = 2.625f;
-        public int DensityDpi { get; set; } = 420;
-        public float Xdpi { get; set; } = 420;
-        public float Ydpi { get; set; } = 420;
     }
 
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
+    public enum ComplexUnitType { Sp = 2 }
 
     [Flags]
-    public enum Base64Flags { Default = 0, NoPadding = 1, NoWrap = 2, Crlf = 4, UrlSafe = 8 }
+    public enum Base64Flags { Default = 0, UrlSafe = 8 }
 
     public static class Base64
     {
@@ -64,13 +53,10 @@ namespace Android.Util
             while (str.Length % 4 != 0) str += "=";
             return Convert.FromBase64String(str);
         }
-        public static byte[] Decode(byte[] input, Base64Flags flags) => Decode(System.Text.Encoding.ASCII.GetString(input), flags);
-        public static string EncodeToString(byte[] input, Base64Flags flags) => Convert.ToBase64String(input);
     }
 
     public class AndroidException : Java.Lang.Exception
     {
-        public AndroidException() { }
         public AndroidException(string message) : base(message) { }
     }
 }

@@ -50,8 +50,6 @@ namespace Android.Views
         public float Elevation { get; set; }
         public int Left { get; set; }
         public int Right { get; set; }
-        public int Top { get; set; }
-        public int Bottom { get; set; }
         public int ScrollX { get; set; }
         public int ScrollY { get; set; }
         public int Width => LayoutParameters != null && LayoutParameters.Width > 0 ? LayoutParameters.Width : 0;
@@ -69,7 +67,6 @@ namespace Android.Views
         public ViewTreeObserver ViewTreeObserver => treeObserver ??= new ViewTreeObserver();
 
         public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<ScrollChangeEventArgs> ScrollChange;
@@ -141,14 +138,12 @@ namespace Android.Views
         public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
         public void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
         public void RequestLayout() { }
-        public void Invalidate() { }
         public void RefreshDrawableState() { }
         public void SetX(float x) { x_ = x; }
         public void SetY(float y) { y_ = y; }
         public void SetZ(float z) { z_ = z; }
         float x_, y_, z_;
         public float GetX() => x_;
-        public float GetY() => y_;
         public float GetZ() => z_;
         public void GetLocationOnScreen(int[] location) { if (location?.Length >= 2) { location[0] = (int)x_; location[1] = (int)y_; } }
         public void BuildDrawingCache() { }
@@ -163,9 +158,6 @@ namespace Android.Views
         protected virtual void OnDraw(Canvas canvas) { }
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
         public virtual bool OnTouchEvent(MotionEvent e) => false;
-
-        public bool Post(Action action) { Device.Post(action); return true; }
-        public bool PostDelayed(Action action, long delayMillis) { Device.Post(action); return true; }
 
         /// <summary>Extra state the screen dump shows for this view (charts list series and points).</summary>
         protected internal virtual string Describe() => "";
@@ -189,13 +181,6 @@ namespace Android.Views
         {
             public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3FFFFFFF) | (int)mode;
             public static int GetSize(int measureSpec) => measureSpec & 0x3FFFFFFF;
-            public static MeasureSpecMode GetMode(int measureSpec) => (MeasureSpecMode)(measureSpec & unchecked((int)0xC0000000));
-        }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
         }
 
         public class TouchEventArgs : EventArgs
@@ -213,25 +198,10 @@ namespace Android.Views
 
         public class ScrollChangeEventArgs : EventArgs
         {
-            public ScrollChangeEventArgs(View v, int scrollX, int scrollY, int oldScrollX, int oldScrollY)
-            { V = v; ScrollX = scrollX; ScrollY = scrollY; OldScrollX = oldScrollX; OldScrollY = oldScrollY; }
-            public View V { get; }
-            public int ScrollX { get; }
-            public int ScrollY { get; }
-            public int OldScrollX { get; }
-            public int OldScrollY { get; }
-        }
-
-        internal void RaiseScrollChange(int x, int y)
-        {
-            int ox = ScrollX, oy = ScrollY;
-            ScrollX = x; ScrollY = y;
-            ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, x, y, ox, oy));
-            treeObserver?.RaiseScrollChanged();
         }
     }
 
-    public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
+    public enum MeasureSpecMode { AtMost = -2147483648 }
 
     public interface IViewParent { }
     public interface IViewManager { }

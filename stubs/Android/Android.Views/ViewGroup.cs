@@ -32,13 +32,11 @@ namespace Android.Views
             if (index < 0 || index > children.Count) children.Add(child); else children.Insert(index, child);
         }
         public virtual void AddView(View child, LayoutParams @params) { child.LayoutParameters = @params; AddView(child, -1); }
-        public virtual void AddView(View child, int width, int height) => AddView(child, GenerateLayoutParams(width, height));
 
         public virtual void RemoveView(View view)
         {
             if (view != null && children.Remove(view)) view.Parent = null;
         }
-        public virtual void RemoveViewAt(int index) => RemoveView(GetChildAt(index));
         public virtual void RemoveAllViews()
         {
             foreach (var c in children) c.Parent = null;
@@ -65,7 +63,6 @@ namespace Android.Views
             public const int FillParent = -1;
             public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
-            public LayoutParams(LayoutParams source) : this(source.Width, source.Height) { }
             public int Width { get; set; }
             public int Height { get; set; }
         }
@@ -73,7 +70,6 @@ namespace Android.Views
         public class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public MarginLayoutParams(LayoutParams source) : base(source) { }
             public int LeftMargin { get; set; }
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }

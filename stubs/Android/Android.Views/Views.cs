@@ -12,8 +12,6 @@ namespace Android.Views
         readonly List<IOnGlobalLayoutListener> layoutListeners = new List<IOnGlobalLayoutListener>();
         readonly List<IOnScrollChangedListener> scrollListeners = new List<IOnScrollChangedListener>();
 
-        public bool IsAlive => true;
-
         /// <summary>Registers a listener; the next layout pass (queued on the main thread) calls it.</summary>
         public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener listener)
         {
@@ -23,8 +21,6 @@ namespace Android.Views
         public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener listener) => layoutListeners.Remove(listener);
         public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener listener) => layoutListeners.Remove(listener);
         public void AddOnScrollChangedListener(IOnScrollChangedListener listener) => scrollListeners.Add(listener);
-        public void RemoveOnScrollChangedListener(IOnScrollChangedListener listener) => scrollListeners.Remove(listener);
-        internal void RaiseScrollChanged() { foreach (var l in scrollListeners.ToArray()) l.OnScrollChanged(); }
 
         public interface IOnGlobalLayoutListener { void OnGlobalLayout(); }
         public interface IOnScrollChangedListener { void OnScrollChanged(); }
@@ -32,7 +28,7 @@ namespace Android.Views
 
     public abstract class InputEvent : Java.Lang.Object { }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4 }
+    public enum MotionEventActions { Down = 0, Up = 1 }
 
     public sealed class MotionEvent : InputEvent
     {
@@ -40,17 +36,13 @@ namespace Android.Views
         readonly float x_, y_;
         public MotionEventActions Action { get; }
         public float GetX() => x_;
-        public float GetY() => y_;
-        public float RawX => x_;
-        public float RawY => y_;
     }
 
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0, CenterHorizontal = 1, Left = 3, Right = 5, HorizontalGravityMask = 7,
-        CenterVertical = 16, Top = 48, Bottom = 80, VerticalGravityMask = 112, Center = 17,
-        Start = 8388611, End = 8388613,
+        Left = 3, Right = 5, HorizontalGravityMask = 7,
+        Top = 48, Bottom = 80, VerticalGravityMask = 112, Center = 17,
     }
 
     public static class Gravity
@@ -59,13 +51,13 @@ namespace Android.Views
         public static bool IsHorizontal(GravityFlags gravity) => gravity > 0 && ((int)gravity & 0x800007) != 0;
     }
 
-    public enum TextAlignment { Inherit = 0, Gravity = 1, TextStart = 2, TextEnd = 3, Center = 4, ViewStart = 5, ViewEnd = 6 }
+    public enum TextAlignment { Center = 4 }
 
     [Flags]
-    public enum SoftInput { StateUnspecified = 0, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
+    public enum SoftInput { AdjustPan = 32 }
 
     [Flags]
-    public enum WindowManagerFlags { Fullscreen = 1024, TranslucentStatus = 67108864, DrawsSystemBarBackgrounds = int.MinValue, KeepScreenOn = 128, Secure = 8192 }
+    public enum WindowManagerFlags { TranslucentStatus = 67108864, DrawsSystemBarBackgrounds = int.MinValue }
 
     public class WindowManagerLayoutParams : ViewGroup.LayoutParams
     {
@@ -83,26 +75,15 @@ namespace Android.Views
     {
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
         public Color StatusBarColor { get; private set; }
-        public SoftInput SoftInputMode { get; private set; }
         public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
         public void ClearFlags(WindowManagerFlags flags) => Attributes.Flags &= ~flags;
         public void SetStatusBarColor(Color color) => StatusBarColor = color;
-        public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
     }
 
     public interface IMenuItem
     {
         int ItemId { get; }
     }
-
-    /// <summary>A menu item the host selects (toolbar home button and the like).</summary>
-    public sealed class MenuItem : Java.Lang.Object, IMenuItem
-    {
-        public MenuItem(int itemId) { ItemId = itemId; }
-        public int ItemId { get; }
-    }
-
-    public interface IMenu { }
 
     public class ContextThemeWrapper : ContextWrapper
     {

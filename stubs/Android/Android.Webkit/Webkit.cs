@@ -14,8 +14,8 @@ using Garmenix.Stubs;
 
 namespace Android.Webkit
 {
-    public enum CacheModes { Default = -1, Normal = 0, CacheElseNetwork = 1, NoCache = 2, CacheOnly = 3 }
-    public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
+    public enum CacheModes { NoCache = 2 }
+    public enum MixedContentHandling { AlwaysAllow = 0 }
 
     public interface IWebResourceRequest
     {
@@ -35,11 +35,8 @@ namespace Android.Webkit
         public bool AllowFileAccessFromFileURLs { get; set; }
         public bool AllowUniversalAccessFromFileURLs { get; set; }
         public bool BuiltInZoomControls { get; set; }
-        public bool LoadWithOverviewMode { get; set; }
-        public bool UseWideViewPort { get; set; }
         public CacheModes CacheMode { get; set; }
         public MixedContentHandling MixedContentMode { get; set; }
-        public void SetSupportZoom(bool support) => zoom = support;
         public bool SupportZoom() => zoom;
         public void SetAppCacheEnabled(bool flag) { }
         public void SetSupportMultipleWindows(bool support) { }
@@ -60,10 +57,7 @@ namespace Android.Webkit
         IDownloadListener downloadListener;
         int loads;
 
-        public WebView(Context context) : base(context) { }
         public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public WebView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected WebView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }

@@ -27,7 +27,6 @@ namespace Android.Widget
         readonly List<AdapterView> observers = new List<AdapterView>();
 
         protected BaseAdapter() { }
-        protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
@@ -35,11 +34,9 @@ namespace Android.Widget
         public abstract View GetView(int position, View convertView, ViewGroup parent);
         public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
         public virtual bool IsEnabled(int position) => true;
-        public virtual bool HasStableIds => false;
 
         /// <summary>The adapter views showing this adapter rebuild their items (on the next main-thread turn).</summary>
         public virtual void NotifyDataSetChanged() { foreach (var o in observers.ToArray()) o.ScheduleRebuild(); }
-        public virtual void NotifyDataSetInvalidated() => NotifyDataSetChanged();
 
         internal void Observe(AdapterView view) { if (!observers.Contains(view)) observers.Add(view); }
         internal void Unobserve(AdapterView view) => observers.Remove(view);
@@ -68,8 +65,6 @@ namespace Android.Widget
         public override Java.Lang.Object GetItem(int position) => Items[position] is Java.Lang.Object o ? o : new Java.Lang.String(Items[position]?.ToString());
         public override long GetItemId(int position) => position;
         public void SetDropDownViewResource(int resource) => dropDownResource = resource;
-        public void Add(Java.Lang.Object item) { Items.Add(item); NotifyDataSetChanged(); }
-        public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
 
         public override View GetView(int position, View convertView, ViewGroup parent) => Make(resource, position, parent);
         public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Make(dropDownResource, position, parent);
@@ -92,10 +87,8 @@ namespace Android.Widget
 
     public class ArrayAdapter<T> : ArrayAdapter
     {
-        public ArrayAdapter(Context context, int textViewResourceId) : base(context, textViewResourceId) { }
         public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) : base(context, textViewResourceId, objects.ToList()) { }
         public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : base(context, textViewResourceId, objects) { }
-        public void Add(T item) { Items.Add(item); NotifyDataSetChanged(); }
     }
 
     public abstract class AdapterView : ViewGroup
@@ -113,7 +106,6 @@ namespace Android.Widget
 
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
         internal IAdapter RawAdapter
         {
@@ -130,7 +122,6 @@ namespace Android.Widget
         }
 
         public int SelectedItemPosition => selected;
-        public Java.Lang.Object SelectedItem => selected >= 0 && adapter != null && selected < adapter.Count ? adapter.GetItem(selected) : null;
         public int Count => adapter?.Count ?? 0;
         public Java.Lang.Object GetItemAtPosition(int position) => adapter?.GetItem(position);
 
@@ -203,12 +194,6 @@ namespace Android.Widget
             public int Position { get; }
             public long Id { get; }
         }
-
-        public class NothingSelectedEventArgs : EventArgs
-        {
-            public NothingSelectedEventArgs(AdapterView parent) { Parent = parent; }
-            public AdapterView Parent { get; }
-        }
     }
 
     public abstract class AbsListView : AdapterView
@@ -231,10 +216,7 @@ namespace Android.Widget
 
     public class ListView : AbsListView
     {
-        public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected ListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class GridView : AbsListView
@@ -255,20 +237,14 @@ namespace Android.Widget
 
     public abstract class AbsSpinner : AdapterView
     {
-        protected AbsSpinner(Context context) : base(context) { }
         protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AbsSpinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AbsSpinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public ISpinnerAdapter Adapter { get => RawAdapter as ISpinnerAdapter; set => RawAdapter = value; }
     }
 
     public class Spinner : AbsSpinner
     {
-        public Spinner(Context context) : base(context) { }
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Spinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         protected internal override string Describe() => Count > 0 ? $"[{Count} items]" : "";
     }

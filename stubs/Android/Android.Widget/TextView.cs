@@ -27,7 +27,6 @@ namespace Android.Widget
         public TextView(Context context) : base(context) { }
         public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public TextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
@@ -48,8 +47,6 @@ namespace Android.Widget
         }
 
         public void SetText(ICharSequence value, BufferType type) => SetText(value);
-        public void SetText(string value, BufferType type) => Text = value;
-        public void SetText(int resId) => Text = Resources.GetString(resId);
 
         void SetText(ICharSequence value)
         {
@@ -78,25 +75,19 @@ namespace Android.Widget
         public TextAlignment TextAlignment { get; set; }
         public TextPaint Paint { get; } = new TextPaint();
         public Color CurrentTextColor { get; private set; } = Color.Black;
-        public ImeAction ImeOptions { get; set; }
 
         public void AddTextChangedListener(ITextWatcher watcher) => watchers.Add(watcher);
-        public void RemoveTextChangedListener(ITextWatcher watcher) => watchers.Remove(watcher);
         public void SetFilters(IInputFilter[] filters) => this.filters = filters?.ToList();
         public void SetTextColor(Color color) => CurrentTextColor = color;
         public void SetLinkTextColor(Color color) { }
         public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = Typeface.Create(tf, style);
-        public void SetTypeface(Typeface tf) => Typeface = tf;
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
         public void SetMinHeight(int minHeight) { }
         public void SetMaxWidth(int maxPixels) { }
-        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
         public int GetLineBounds(int line, Rect bounds) => (int)TextSize;
         public Drawable[] GetCompoundDrawables() => (Drawable[])compound.Clone();
         public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom)
         { compound[0] = left; compound[1] = top; compound[2] = right; compound[3] = bottom; }
-        public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom)
-            => SetCompoundDrawables(left, top, right, bottom);
         public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom)
             => SetCompoundDrawables(Res(left), Res(top), Res(right), Res(bottom));
         Drawable Res(int id) => id == 0 ? null : Resources.GetDrawable(id);
@@ -111,12 +102,6 @@ namespace Android.Widget
                 return true;
             }
             return false;
-        }
-
-        internal void OnEditorAction(ImeAction action)
-        {
-            var args = new EditorActionEventArgs(false, action, null);
-            EditorAction?.Invoke(this, args);
         }
 
         internal bool IsPassword
@@ -150,17 +135,11 @@ namespace Android.Widget
         public sealed class BufferType : Java.Lang.Object
         {
             BufferType() { }
-            public static BufferType Normal { get; } = new BufferType();
             public static BufferType Spannable { get; } = new BufferType();
-            public static BufferType Editable { get; } = new BufferType();
         }
 
         public class EditorActionEventArgs : EventArgs
         {
-            public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e) { Handled = handled; ActionId = actionId; Event = e; }
-            public bool Handled { get; set; }
-            public ImeAction ActionId { get; }
-            public KeyEvent Event { get; }
         }
     }
 
@@ -169,7 +148,6 @@ namespace Android.Widget
         public EditText(Context context) : base(context) { Focusable = true; }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { Focusable = true; }
         public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { Focusable = true; }
-        public EditText(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { Focusable = true; }
         protected EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int SelectionStart { get; private set; }
@@ -191,20 +169,14 @@ namespace Android.Widget
 
     public class Button : TextView
     {
-        public Button(Context context) : base(context) { Clickable = true; }
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { Clickable = true; }
-        public Button(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { Clickable = true; }
-        protected Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public abstract class CompoundButton : Button
     {
         bool isChecked;
 
-        protected CompoundButton(Context context) : base(context) { }
         protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected CompoundButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected CompoundButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -222,7 +194,6 @@ namespace Android.Widget
 
         public virtual void Toggle() => Checked = !Checked;
         public void SetButtonDrawable(int resId) { }
-        public void SetButtonDrawable(Drawable drawable) { }
 
         /// <summary>A click toggles the button first, then runs the click listeners.</summary>
         public override bool PerformClick()
@@ -246,26 +217,17 @@ namespace Android.Widget
 
     public class CheckBox : CompoundButton
     {
-        public CheckBox(Context context) : base(context) { }
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public CheckBox(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected CheckBox(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class Switch : CompoundButton
     {
-        public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Switch(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class RadioButton : CompoundButton
     {
-        public RadioButton(Context context) : base(context) { }
         public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public RadioButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected RadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         /// <summary>A radio button is only checked by a tap, never unchecked.</summary>
         public override void Toggle() { if (!Checked) Checked = true; }
@@ -273,9 +235,7 @@ namespace Android.Widget
 
     public class RadioGroup : LinearLayout
     {
-        public RadioGroup(Context context) : base(context) { }
         public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected RadioGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
         public int CheckedRadioButtonId { get; private set; } = NoId;
@@ -302,8 +262,6 @@ namespace Android.Widget
         readonly string text;
         Toast(string text) { this.text = text; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context.Resources.GetString(resId));
-        public static Toast MakeText(Context context, ICharSequence text, ToastLength duration) => new Toast(text?.ToString());
         /// <summary>Records the toast for the device (Device.Toasts).</summary>
         public void Show() { lock (Device.Toasts) Device.Toasts.Add(text); }
     }

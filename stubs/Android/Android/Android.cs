@@ -11,8 +11,6 @@ namespace Android
             public const string ReadMediaImages = "android.permission.READ_MEDIA_IMAGES";
             public const string ReadMediaVideo = "android.permission.READ_MEDIA_VIDEO";
             public const string UseFingerprint = "android.permission.USE_FINGERPRINT";
-            public const string UseBiometric = "android.permission.USE_BIOMETRIC";
-            public const string Internet = "android.permission.INTERNET";
         }
     }
 

@@ -26,7 +26,6 @@ namespace AndroidX.Core.View
 {
     public static class ViewCompat
     {
-        public static void SetElevation(Android.Views.View view, float elevation) => view.Elevation = elevation;
     }
 }
 
@@ -34,7 +33,6 @@ namespace AndroidX.Core.Widget
 {
     public class NestedScrollView : Android.Widget.FrameLayout
     {
-        public NestedScrollView(Context context) : base(context) { }
         public NestedScrollView(Context context, Android.Util.IAttributeSet attrs) : base(context, attrs) { }
     }
 }
@@ -44,11 +42,9 @@ namespace AndroidX.Core.App
     public class ComponentActivity : Android.App.Activity
     {
         public ComponentActivity() { }
-        protected ComponentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class ActivityCompat : AndroidX.Core.Content.ContextCompat
     {
-        public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode) => activity.RequestPermissions(permissions, requestCode);
     }
 }

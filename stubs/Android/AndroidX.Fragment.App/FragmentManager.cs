@@ -27,20 +27,16 @@ namespace AndroidX.Fragment.App
         int HostState => activity != null ? activity.FragmentState : ParentFragment.State;
 
         public int BackStackEntryCount => backStack.Count;
-        public IList<Fragment> Fragments => added.ToList();
         public bool IsStateSaved => false;
-        public bool IsDestroyed => HostState == Fragment.Initializing && activity != null && activity.IsDestroyed;
 
         public event EventHandler BackStackChanged;
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-        public IBackStackEntry GetBackStackEntryAt(int index) => backStack[index];
         public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.ContainerId == id) ?? backStack.SelectMany(b => b.Fragments).LastOrDefault(f => f.ContainerId == id);
         public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag) ?? backStack.SelectMany(b => b.Fragments).LastOrDefault(f => f.Tag == tag);
 
         public void PopBackStack() => Enqueue(() => PopTo(null, 0, true));
         public void PopBackStack(string name, int flags) => Enqueue(() => PopTo(name, flags, false));
-        public void PopBackStack(string name, Android.App.PopBackStackFlags flags) => PopBackStack(name, (int)flags);
         public bool PopBackStackImmediate()
         {
             ExecutePendingTransactions();
@@ -215,15 +211,11 @@ namespace AndroidX.Fragment.App
 
     public interface IBackStackEntry
     {
-        string Name { get; }
-        int Id { get; }
     }
 
     public class FragmentTransaction : Java.Lang.Object, IBackStackEntry
     {
-        public const int TransitNone = 0;
         public const int TransitFragmentOpen = 4097;
-        public const int TransitFragmentClose = 8194;
         public const int TransitFragmentFade = 4099;
 
         enum Kind { Add, Replace, Remove, Hide, Show }
@@ -250,21 +242,14 @@ namespace AndroidX.Fragment.App
 
         public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
         public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { ops.Add(new Op { Kind = Kind.Add, Fragment = fragment, ContainerId = containerViewId, Tag = tag }); return this; }
-        public FragmentTransaction Add(Fragment fragment, string tag) => Add(0, fragment, tag);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { ops.Add(new Op { Kind = Kind.Replace, Fragment = fragment, ContainerId = containerViewId, Tag = tag }); return this; }
         public FragmentTransaction Remove(Fragment fragment) { ops.Add(new Op { Kind = Kind.Remove, Fragment = fragment }); return this; }
-        public FragmentTransaction Hide(Fragment fragment) { ops.Add(new Op { Kind = Kind.Hide, Fragment = fragment }); return this; }
-        public FragmentTransaction Show(Fragment fragment) { ops.Add(new Op { Kind = Kind.Show, Fragment = fragment }); return this; }
         public FragmentTransaction AddToBackStack(string name) { OnBackStack = true; Name = name; return this; }
         public FragmentTransaction SetTransition(int transit) => this;
         public FragmentTransaction SetTransition(Android.App.FragmentTransit transit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-        public bool IsEmpty => ops.Count == 0;
 
         public int Commit() => Schedule();
-        public int CommitAllowingStateLoss() => Schedule();
         public void CommitNow() { Check(); Execute(); }
         public void CommitNowAllowingStateLoss() => CommitNow();
 
@@ -339,7 +324,6 @@ namespace AndroidX.Fragment.App
         internal int FragmentState;
 
         public FragmentActivity() { }
-        protected FragmentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public FragmentManager SupportFragmentManager => fragments ??= new FragmentManager(this);
         internal Android.Views.ViewGroup ContentRootView => ContentRoot;

@@ -13,15 +13,10 @@ namespace AndroidX.RecyclerView.Widget
         Adapter adapter;
         bool rebuildQueued;
 
-        public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public RecyclerView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public bool HasFixedSize { get; set; }
-        public LayoutManager GetLayoutManager() => Manager;
         public LayoutManager Manager { get; private set; }
-        public Adapter GetAdapter() => adapter;
 
         public void SetLayoutManager(LayoutManager layout) => Manager = layout;
         public void SetAdapter(Adapter adapter)
@@ -61,19 +56,13 @@ namespace AndroidX.RecyclerView.Widget
             internal RecyclerView Observer;
 
             protected Adapter() { }
-            protected Adapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
             public abstract int ItemCount { get; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
             public virtual int GetItemViewType(int position) => 0;
-            public virtual long GetItemId(int position) => -1;
 
             public void NotifyDataSetChanged() => Observer?.ScheduleRebuild();
-            public void NotifyItemChanged(int position) => Observer?.ScheduleRebuild();
-            public void NotifyItemInserted(int position) => Observer?.ScheduleRebuild();
-            public void NotifyItemRemoved(int position) => Observer?.ScheduleRebuild();
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Observer?.ScheduleRebuild();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -88,9 +77,6 @@ namespace AndroidX.RecyclerView.Widget
 
             public View ItemView { get; }
             public int AdapterPosition => Owner != null && Owner.IndexOfChild(ItemView) >= 0 ? Position : (Owner == null ? Position : -1);
-            public int LayoutPosition => Position;
-            public int BindingAdapterPosition => AdapterPosition;
-            public int ItemViewType { get; internal set; }
         }
 
         public abstract class LayoutManager : Java.Lang.Object { }
@@ -98,7 +84,6 @@ namespace AndroidX.RecyclerView.Widget
 
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
-        public const int Horizontal = 0;
         public const int Vertical = 1;
         public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; }

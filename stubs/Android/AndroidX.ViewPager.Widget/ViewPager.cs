@@ -15,7 +15,6 @@ namespace AndroidX.ViewPager.Widget
         internal event Action Changed;
 
         protected PagerAdapter() { }
-        protected PagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public abstract int Count { get; }
         public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => throw new Java.Lang.IllegalStateException("Required method instantiateItem was not overridden");
@@ -25,7 +24,6 @@ namespace AndroidX.ViewPager.Widget
         public virtual void FinishUpdate(ViewGroup container) { }
         public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object) { }
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
-        public virtual int GetItemPosition(Java.Lang.Object @object) => -1;
         public virtual void NotifyDataSetChanged() => Changed?.Invoke();
     }
 
@@ -37,7 +35,6 @@ namespace AndroidX.ViewPager.Widget
 
         public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<PageSelectedEventArgs> PageSelected;
 
@@ -126,14 +123,11 @@ namespace AndroidX.Fragment.App
     /// <summary>Pages are fragments added to the pager's container through the adapter's fragment manager.</summary>
     public abstract class FragmentPagerAdapter : PagerAdapter
     {
-        public const int BehaviorSetUserVisibleHint = 0;
-        public const int BehaviorResumeOnlyCurrentFragment = 1;
         readonly FragmentManager manager;
         FragmentTransaction current;
         Fragment primary;
 
         protected FragmentPagerAdapter(FragmentManager fm) { manager = fm; }
-        protected FragmentPagerAdapter(FragmentManager fm, int behavior) { manager = fm; }
 
         public abstract Fragment GetItem(int position);
         public virtual long GetItemId(int position) => position;
@@ -175,6 +169,5 @@ namespace AndroidX.Fragment.App
     public abstract class FragmentStatePagerAdapter : FragmentPagerAdapter
     {
         protected FragmentStatePagerAdapter(FragmentManager fm) : base(fm) { }
-        protected FragmentStatePagerAdapter(FragmentManager fm, int behavior) : base(fm, behavior) { }
     }
 }

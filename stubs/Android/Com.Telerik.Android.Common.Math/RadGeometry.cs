@@ -4,12 +4,10 @@ namespace Com.Telerik.Android.Common.Math
     public class RadRect : Java.Lang.Object
     {
         public RadRect() { }
-        public RadRect(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
 
         public double X { get; set; }
         public double Y { get; set; }
         public double Width { get; set; }
-        public double Height { get; set; }
 
         public double GetX() => X;
         public double GetY() => Y;

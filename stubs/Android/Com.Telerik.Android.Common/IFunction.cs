@@ -3,6 +3,5 @@ namespace Com.Telerik.Android.Common
 {
     public interface IFunction
     {
-        Java.Lang.Object Apply(Java.Lang.Object argument);
     }
 }

@@ -7,7 +7,6 @@ namespace Com.Telerik.Widget.Chart.Engine.DataPoints
     {
         /// <summary>The source item the series' bindings read (null for points added directly).</summary>
         public Java.Lang.Object DataItem { get; internal set; }
-        public bool IsSelected { get; internal set; }
         public int Index { get; internal set; }
         public RadRect LayoutSlot { get; internal set; } = new RadRect();
     }

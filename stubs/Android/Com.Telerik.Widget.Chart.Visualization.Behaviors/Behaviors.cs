@@ -11,9 +11,9 @@ using global::Android.Graphics;
 
 namespace Com.Telerik.Widget.Chart.Visualization.Behaviors
 {
-    public enum ChartSelectionMode { None, Single, Multiple }
+    public enum ChartSelectionMode { Single = 1 }
 
-    public enum TooltipTriggerMode { None, Tap, Hold }
+    public enum TooltipTriggerMode { None, Tap }
 
     public abstract class ChartBehavior : Java.Lang.Object
     {
@@ -37,12 +37,6 @@ namespace Com.Telerik.Widget.Chart.Visualization.Behaviors
         readonly ChartSelectionBehavior behavior;
         readonly DataPoint selected;
 
-        internal ChartSelectionContext(ChartSelectionBehavior behavior, DataPoint selected)
-        {
-            this.behavior = behavior;
-            this.selected = selected;
-        }
-
         /// <summary>The point just selected; null when the tap cleared the selection.</summary>
         public DataPoint SelectedDataPoint() => selected;
         public ChartSelectionBehavior SelectionBehavior() => behavior;
@@ -50,7 +44,6 @@ namespace Com.Telerik.Widget.Chart.Visualization.Behaviors
 
     public class ChartSelectionChangeEventArgs : EventArgs
     {
-        public ChartSelectionChangeEventArgs(ChartSelectionContext p0) { P0 = p0; }
         public ChartSelectionContext P0 { get; }
     }
 
@@ -63,31 +56,6 @@ namespace Com.Telerik.Widget.Chart.Visualization.Behaviors
         public event EventHandler<ChartSelectionChangeEventArgs> SelectionChange;
 
         public IList<DataPoint> SelectedDataPoints() => selected.ToList();
-
-        /// <summary>A tap on a point: selects it, or clears it when it was already selected.</summary>
-        internal void Tap(DataPoint point)
-        {
-            if (DataPointsSelectionMode == ChartSelectionMode.None) return;
-            var already = selected.FirstOrDefault(p => p.Index == point.Index);
-            DataPoint now = null;
-            if (already != null)
-            {
-                already.IsSelected = false;
-                selected.Remove(already);
-            }
-            else
-            {
-                if (DataPointsSelectionMode == ChartSelectionMode.Single)
-                {
-                    foreach (var p in selected) p.IsSelected = false;
-                    selected.Clear();
-                }
-                point.IsSelected = true;
-                selected.Add(point);
-                now = point;
-            }
-            SelectionChange?.Invoke(this, new ChartSelectionChangeEventArgs(new ChartSelectionContext(this, now)));
-        }
     }
 
     public class ChartTooltipBehavior : ChartBehavior

@@ -101,15 +101,6 @@ namespace Com.Telerik.Widget.Chart.Visualization.Common
         public ChartPalette Palette { get; set; } = new ChartPalette();
         public Java.Lang.Object EmptyContent { get; set; }
 
-        /// <summary>Selects (or, if already selected, deselects) a point of the first series, as a tap on it would; the selection behaviours report it.</summary>
-        public void TapDataPoint(int index)
-        {
-            var series = Series.FirstOrDefault() ?? throw new InvalidOperationException("the chart has no series");
-            var points = series.DataPoints;
-            if (index < 0 || index >= points.Count) throw new ArgumentException($"the chart has {points.Count} points, no point {index}");
-            foreach (var behavior in Behaviors.OfType<ChartSelectionBehavior>().ToList()) behavior.Tap(points[index]);
-        }
-
         protected internal override string Describe()
         {
             var lines = Series.Select(s => s.Describe()).ToList();

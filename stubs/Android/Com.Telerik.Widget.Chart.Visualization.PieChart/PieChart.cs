@@ -13,8 +13,6 @@ namespace Com.Telerik.Widget.Chart.Visualization.PieChart
     public class SliceStyle : Java.Lang.Object
     {
         public int FillColor { get; set; }
-        public int StrokeColor { get; set; }
-        public float StrokeWidth { get; set; }
     }
 
     public class PieSeries : ChartSeries

@@ -200,12 +200,6 @@ namespace Garmenix.Stubs
             web.FollowLink(url);
         });
 
-        public static void EditorDone(string idName) => Run(() =>
-        {
-            if (Find(idName) is not TextView tv) throw new ArgumentException($"{idName} is not a text field");
-            tv.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
-        });
-
         public static void DialogButton(string text) => Run(() =>
         {
             var dialog = VisibleDialogs().LastOrDefault() ?? throw new InvalidOperationException("no dialog is open");

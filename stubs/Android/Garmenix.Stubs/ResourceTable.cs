@@ -67,12 +67,6 @@ namespace Garmenix.Stubs
             return values.TryGetValue(type + "/" + name, out var v) ? v : null;
         }
 
-        public static List<string> Array(string name)
-        {
-            EnsureValues();
-            return arrays.TryGetValue(name, out var a) ? a : null;
-        }
-
         static void EnsureValues()
         {
             lock (gate)
@@ -140,26 +134,5 @@ namespace Garmenix.Stubs
             "transparent" => "#00000000",
             _ => "#000000",
         };
-
-        /// <summary>Converts a Java format string (%1$s, %d, %.2f) to .NET and applies it.</summary>
-        public static string JavaFormat(string format, object[] args)
-        {
-            if (args == null || args.Length == 0) return format;
-            int next = 0;
-            return Regex.Replace(format, @"%(?:(\d+)\$)?([-#+ 0,(]*)?(\d+)?(?:\.(\d+))?([sdfx%])", m =>
-            {
-                if (m.Groups[5].Value == "%") return "%";
-                int index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++;
-                var arg = index < args.Length ? args[index] : null;
-                if (arg is Java.Lang.Object jo && !(arg is Java.Lang.Number)) arg = jo.ToString();
-                if (arg is Java.Lang.Number n) arg = n.DoubleValue();
-                return m.Groups[5].Value switch
-                {
-                    "f" => Convert.ToDouble(arg).ToString("F" + (m.Groups[4].Success ? m.Groups[4].Value : "6"), System.Globalization.CultureInfo.InvariantCulture),
-                    "d" => Convert.ToInt64(arg).ToString(System.Globalization.CultureInfo.InvariantCulture),
-                    _ => Convert.ToString(arg, System.Globalization.CultureInfo.InvariantCulture),
-                };
-            });
-        }
     }
 }

@@ -13,8 +13,6 @@ namespace Google.Android.Material.Snackbar
 {
     public abstract class BaseTransientBottomBar : Java.Lang.Object
     {
-        public const int LengthIndefinite = -2;
-        public const int LengthShort = -1;
         public const int LengthLong = 0;
     }
 
@@ -29,7 +27,6 @@ namespace Google.Android.Material.Snackbar
 
         public View View { get; }
         public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text);
-        public static Snackbar Make(View view, int resId, int duration) => new Snackbar(view, view.Resources.GetString(resId));
         /// <summary>Records the message with the toasts (Device.Toasts).</summary>
         public void Show() { lock (Device.Toasts) Device.Toasts.Add(text); }
     }
@@ -39,7 +36,6 @@ namespace Com.Google.Android.Material.Snackbar
 {
     public class SnackbarContentLayout : LinearLayout
     {
-        public SnackbarContentLayout(Context context) : base(context) { }
         public SnackbarContentLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
@@ -56,14 +52,10 @@ namespace Google.Android.Material.TextField
 
     public class TextInputLayout : LinearLayout
     {
-        public TextInputLayout(Context context) : base(context) { }
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public TextInputLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected TextInputLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public string Hint { get; set; }
         public string Error { get; set; }
-        public bool ErrorEnabled { get; set; }
 
         internal override void ApplyAttributes(XmlAttributeSet attrs)
         {
@@ -85,17 +77,14 @@ namespace Google.Android.Material.Tabs
         readonly LinearLayout strip;
         AndroidX.ViewPager.Widget.ViewPager pager;
 
-        public TabLayout(Context context) : this(context, null) { }
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             strip = new LinearLayout(context);
             AddView(strip);
         }
-        protected TabLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<TabSelectedEventArgs> TabSelected;
         public event EventHandler<TabUnselectedEventArgs> TabUnselected;
-        public int TabCount => tabs.Count;
         public int SelectedTabPosition { get; private set; } = -1;
 
         public Tab NewTab() => new Tab(this);
@@ -119,7 +108,6 @@ namespace Google.Android.Material.Tabs
                 AddTab(NewTab().SetText(adapter.GetPageTitleFormatted(i)?.ToString()));
             viewPager.PageSelected += (s, e) => { if (e.Position != SelectedTabPosition) GetTabAt(e.Position)?.Select(); };
         }
-        public void SetupWithViewPager(AndroidX.ViewPager.Widget.ViewPager viewPager) => SetupWithViewPager(viewPager, true);
 
         internal void Select(Tab tab)
         {
@@ -150,7 +138,6 @@ namespace Google.Android.Material.Tabs
             public TabView View { get; }
             public View CustomView { get; private set; }
             public int Position { get; internal set; } = -1;
-            public string Text => label.Text;
             public bool IsSelected => parent.SelectedTabPosition == Position;
 
             public Tab SetText(string text) { label.Text = text; return this; }
@@ -161,7 +148,6 @@ namespace Google.Android.Material.Tabs
                 if (view != null) View.AddView(view); else View.AddView(label);
                 return this;
             }
-            public Tab SetCustomView(int layoutResId) => SetCustomView(LayoutInflater.From(parent.Context).Inflate(layoutResId, View, false));
             public void Select() => parent.Select(this);
         }
 
@@ -196,7 +182,6 @@ namespace Google.Android.Material.BottomNavigation
 {
     public class BottomNavigationView : FrameLayout
     {
-        public BottomNavigationView(Context context) : base(context) { }
         public BottomNavigationView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }

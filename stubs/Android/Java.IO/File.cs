@@ -7,11 +7,9 @@ namespace Java.IO
     {
         public File(string pathname) { Path = pathname; }
         public File(File parent, string child) { Path = System.IO.Path.Combine(parent.Path, child); }
-        public File(string parent, string child) { Path = System.IO.Path.Combine(parent, child); }
 
         public string Path { get; }
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
-        public string Name => System.IO.Path.GetFileName(Path);
         public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
         public bool Mkdirs()
         {
@@ -25,18 +23,6 @@ namespace Java.IO
             System.IO.File.WriteAllBytes(Path, new byte[0]);
             return true;
         }
-        public bool Delete()
-        {
-            if (!System.IO.File.Exists(Path)) return false;
-            System.IO.File.Delete(Path);
-            return true;
-        }
         public override string ToString() => Path;
-    }
-
-    public class IOException : Java.Lang.Exception
-    {
-        public IOException() { }
-        public IOException(string message) : base(message) { }
     }
 }

@@ -6,7 +6,6 @@ namespace Java.Lang
     public interface ICharSequence
     {
         int Length();
-        char CharAt(int index);
     }
 
     public interface IRunnable
@@ -26,7 +25,6 @@ namespace Java.Lang
         readonly string value;
         public String(string value) { this.value = value ?? ""; }
         public int Length() => value.Length;
-        public char CharAt(int index) => value[index];
         public override string ToString() => value;
         public override bool Equals(object obj) => obj is String s && s.value == value;
         public override int GetHashCode() => value.GetHashCode();
@@ -36,8 +34,6 @@ namespace Java.Lang
     {
         internal abstract object Boxed { get; }
         public int IntValue() => Convert.ToInt32(Boxed);
-        public long LongValue() => Convert.ToInt64(Boxed);
-        public float FloatValue() => Convert.ToSingle(Boxed);
         public double DoubleValue() => Convert.ToDouble(Boxed);
         public override string ToString() => Convert.ToString(Boxed, System.Globalization.CultureInfo.InvariantCulture);
         public override bool Equals(object obj) => obj is Number n && Equals(n.Boxed, Boxed);
@@ -54,14 +50,12 @@ namespace Java.Lang
     public sealed class Long : Number
     {
         readonly long value;
-        public Long(long value) { this.value = value; }
         internal override object Boxed => value;
     }
 
     public sealed class Float : Number
     {
         readonly float value;
-        public Float(float value) { this.value = value; }
         internal override object Boxed => value;
     }
 
@@ -75,8 +69,6 @@ namespace Java.Lang
     public sealed class Boolean : Object
     {
         readonly bool value;
-        public Boolean(bool value) { this.value = value; }
-        public bool BooleanValue() => value;
         public override string ToString() => value ? "true" : "false";
         public override bool Equals(object obj) => obj is Boolean b && b.value == value;
         public override int GetHashCode() => value.GetHashCode();
@@ -85,58 +77,36 @@ namespace Java.Lang
     public class StringBuilder : Object, ICharSequence
     {
         readonly System.Text.StringBuilder sb;
-        public StringBuilder() { sb = new System.Text.StringBuilder(); }
-        public StringBuilder(string s) { sb = new System.Text.StringBuilder(s); }
         public StringBuilder(ICharSequence s) { sb = new System.Text.StringBuilder(s?.ToString()); }
         public int Length() => sb.Length;
         public char CharAt(int index) => sb[index];
-        public StringBuilder Insert(int offset, string s) { sb.Insert(offset, s); return this; }
         public StringBuilder Insert(int offset, char c) { sb.Insert(offset, c); return this; }
-        public StringBuilder Append(string s) { sb.Append(s); return this; }
         public override string ToString() => sb.ToString();
     }
 
     public class Throwable : System.Exception
     {
-        public Throwable() { }
         public Throwable(string message) : base(message) { }
-        public Throwable(string message, System.Exception inner) : base(message, inner) { }
         public void PrintStackTrace() => Console.Error.WriteLine(ToString());
     }
 
     public class Exception : Throwable
     {
-        public Exception() { }
         public Exception(string message) : base(message) { }
-        public Exception(string message, System.Exception inner) : base(message, inner) { }
     }
 
     public class RuntimeException : Exception
     {
-        public RuntimeException() { }
         public RuntimeException(string message) : base(message) { }
     }
 
     public class IllegalStateException : RuntimeException
     {
-        public IllegalStateException() { }
         public IllegalStateException(string message) : base(message) { }
     }
 
     public class IllegalArgumentException : RuntimeException
     {
-        public IllegalArgumentException() { }
         public IllegalArgumentException(string message) : base(message) { }
-    }
-
-    public class NullPointerException : RuntimeException
-    {
-        public NullPointerException() { }
-        public NullPointerException(string message) : base(message) { }
-    }
-
-    public static class JavaSystem
-    {
-        public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     }
 }

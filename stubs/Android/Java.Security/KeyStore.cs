@@ -10,8 +10,6 @@ namespace Java.Security
     public interface IKey
     {
         string Algorithm { get; }
-        string Format { get; }
-        byte[] GetEncoded();
     }
 
     public class GeneralSecurityException : Java.Lang.Exception
@@ -64,12 +62,6 @@ namespace Java.Security
                 .SetUserAuthenticationRequired(bool.Parse(entry[5]))
                 .Build();
             return new SecretKey(entry[0], Convert.FromBase64String(entry[1]), spec);
-        }
-
-        public bool ContainsAlias(string alias)
-        {
-            Loaded();
-            return Entries.Use(d => d.ContainsKey(alias), false);
         }
 
         /// <summary>Stores a key made by a KeyGenerator of this provider, replacing any key under the alias.</summary>

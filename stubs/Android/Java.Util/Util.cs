@@ -9,11 +9,8 @@ namespace Java.Util
     {
         readonly List<object> items = new List<object>();
         public ArrayList() { }
-        public ArrayList(ICollection c) { foreach (var o in c) items.Add(o); }
 
         public bool Add(Java.Lang.Object item) { items.Add(item); return true; }
-        public int Size() => items.Count;
-        public Java.Lang.Object Get(int index) => items[index] as Java.Lang.Object;
         public int Count => items.Count;
         public object this[int index] { get => items[index]; set => items[index] = value; }
         int IList.Add(object value) { items.Add(value); return items.Count - 1; }
@@ -33,11 +30,8 @@ namespace Java.Util
 
     public class Date : Java.Lang.Object
     {
-        public Date() : this(DateTime.Now) { }
-        public Date(long milliseconds) : this(DateTimeOffset.FromUnixTimeMilliseconds(milliseconds).LocalDateTime) { }
         internal Date(DateTime value) { Value = value; }
         internal DateTime Value { get; }
-        public long Time => new DateTimeOffset(Value).ToUnixTimeMilliseconds();
         public override string ToString() => Value.ToString("ddd MMM dd HH:mm:ss yyyy");
     }
 }

@@ -9,7 +9,7 @@ using Java.Security.Spec;
 
 namespace Javax.Crypto
 {
-    public enum CipherMode { EncryptMode = 1, DecryptMode = 2, WrapMode = 3, UnwrapMode = 4 }
+    public enum CipherMode { EncryptMode = 1 }
 
     public interface ISecretKey : IKey
     {
@@ -28,12 +28,10 @@ namespace Javax.Crypto
         }
 
         public string Algorithm { get; }
-        /// <summary>Keystore keys do not reveal their material (null), as on Android.</summary>
-        public string Format => Spec == null ? "RAW" : null;
+
         public KeyGenParameterSpec Spec { get; }
         /// <summary>The key material, for the keystore's file.</summary>
         internal byte[] Material => material;
-        public byte[] GetEncoded() => Spec == null ? (byte[])material.Clone() : null;
     }
 
     public class KeyGenerator : Java.Lang.Object
@@ -112,8 +110,6 @@ namespace Javax.Crypto
             else throw new NoSuchPaddingException("Cannot find any provider supporting " + transformation);
             return new Cipher(blockMode, padding);
         }
-
-        public string Algorithm => KeyProperties.KeyAlgorithmAes + "/" + blockMode + "/" + padding;
 
         /// <summary>Checks the key may be used this way: an AES key whose keystore spec allows this purpose, block mode and padding.</summary>
         public void Init(CipherMode opmode, IKey key)

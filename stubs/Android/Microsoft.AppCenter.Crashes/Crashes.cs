@@ -7,13 +7,10 @@ using Garmenix.Stubs;
 
 namespace Microsoft.AppCenter.Crashes
 {
-    public enum UserConfirmation { DontSend, Send, AlwaysSend }
+    public enum UserConfirmation { AlwaysSend = 2 }
 
     public class ErrorReport
     {
-        public string Id { get; set; }
-        public DateTimeOffset AppErrorTime { get; set; }
-        public string StackTrace { get; set; }
     }
 
     public static class Crashes
@@ -27,11 +24,5 @@ namespace Microsoft.AppCenter.Crashes
 
         /// <summary>Remembers the answer; with no pending report there is nothing to send.</summary>
         public static void NotifyUserConfirmation(UserConfirmation confirmation) => LastConfirmation = confirmation;
-
-        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
-        {
-            var props = properties == null ? "" : " {" + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value)) + "}";
-            lock (Device.Events) Device.Events.Add("error: " + exception?.GetType().Name + ": " + exception?.Message + props);
-        }
     }
 }

@@ -3,7 +3,7 @@ using Garmenix.Stubs;
 
 namespace Microsoft.Maui.Networking
 {
-    public enum NetworkAccess { Unknown = 0, None = 1, Local = 2, ConstrainedInternet = 3, Internet = 4 }
+    public enum NetworkAccess { None = 1, Internet = 4 }
 
     public static class Connectivity
     {

@@ -43,11 +43,7 @@ namespace Microsoft.Maui.Storage
     {
         static JsonStore Store(string sharedName) => new JsonStore("preferences" + (string.IsNullOrEmpty(sharedName) ? "" : "." + sharedName) + ".json");
 
-        public static bool ContainsKey(string key, string sharedName = null) => Store(sharedName).Use(d => d.ContainsKey(key), false);
-
         public static void Remove(string key, string sharedName = null) => Store(sharedName).Use(d => d.Remove(key), true);
-
-        public static void Clear(string sharedName = null) => Store(sharedName).Use(d => { d.Clear(); return true; }, true);
 
         public static T Get<T>(string key, T defaultValue, string sharedName = null) =>
             Store(sharedName).Use(d => d.TryGetValue(key, out var raw) && raw != null ? Parse(raw, defaultValue) : defaultValue, false);
@@ -87,8 +83,6 @@ namespace Microsoft.Maui.Storage
         }
 
         public static bool Remove(string key) => Store.Use(d => d.Remove(key), true);
-
-        public static void RemoveAll() => Store.Use(d => { d.Clear(); return true; }, true);
     }
 
     public static class FileSystem
@@ -101,13 +95,10 @@ namespace Microsoft.Maui.Storage
     {
         protected FileBase(string fullPath) { FullPath = fullPath; }
         public string FullPath { get; }
-        public string FileName => Path.GetFileName(FullPath);
-        public string ContentType { get; set; }
     }
 
     public class ReadOnlyFile : FileBase
     {
         public ReadOnlyFile(string fullPath) : base(fullPath) { }
-        public ReadOnlyFile(string fullPath, string contentType) : base(fullPath) { ContentType = contentType; }
     }
 }

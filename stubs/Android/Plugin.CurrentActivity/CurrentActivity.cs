@@ -6,7 +6,6 @@ namespace Plugin.CurrentActivity
     public interface ICurrentActivity
     {
         global::Android.App.Activity Activity { get; set; }
-        global::Android.Content.Context AppContext { get; }
     }
 
     public static class CrossCurrentActivity
@@ -22,8 +21,6 @@ namespace Plugin.CurrentActivity
                 get => activity != null && !activity.IsFinishing ? activity : Device.CurrentActivity ?? activity;
                 set => activity = value;
             }
-
-            public global::Android.Content.Context AppContext => global::Android.App.Application.Context;
         }
     }
 }
