@@ -32,11 +32,11 @@ namespace Com.Telerik.Widget.Chart.Visualization.CartesianChart.Axes
                 double max = 0, min = 0;
                 if (series != null && series.Count > 0)
                 {
-                    var stacked = series.Where(s => s.CombineMode == ChartSeriesCombineMode.Stack || s.CombineMode == ChartSeriesCombineMode.Stack100)
+                    var stacked = series.Where(s => s.CombineMode == ChartSeriesCombineMode.Stack)
                         .SelectMany(s => s.DataPoints.OfType<CategoricalDataPoint>())
                         .GroupBy(p => p.Category?.ToString() ?? "")
                         .Select(g => g.Sum(p => p.Value));
-                    var single = series.Where(s => s.CombineMode != ChartSeriesCombineMode.Stack && s.CombineMode != ChartSeriesCombineMode.Stack100)
+                    var single = series.Where(s => s.CombineMode != ChartSeriesCombineMode.Stack)
                         .SelectMany(s => s.DataPoints.OfType<CategoricalDataPoint>()).Select(p => p.Value);
                     var all = stacked.Concat(single).ToList();
                     if (all.Count > 0) { max = System.Math.Max(0, all.Max()); min = System.Math.Min(0, all.Min()); }
