@@ -57,8 +57,7 @@ public class AutoPayTests
         Assert.Contains("#route_number \"122100024\"", confirmation);
         Assert.Contains("#bank_no \"****9870\"", confirmation);
 
-        // The dashboard keeps its cached flags until it loads again, as on the next sign-in.
-        var dashboard = AppHost.SignedIn(out app, "mlee", "Desert!99");
+        var dashboard = app.Execute("tap nav_home");
         Assert.Contains("#tvEnrolledAutoPay \"You are enrolled in AutoPay\"", dashboard);
         Assert.DoesNotContain("#tvSetUpAutoPay", dashboard);
 

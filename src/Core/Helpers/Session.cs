@@ -137,7 +137,16 @@ namespace Garmenix.Com.Helpers
         public static string LastAutoPayScheduledPaymentDate { get; set; }
         public static string LastNonAutoPayScheduledPaymentDate { get; set; }
         public static string AutoPayStartDate { get; set; }
-        public static string hasAutoPay { get; set; }
+        /// <summary>"Y" once AutoPay is set up, "N" once it is cancelled; the dashboard's AutoPay flags follow it.</summary>
+        public static string hasAutoPay
+        {
+            get => IsAutoPaySetupAndEnabled ? "Y" : "N";
+            set
+            {
+                IsAutoPaySetupAndEnabled = value == "Y";
+                IsAutoPayEligibleAndEnabled = value != "Y";
+            }
+        }
         public static bool IsAutoPayEligibleAndEnabled { get; set; }
         public static bool IsAutoPaySetupAndEnabled { get; set; }
 
