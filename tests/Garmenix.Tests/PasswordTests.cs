@@ -44,7 +44,7 @@ public class PasswordTests
         Assert.Contains("#textViewHeaderMessage \"Password updated\"", ChangePassword(app, "Desert!99", "Canyon#77a", "Canyon#77a"));
 
         app = AppHost.Restarted();
-        Assert.Contains("Login failed: Invalid username or password", SignIn(app, "Desert!99"));
+        Assert.Contains("The username or password is incorrect. Please try again.", SignIn(app, "Desert!99"));
         AppHost.SignedIn(out app, "mlee", "Canyon#77a");
         Assert.Contains("Password updated", ChangePassword(app, "Canyon#77a", "Desert!99", "Desert!99"));
     }

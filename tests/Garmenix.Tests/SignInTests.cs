@@ -14,7 +14,8 @@ public class SignInTests
         app.Execute("type etxt_username jsmith");
         app.Execute("type etxt_password Sunny#2025");
         var wrong = app.Execute("tap btn_login");
-        Assert.Contains("Login failed: Invalid username or password", wrong);
+        Assert.Contains("#tvErrorMessage \"The username or password is incorrect. Please try again.\"", wrong);
+        Assert.DoesNotContain("IdamLoginIntentDataActivity", wrong);
 
         app.Execute("type etxt_password Sunny#2024");
         var options = app.Execute("tap btn_login");

@@ -15,19 +15,28 @@ public class ManualLoginViewModel
 
     public ManualLoginViewModel()
     {
-        ManualLoginCommand = new Command(request =>
+        ManualLoginCommand = new Command(async request =>
         {
             var login = (LoginRequest)request;
-            return Results.Call(
-                () => ApiClient.PostAsync<LoginResponse>(Routes.Login, login),
-                tokens =>
-                {
-                    Session.AccessToken = tokens.AccessToken;
-                    Session.RefreshToken = tokens.RefreshToken;
-                    Session.UserName = login.Username;
-                    Results.Show(ManualLoginResponse, "Success");
-                },
-                ManualLoginErrorResponse);
+            try
+            {
+                var tokens = await ApiClient.PostAsync<LoginResponse>(Routes.Login, login);
+                Session.AccessToken = tokens.AccessToken;
+                Session.RefreshToken = tokens.RefreshToken;
+                Session.UserName = login.Username;
+                Results.Reset(ManualLoginErrorResponse);
+                Results.Show(ManualLoginResponse, "Success");
+            }
+            catch (ApiException ex) when (ex.StatusCode == 401)
+            {
+                // Refused credentials are an answer, not a failure: the screen reads any answer
+                // but "Success" as invalid credentials.
+                Results.Show(ManualLoginResponse, ex.Message);
+            }
+            catch (ApiException ex)
+            {
+                Results.Show(ManualLoginErrorResponse, ex.Message);
+            }
         });
     }
 }
