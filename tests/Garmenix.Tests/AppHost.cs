@@ -28,10 +28,18 @@ public static class AppHost
     public static string SignedIn(out DeviceHost app, string username = "jsmith", string password = "Sunny#2024")
     {
         app = Restarted();
+        SignIn(app, username, password);
+        return app.Execute("dialog Skip");
+    }
+
+    /// <summary>
+    /// Fills the landing screen's sign-in form and sends it; returns the screen that follows.
+    /// </summary>
+    public static string SignIn(DeviceHost app, string username, string password)
+    {
         app.Execute("tap btnLogin");
         app.Execute($"type etxt_username {username}");
         app.Execute($"type etxt_password {password}");
-        app.Execute("tap btn_login");
-        return app.Execute("dialog Skip");
+        return app.Execute("tap btn_login");
     }
 }

@@ -49,13 +49,7 @@ public class PasswordTests
         Assert.Contains("Password updated", ChangePassword(app, "Canyon#77a", "Desert!99", "Desert!99"));
     }
 
-    static string SignIn(DeviceHost app, string password)
-    {
-        app.Execute("tap btnLogin");
-        app.Execute("type etxt_username mlee");
-        app.Execute($"type etxt_password {password}");
-        return app.Execute("tap btn_login");
-    }
+    static string SignIn(DeviceHost app, string password) => AppHost.SignIn(app, "mlee", password);
 
     /// <summary>Forgot password from the sign-in form's second link with the code read from the server log; returns the last screen.</summary>
     static string ResetPassword(DeviceHost app, string password, bool wrongCodeFirst)

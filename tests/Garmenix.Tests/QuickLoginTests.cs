@@ -87,10 +87,7 @@ public class QuickLoginTests
     static DeviceHost SignedIn(int apiLevel, string option)
     {
         var app = new DeviceHost(apiLevel, Path.Combine(Path.GetTempPath(), "garmenix-quicklogin-" + Guid.NewGuid().ToString("N")));
-        app.Execute("tap btnLogin");
-        app.Execute("type etxt_username jsmith");
-        app.Execute("type etxt_password Sunny#2024");
-        Assert.Contains("dialog: Choose a login option", app.Execute("tap btn_login"));
+        Assert.Contains("dialog: Choose a login option", AppHost.SignIn(app, "jsmith", "Sunny#2024"));
         app.Execute($"dialog {option}");
         return app;
     }
