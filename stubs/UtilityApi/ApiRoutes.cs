@@ -24,7 +24,15 @@ namespace Garmenix.UtilityApi
                     return Api.Json(labels);
                 }
             });
-            app.MapGet(Routes.Status, () => Api.Json(new ServerStatusResponse { Enabled = true }));
+            app.MapGet(Routes.Status, () =>
+            {
+                var status = Api.Data.ServerStatus;
+                if (status.HttpStatus != 200)
+                {
+                    throw Api.Fail("Service Unavailable", status.HttpStatus);
+                }
+                return Api.Json(new ServerStatusResponse { Enabled = status.Enabled });
+            });
             AuthRoutes.Map(app);
             RegistrationRoutes.Map(app);
             AccountRoutes.Map(app);

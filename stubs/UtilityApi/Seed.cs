@@ -8,6 +8,8 @@ namespace Garmenix.UtilityApi
     public class SeedData
     {
         public DateTime AsOf { get; set; }
+        /// <summary>What the status check answers: the API's HTTP status and, when that is 200, whether it is enabled.</summary>
+        public SeedServerStatus ServerStatus { get; set; } = new();
         public List<SeedUser> Users { get; set; } = new();
         public List<SeedPerson> Persons { get; set; } = new();
         public List<SeedAccount> Accounts { get; set; } = new();
@@ -78,6 +80,12 @@ namespace Garmenix.UtilityApi
                 }
             }
         }
+    }
+
+    public class SeedServerStatus
+    {
+        public bool Enabled { get; set; } = true;
+        public int HttpStatus { get; set; } = 200;
     }
 
     public class SeedUser

@@ -1,3 +1,5 @@
+using Garmenix.UtilityApi;
+
 namespace Garmenix.Tests;
 
 public class SignInTests
@@ -21,6 +23,23 @@ public class SignInTests
         var options = app.Execute("tap btn_login");
         Assert.Contains("activity: IdamLoginIntentDataActivity", options);
         Assert.Contains("Create passcode | Use biometrics | Skip", options);
+    }
+
+    [Fact]
+    public void ServerMarkedDownStopsTheSignIn()
+    {
+        var app = AppHost.Restarted();
+        UtilityApiServer.Data.ServerStatus.Enabled = false;
+        try
+        {
+            var alert = app.Execute("tap btnLogin");
+            Assert.Contains("We're having trouble connecting to our servers right now. Please try again later.", alert);
+            Assert.DoesNotContain("#etxt_username", alert);
+        }
+        finally
+        {
+            UtilityApiServer.Data.ServerStatus.Enabled = true;
+        }
     }
 
     [Fact]
