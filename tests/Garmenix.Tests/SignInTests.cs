@@ -57,13 +57,18 @@ public class SignInTests
     }
 
     [Fact]
-    public void SwitchingAccountReloadsTheDashboard()
+    public void SwitchingAccountOrAddressReloadsTheDashboard()
     {
         AppHost.SignedIn(out var app);
 
+        Assert.Contains("#tvPlanName \"Basic Residential Plan\"", app.Execute("tap rvAddressesList 1"));
+        Assert.Contains("#txtServicePlanId \"Basic Residential Plan\"", app.Execute("tap nav_usage"));
+
+        app.Execute("tap nav_home");
         var second = app.Execute("tap rvAccountsList 1");
 
         Assert.Contains("#currentAccountNum \"Account: 1000000002\"", second);
+        Assert.Contains("#tvNickname \" - 4410 N 7th St \"", second);
         Assert.Contains("#paymentTotal \"$206.70\"", second);
     }
 

@@ -18,6 +18,7 @@ namespace Garmenix.Com.Helpers
     /// <summary>
     /// State of the running app: the signed-in user and account, the selected service address, and the
     /// answers of API calls kept for reuse (<c>*ResponseCache</c>, with <c>Is*ApiLoaded</c> flags).
+    /// Names that differ only in case (<c>AccountId</c>/<c>accountID</c>, ...) are one value.
     /// Collections are never null. The token methods keep values in secure storage, which outlives the session.
     /// </summary>
     public static class Session
@@ -53,7 +54,7 @@ namespace Garmenix.Com.Helpers
         public static string emailId { get; set; }
         public static string Phone { get; set; }
         public static string PersonId { get; set; }
-        public static string personID { get; set; }
+        public static string personID { get => PersonId; set => PersonId = value; }
         public static string Role { get; set; }
         public static string UserType { get; set; }
         public static string TempPersonIdForRegistration { get; set; }
@@ -61,20 +62,20 @@ namespace Garmenix.Com.Helpers
         // Account
         public static List<UserAccount> accountLists { get; set; }
         public static string AccountId { get; set; }
-        public static string accountID { get; set; }
+        public static string accountID { get => AccountId; set => AccountId = value; }
         public static string selectedAccountKey { get; set; }
         public static string selectedAccountValue { get; set; }
         public static string FriendlyName { get; set; }
-        public static string friendlyName { get; set; }
+        public static string friendlyName { get => FriendlyName; set => FriendlyName = value; }
         public static string CustomerClass { get; set; }
         public static string CurrentBalance { get; set; }
-        public static string currentBalance { get; set; }
+        public static string currentBalance { get => CurrentBalance; set => CurrentBalance = value; }
         public static string DueDate { get; set; }
-        public static string dueDate { get; set; }
+        public static string dueDate { get => DueDate; set => DueDate = value; }
         public static string DelinquentDebit { get; set; }
         public static string LastpaymentDate { get; set; }
         public static string CashOnly { get; set; }
-        public static string cashOnly { get; set; }
+        public static string cashOnly { get => CashOnly; set => CashOnly = value; }
         public static string IsOnSeasHold { get; set; }
         public static string SeveranceStartDate { get; set; }
         public static bool IsSeveranceActive { get; set; }
@@ -89,7 +90,7 @@ namespace Garmenix.Com.Helpers
         /// <summary>The address chosen on screen; the screens read it back as <see cref="Address"/>.</summary>
         public static string address { get => Address; set => Address = value; }
         public static string SAID { get; set; }
-        public static string sAID { get; set; }
+        public static string sAID { get => SAID; set => SAID = value; }
         public static string SPID { get; set; }
         public static string PremiseID { get; set; }
         /// <summary>The premise of the address chosen on screen; the outage report reads it back as <see cref="PremiseID"/>.</summary>

@@ -273,9 +273,8 @@ namespace Garmenix.Com.Helpers
         /// <summary>The premise holding the selected service agreement.</summary>
         public static string GetPremiseIDOfCurrentSAID()
         {
-            var saId = Session.sAID ?? Session.SAID;
             return Session.premiseDetailsLists?
-                .FirstOrDefault(p => p.SASPDetailList != null && p.SASPDetailList.Any(sa => sa.SaId == saId))?
+                .FirstOrDefault(p => p.SASPDetailList != null && p.SASPDetailList.Any(sa => sa.SaId == Session.SAID))?
                 .PremiseId;
         }
 
@@ -356,8 +355,7 @@ namespace Garmenix.Com.Helpers
 
         private static SASPDetails CurrentSa()
         {
-            var saId = Session.SAID ?? Session.sAID;
-            return saId == null ? null : Session.SASpDetails?.FirstOrDefault(sa => sa.SaId == saId);
+            return Session.SAID == null ? null : Session.SASpDetails?.FirstOrDefault(sa => sa.SaId == Session.SAID);
         }
 
         #endregion

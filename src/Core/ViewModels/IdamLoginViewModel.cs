@@ -121,14 +121,14 @@ public class IdamLoginViewModel
                 Session.UserName = user.UserName;
                 Session.FirstName = user.FirstName;
                 Session.emailId = user.EmailAddress;
-                Session.PersonId = Session.personID = user.PersonId;
+                Session.PersonId = user.PersonId;
                 Session.Phone = user.Phone;
                 Session.Role = user.Role;
                 Session.UserType = user.UserType;
                 Session.accountLists = user.Accounts ?? new List<UserAccount>();
                 var account = Session.accountLists.FirstOrDefault(a => a.AccountId == user.DefaultAccountId) ?? Session.accountLists.FirstOrDefault();
-                Session.AccountId = Session.accountID = account?.AccountId ?? user.DefaultAccountId;
-                Session.FriendlyName = Session.friendlyName = account?.FriendlyName;
+                Session.AccountId = account?.AccountId ?? user.DefaultAccountId;
+                Session.FriendlyName = account?.FriendlyName;
                 Session.IsSessionActive = true;
                 Results.Show(UserDetailsResponse, user);
             },
@@ -139,7 +139,7 @@ public class IdamLoginViewModel
     public async void GetBillDetail()
     {
         await Results.Call(
-            () => ApiClient.GetAsync<BillDetailsResponse>(Results.Query(Routes.BillDetails, ("accountId", Results.AccountId), ("saId", Results.SaId))),
+            () => ApiClient.GetAsync<BillDetailsResponse>(Results.Query(Routes.BillDetails, ("accountId", Session.AccountId), ("saId", Session.SAID))),
             bills =>
             {
                 Session.LatestBillDetails = bills.LatestBillDetails;
@@ -156,7 +156,7 @@ public class IdamLoginViewModel
     public async void GetEstimatedCharges()
     {
         await Results.Call(
-            () => ApiClient.GetAsync<EstimatedChargesDetails>(Results.Query(Routes.EstimatedCharges, ("accountId", Results.AccountId), ("saId", Results.SaId))),
+            () => ApiClient.GetAsync<EstimatedChargesDetails>(Results.Query(Routes.EstimatedCharges, ("accountId", Session.AccountId), ("saId", Session.SAID))),
             charges =>
             {
                 charges.IneligibleReasons ??= new List<string>();
@@ -171,7 +171,7 @@ public class IdamLoginViewModel
     public async void GetPaymentScheduleDetails()
     {
         await Results.Call(
-            () => ApiClient.GetAsync<PaymentScheduleResponse>(Results.Query(Routes.PaymentSchedule, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<PaymentScheduleResponse>(Results.Query(Routes.PaymentSchedule, ("accountId", Session.AccountId))),
             schedule =>
             {
                 Results.Cache(Session.PaymentScheduleResponseCache, schedule);

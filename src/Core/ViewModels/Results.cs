@@ -65,13 +65,4 @@ internal static class Results
         var query = string.Join("&", pairs.Select(p => p.Name + "=" + Uri.EscapeDataString(p.Value ?? "")));
         return query.Length == 0 ? route : route + "?" + query;
     }
-
-    /// <summary>The account in use: the one chosen on screen, else the signed-in default.</summary>
-    public static string AccountId => string.IsNullOrEmpty(Session.accountID) ? Session.AccountId : Session.accountID;
-
-    /// <summary>The service agreement in use: the one chosen on screen, else the account's default.</summary>
-    public static string SaId => string.IsNullOrEmpty(Session.sAID) ? Session.SAID : Session.sAID;
-
-    /// <summary>The premise in use: the one chosen on screen, else the account's default.</summary>
-    public static string PremiseId => string.IsNullOrEmpty(Session.premiseID) ? Session.PremiseID : Session.premiseID;
 }

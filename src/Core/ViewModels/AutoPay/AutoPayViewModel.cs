@@ -22,7 +22,7 @@ public class AutoPayViewModel
     public AutoPayViewModel()
     {
         ReadAutoPayCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<UpdateAutoPayResponse>(Results.Query(Routes.ReadAutoPay, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<UpdateAutoPayResponse>(Results.Query(Routes.ReadAutoPay, ("accountId", Session.AccountId))),
             setup =>
             {
                 Results.Cache(Session.ReadAutoPayResponseCache, setup);

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using Garmenix.Com.Helpers;
 using Garmenix.Com.Models.BillPayment;
 using Garmenix.Com.Services;
 
@@ -15,7 +16,7 @@ public class BillPaymentArrangementViewModel
     public BillPaymentArrangementViewModel()
     {
         GetActivePaymentArrangementCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<GetActivePaymentArrngResponse>(Results.Query(Routes.ActivePaymentArrangement, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<GetActivePaymentArrngResponse>(Results.Query(Routes.ActivePaymentArrangement, ("accountId", Session.AccountId))),
             response => Results.Show(GetActivePaymentArrangementResponses, response),
             errorResponse));
     }

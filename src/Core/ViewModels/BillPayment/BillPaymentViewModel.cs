@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using Garmenix.Com.Helpers;
 using Garmenix.Com.Models.BillPayment;
 using Garmenix.Com.Services;
 
@@ -15,7 +16,7 @@ public class BillPaymentViewModel
     public BillPaymentViewModel()
     {
         LastUsedBankAccountCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<LastUsedBankAccountResponse>(Results.Query(Routes.LastUsedBankAccount, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<LastUsedBankAccountResponse>(Results.Query(Routes.LastUsedBankAccount, ("accountId", Session.AccountId))),
             response => Results.Show(LastUsedBankAccountResponses, response),
             errorResponse));
     }

@@ -16,7 +16,7 @@ public class CcbAlertsViewModel
     public CcbAlertsViewModel()
     {
         GetCcbAlertsCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<CcbAlertsResponse>(Results.Query(Routes.CcbAlerts, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<CcbAlertsResponse>(Results.Query(Routes.CcbAlerts, ("accountId", Session.AccountId))),
             alerts =>
             {
                 Session.Alerts = alerts.Alerts ?? new List<string>();

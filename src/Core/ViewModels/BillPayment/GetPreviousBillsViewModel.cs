@@ -16,7 +16,7 @@ public class GetPreviousBillsViewModel
     public GetPreviousBillsViewModel()
     {
         GetBillHistoryDetailsCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<BillHistoryResponse>(Results.Query(Routes.BillHistory, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<BillHistoryResponse>(Results.Query(Routes.BillHistory, ("accountId", Session.AccountId))),
             history =>
             {
                 Results.Cache(Session.BillHistoryResponseCache, history);

@@ -19,7 +19,7 @@ public class ReadProcessPaymentViewModel
     public ReadProcessPaymentViewModel()
     {
         ReadProcessPaymentCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<ProcessPayArrangementResponse>(Results.Query(Routes.PaymentArrangementEligibility, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<ProcessPayArrangementResponse>(Results.Query(Routes.PaymentArrangementEligibility, ("accountId", Session.AccountId))),
             status =>
             {
                 Results.Cache(Session.ReadPayArngmtResponseCache, status);

@@ -16,7 +16,7 @@ public class BudgetEnrolmentDetailsViewModel
     public BudgetEnrolmentDetailsViewModel()
     {
         GetBudgetEnrolmentDataCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<BudgetEnrolmentDetailsResponse>(Results.Query(Routes.BudgetEnrolment, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<BudgetEnrolmentDetailsResponse>(Results.Query(Routes.BudgetEnrolment, ("accountId", Session.AccountId))),
             budget =>
             {
                 Results.Cache(Session.BudgetEnrolmentResponseCache, budget);

@@ -22,7 +22,7 @@ public class ContactInfoViewModel
     public ContactInfoViewModel()
     {
         GetPreferredPhoneNumberCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<ManagePhnNumResponse>(Results.Query(Routes.PhoneNumbers, ("accountId", Results.AccountId), ("personId", Session.PersonId))),
+            () => ApiClient.GetAsync<ManagePhnNumResponse>(Results.Query(Routes.PhoneNumbers, ("accountId", Session.AccountId), ("personId", Session.PersonId))),
             phones =>
             {
                 Keep(phones);

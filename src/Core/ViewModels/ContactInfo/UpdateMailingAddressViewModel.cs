@@ -23,7 +23,7 @@ public class UpdateMailingAddressViewModel
     public UpdateMailingAddressViewModel()
     {
         ReadMailingAddressCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<ManageMailingAddrResponse>(Results.Query(Routes.MailingAddress, ("accountId", Results.AccountId))),
+            () => ApiClient.GetAsync<ManageMailingAddrResponse>(Results.Query(Routes.MailingAddress, ("accountId", Session.AccountId))),
             address =>
             {
                 Results.Cache(Session.ReadMailingAddrResponseCache, address);

@@ -28,34 +28,34 @@ public class AccountDashboardViewModel
 
     /// <summary>Reads the dashboard of the account and service agreement in use.</summary>
     internal static Task<AccountDashboardResponse> Load() =>
-        ApiClient.GetAsync<AccountDashboardResponse>(Results.Query(Routes.AccountDashboard, ("accountId", Results.AccountId), ("saId", Results.SaId)));
+        ApiClient.GetAsync<AccountDashboardResponse>(Results.Query(Routes.AccountDashboard, ("accountId", Session.AccountId), ("saId", Session.SAID)));
 
     /// <summary>Copies the service agreements and premises of a dashboard answer into the session.</summary>
     internal static void ApplyServiceDetails(AccountDashboardResponse dashboard)
     {
         Session.premiseDetailsLists = dashboard.PremiseDetailsList ?? new List<PremiseDetails>();
         Session.SASpDetails = Session.premiseDetailsLists.SelectMany(p => p.SASPDetailList ?? new List<SASPDetails>()).ToList();
-        Session.SAID = Session.sAID = dashboard.SaId;
-        Session.PremiseID = Session.premiseID = dashboard.PremiseId;
+        Session.SAID = dashboard.SaId;
+        Session.PremiseID = dashboard.PremiseId;
         Session.SPID = dashboard.SpId;
         Session.saStartDate = dashboard.SaStartDate;
     }
 
     private static void Apply(AccountDashboardResponse dashboard)
     {
-        Session.AccountId = Session.accountID = dashboard.AccountId;
-        Session.FriendlyName = Session.friendlyName = dashboard.FriendlyName;
-        Session.Address = Session.address = dashboard.Address;
+        Session.AccountId = dashboard.AccountId;
+        Session.FriendlyName = dashboard.FriendlyName;
+        Session.Address = dashboard.Address;
         if (!string.IsNullOrEmpty(dashboard.PersonId))
         {
-            Session.PersonId = Session.personID = dashboard.PersonId;
+            Session.PersonId = dashboard.PersonId;
         }
         ApplyServiceDetails(dashboard);
         Session.CustomerClass = dashboard.CustomerClass;
-        Session.CurrentBalance = Session.currentBalance = dashboard.CurrentBalance;
-        Session.DueDate = Session.dueDate = dashboard.DueDate;
+        Session.CurrentBalance = dashboard.CurrentBalance;
+        Session.DueDate = dashboard.DueDate;
         Session.LatestBillDetails = dashboard.LatestBillDetails;
-        Session.CashOnly = Session.cashOnly = dashboard.CashOnly;
+        Session.CashOnly = dashboard.CashOnly;
         Session.DelinquentDebit = dashboard.DelinquentDebit;
         Session.LastpaymentDate = dashboard.LastPaymentDate;
         Session.IsOnSeasHold = dashboard.IsOnSeasHold;

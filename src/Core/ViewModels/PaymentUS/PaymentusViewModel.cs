@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
+using Garmenix.Com.Helpers;
 using Garmenix.Com.Models.PaymentUS;
 using Garmenix.Com.Services;
 
@@ -15,7 +16,7 @@ public class PaymentusViewModel
     public PaymentusViewModel()
     {
         GetPaymentusUrlCommand = new Command(mode => Results.Call(
-            () => ApiClient.GetAsync<PaymentusUrlResponse>(Results.Query(Routes.PaymentusUrl, ("accountId", Results.AccountId), ("mode", (string)mode))),
+            () => ApiClient.GetAsync<PaymentusUrlResponse>(Results.Query(Routes.PaymentusUrl, ("accountId", Session.AccountId), ("mode", (string)mode))),
             page => Results.Show(GetPaymentusUrlResponses, page),
             errorResponse));
     }

@@ -22,7 +22,7 @@ public class ReportOutageViewModel
         AddressVerificationCommand = new Command(request => Report(Routes.ReportOutage, (ReportOutageRequest)request));
         AnonymousAdressVerificationCommand = new Command(request => Report(Routes.ReportOutageAnonymous, (ReportOutageRequest)request));
         CheckOutageStatusCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<OutageStatusResponse>(Results.Query(Routes.OutageStatus, ("accountId", Results.AccountId), ("premiseId", Results.PremiseId))),
+            () => ApiClient.GetAsync<OutageStatusResponse>(Results.Query(Routes.OutageStatus, ("accountId", Session.AccountId), ("premiseId", Session.PremiseID))),
             status =>
             {
                 Results.Cache(Session.ActiveIncidentsResponseCache, status);

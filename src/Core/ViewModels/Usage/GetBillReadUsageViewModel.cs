@@ -16,7 +16,7 @@ public class GetBillReadUsageViewModel
     public GetBillReadUsageViewModel()
     {
         GetBillingReadUsageCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<BillingReadUsageResponse>(Results.Query(Routes.BillingReadUsage, ("accountId", Results.AccountId), ("saId", Results.SaId))),
+            () => ApiClient.GetAsync<BillingReadUsageResponse>(Results.Query(Routes.BillingReadUsage, ("accountId", Session.AccountId), ("saId", Session.SAID))),
             reading =>
             {
                 Session.PeakIntervalDemand = reading.PeakIntervalDemand;

@@ -16,7 +16,7 @@ public class GetBillUsageHistoryViewModel
     public GetBillUsageHistoryViewModel()
     {
         GetBilledUsageHistoryCommand = new Command(_ => Results.Call(
-            () => ApiClient.GetAsync<List<Bill>>(Results.Query(Routes.BilledUsageHistory, ("accountId", Results.AccountId), ("saId", Results.SaId))),
+            () => ApiClient.GetAsync<List<Bill>>(Results.Query(Routes.BilledUsageHistory, ("accountId", Session.AccountId), ("saId", Session.SAID))),
             bills =>
             {
                 // The screens redraw on every change of Bills, so the answer arrives as one change:

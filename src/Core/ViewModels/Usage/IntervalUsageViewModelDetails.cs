@@ -27,8 +27,8 @@ public class IntervalUsageViewModelDetails
             var energyFrom = string.Equals(Option("IsEnergyFrom"), "true", StringComparison.OrdinalIgnoreCase);
             var currentCycle = string.Equals(Option("IsCurrentCycle"), "true", StringComparison.OrdinalIgnoreCase);
             var route = Results.Query(Routes.IntervalUsage,
-                ("accountId", Results.AccountId),
-                ("saId", Results.SaId),
+                ("accountId", Session.AccountId),
+                ("saId", Session.SAID),
                 ("displayType", Option("DisplayType")),
                 ("billDate", Option("BillDate")),
                 ("isEnergyFrom", Option("IsEnergyFrom")),
