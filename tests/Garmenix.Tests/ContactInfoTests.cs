@@ -24,6 +24,12 @@ public class ContactInfoTests
         Assert.Contains("#et_mobile \"6025550199\"", app.Execute("tap phoneLayout"));
         Assert.DoesNotContain("6025550199", app.Execute("tap link_phn_remove 1"));
         app.Execute("tap btnSave");
+        app.Execute("tap phoneLayout");
+        app.Execute("offline");
+        app.Execute("type etPrimaryPhoneNumber 6025550444");
+        Assert.Contains("#tvErrorMessage \"Could not add or update phone number(s)\"", app.Execute("tap btnSave"));
+        app.Execute("online");
+        app.Execute("tap tvCancel");
         Assert.EndsWith("Contact: phone numbers of jsmith are now 6025550101 (preferred), 4805550177", UtilityApiServer.Log.Last(l => l.Contains("phone numbers of jsmith")));
 
         app.Execute("tap addressLayout");

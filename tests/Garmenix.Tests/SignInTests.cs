@@ -35,10 +35,16 @@ public class SignInTests
             var alert = app.Execute("tap btnLogin");
             Assert.Contains("We're having trouble connecting to our servers right now. Please try again later.", alert);
             Assert.DoesNotContain("#etxt_username", alert);
+
+            UtilityApiServer.Data.ServerStatus.Enabled = true;
+            UtilityApiServer.Data.ServerStatus.HttpStatus = 503;
+            app.Execute("dialog Ok");
+            Assert.Contains("We're having trouble connecting to our servers right now. Please try again later.", app.Execute("tap btnLogin"));
         }
         finally
         {
             UtilityApiServer.Data.ServerStatus.Enabled = true;
+            UtilityApiServer.Data.ServerStatus.HttpStatus = 200;
         }
     }
 

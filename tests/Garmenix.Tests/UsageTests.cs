@@ -68,6 +68,11 @@ public class UsageTests
         Assert.Contains("#totalUsageKwh \"984.22\"", latest);
         Assert.DoesNotContain("#noDataMessageTextviewv", latest);
 
+        app.Execute("offline");
+        Assert.Contains("#tvErrorMessage \"No internet connection. Please check your connection and try again.\"", app.Execute("tap monthlyLeft"));
+        app.Execute("online");
+        app.Execute("tap monthlyRight");
+
         var previous = app.Execute("tap monthlyLeft");
         Assert.Contains("#totalUsageKwh \"570.47\"", previous);
         Assert.Contains("#monthlyRight", previous);

@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Http.Headers;
 using System.Text;
 using Garmenix.Com.Helpers;
@@ -36,7 +37,7 @@ namespace Garmenix.Com.Services
             }
             catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
             {
-                throw new ApiException(ex.Message, 0, ex);
+                throw new ApiException(DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"), 0, ex);
             }
             using (response)
             {
@@ -86,7 +87,7 @@ namespace Garmenix.Com.Services
             }
             catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
             {
-                throw new ApiException(ex.Message, 0, ex);
+                throw new ApiException(DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"), 0, ex);
             }
         }
 
@@ -110,8 +111,13 @@ namespace Garmenix.Com.Services
             }
         }
 
+        /// <summary>The failure of a non-2xx answer: the fixed 500/503 text, else the server's message or the reason phrase.</summary>
         private static ApiException Failure(HttpResponseMessage response, string body)
         {
+            if (response.StatusCode == HttpStatusCode.InternalServerError || response.StatusCode == HttpStatusCode.ServiceUnavailable)
+            {
+                return new ApiException(Constants.ErrorCodes.errorFor500And503, (int)response.StatusCode);
+            }
             string message = null;
             try
             {

@@ -17,12 +17,25 @@ public class ViewGenericPdfViewModel
     public ViewGenericPdfViewModel()
     {
         ViewBillPdfCommand = new Command(query => Results.Call(
-            () => ApiClient.GetBytesAsync(Routes.BillPdf + "?" + (string)query),
+            () => BillPdf((string)query),
             pdf => Results.Show(BillPdfResponse, pdf),
             errorResponse));
         GetGenericPdfCommand = new Command(url => Results.Call(
             () => ApiClient.GetBytesAsync(Results.Query(Routes.GenericPdf, ("url", (string)url))),
             pdf => Results.Show(GenericPdfResponse, pdf),
             GenericPdfErrorResponse));
+    }
+
+    /// <summary>The bill's PDF; a 500 answer fails with the text "500", which the bill screen shows as no bill to view.</summary>
+    private static async Task<byte[]> BillPdf(string query)
+    {
+        try
+        {
+            return await ApiClient.GetBytesAsync(Routes.BillPdf + "?" + query);
+        }
+        catch (ApiException ex) when (ex.StatusCode == 500)
+        {
+            throw new ApiException("500", 500, ex);
+        }
     }
 }
