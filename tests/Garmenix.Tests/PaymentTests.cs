@@ -36,7 +36,10 @@ public class PaymentTests
         Assert.Contains("#paymentAmount \"$42.10\"", confirmed);
         Assert.Matches("#confirmNo \"S\\d+\"", confirmed);
 
+        // The confirmation asks for the store review 1.5 s after it shows.
+        Thread.Sleep(2000);
         var dashboard = app.Execute("tap nav_home");
+        Assert.Single(Regex.Matches(confirmed + dashboard + app.Execute("screen"), "opened: in-app review flow on HomePageDummyActivity"));
         Assert.Matches("#tvScheduledPayment \"(You have \\d+ scheduled payments|Your next scheduled payment is on .+)\"", dashboard);
         var schedule = app.Execute("tap llScheduledPayment");
         Assert.Contains("#tv_billDueDateTV \"" + day.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\"", schedule);
