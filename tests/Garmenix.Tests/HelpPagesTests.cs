@@ -20,7 +20,9 @@ public class HelpPagesTests
             Assert.Contains("url=https://www.utility.example/" + page, app.Execute("tap " + row));
             Assert.DoesNotContain("url=", app.Execute("back"));
         }
-        Assert.Contains("#TxtTitle \"End User License Agreement\"", app.Execute("tap llEndUserLicense"));
+        var licence = app.Execute("tap llEndUserLicense");
+        Assert.Contains("#TxtTitle \"End user license agreement\"", licence);
+        Assert.Contains("#txtContentNew \"The Garmenix mobile app is licensed, not sold,", licence);
         Assert.DoesNotContain("#TxtTitle", app.Execute("back"));
         app.Execute("offline");
         var offline = app.Execute("tap llHelpSupport");

@@ -2,12 +2,14 @@ using Android.OS;
 using Android.Text;
 using Android.Text.Method;
 using Android.Views;
+using Garmenix.Com.Helpers;
 
 namespace Garmenix.Com.Droid.Fragments.Settings
 {
     /// <summary>
     /// A static text page opened from Settings. The "Condition" argument picks the page; 3 is the
-    /// end user licence agreement, the only one Settings opens.
+    /// end user licence agreement, the only one Settings opens, with the title and text of the
+    /// CMS label SETT_LBL_EULA.
     /// </summary>
     public class StaticPageFragment : BaseFragment
     {
@@ -21,11 +23,9 @@ namespace Garmenix.Com.Droid.Fragments.Settings
             base.OnViewCreated(view, savedInstanceState);
             if (Arguments.GetInt("Condition") == 3)
             {
-                view.FindViewById<TextView>(Resource.Id.TxtTitle).Text = "End User License Agreement";
+                view.FindViewById<TextView>(Resource.Id.TxtTitle).Text = DataDictionary.GetShortSiteCoreDescription("SETT_LBL_EULA");
                 var content = view.FindViewById<TextView>(Resource.Id.txtContentNew);
-                content.TextFormatted = Html.FromHtml("The Garmenix mobile app is licensed, not sold, to you for use on devices you own or control, "
-                    + "to view and manage your utility accounts. You may not copy, modify or reverse engineer the app. "
-                    + "Your use of the app is also governed by the Terms of Use and the Privacy Policy.");
+                content.TextFormatted = Html.FromHtml(DataDictionary.GetLongSiteCoreDescription("SETT_LBL_EULA"));
                 content.MovementMethod = LinkMovementMethod.Instance;
             }
         }
