@@ -132,8 +132,8 @@ namespace Garmenix.Com.Droid
         }
 
         /// <summary>
-        /// The screen in content_frame handles back first when it asks to; the landing screen is
-        /// the last one, so back from it closes the app.
+        /// The screen in content_frame handles back first when it asks to; back on another tab goes
+        /// to the landing screen, and back on the landing screen leaves the app.
         /// </summary>
         public override void OnBackPressed()
         {
@@ -149,9 +149,13 @@ namespace Garmenix.Com.Droid
             {
                 SupportFragmentManager.PopBackStack();
             }
+            else if (!tabs[0].Selected)
+            {
+                OpenTab(0);
+            }
             else
             {
-                Finish();
+                FinishAffinity();
             }
         }
     }

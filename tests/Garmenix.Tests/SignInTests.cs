@@ -51,7 +51,7 @@ public class SignInTests
     [Fact]
     public void DashboardShowsTheSeededAccount()
     {
-        var dashboard = AppHost.SignedIn(out _);
+        var dashboard = AppHost.SignedIn(out var app);
 
         Assert.Contains("activity: HomePageDummyActivity", dashboard);
         Assert.Contains("#currentAccountNum \"Account: 1000000001\"", dashboard);
@@ -60,6 +60,7 @@ public class SignInTests
         Assert.Matches("#dueDate \"[A-Z][a-z]{2} \\d{2}, \\d{4}\"", dashboard);
         Assert.Contains("#row1PositiveLayoutAmount \"$111.38\"", dashboard);
         Assert.Contains("#row2PositiveLayoutAmount \"$99.60\"", dashboard);
+        Assert.DoesNotContain("activity:", app.Execute("back"));
     }
 
     [Fact]
@@ -89,5 +90,7 @@ public class SignInTests
         Assert.Contains("activity: SplashActivity", landing);
         Assert.Contains("#btnLogin \"Log in\"", landing);
         Assert.DoesNotContain("#btnLogOut", app.Execute("tap nav_settings"));
+        Assert.Contains("#btnLogin \"Log in\"", app.Execute("back"));
+        Assert.DoesNotContain("activity:", app.Execute("back"));
     }
 }

@@ -73,6 +73,13 @@ namespace Android.App
             Host.Finish(this);
         }
 
+        /// <summary>Finishes this activity and every one below it: the app's task ends.</summary>
+        public void FinishAffinity()
+        {
+            foreach (var activity in Host.Below(this)) activity.Finish();
+            Finish();
+        }
+
         public void ShowDialog(int id) => OnCreateDialog(id)?.Show();
         protected virtual Dialog OnCreateDialog(int id) => null;
 

@@ -42,6 +42,9 @@ namespace Garmenix.Stubs
             previous?.PerformStopIfNeeded();
         }
 
+        /// <summary>The activities under the given one, lowest first.</summary>
+        public static List<Activity> Below(Activity activity) => stack.TakeWhile(a => a != activity).ToList();
+
         /// <summary>Destroys a finished activity; the one below it comes back.</summary>
         public static void Finish(Activity activity)
         {

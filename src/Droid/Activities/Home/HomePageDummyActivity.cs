@@ -69,7 +69,7 @@ namespace Garmenix.Com.Droid.Activities.Home
         }
 
         /// <summary>
-        /// Before a logout: the signed-in tabs go away until the landing screen takes over.
+        /// Before a logout: marks Home as the selected tab.
         /// </summary>
         public void ShowLoginNavigationBar()
         {
@@ -108,7 +108,7 @@ namespace Garmenix.Com.Droid.Activities.Home
             }
             else
             {
-                Finish();
+                FinishAffinity();
             }
         }
     }
