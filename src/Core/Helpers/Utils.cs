@@ -470,8 +470,8 @@ namespace Garmenix.Com.Helpers
 
         #region Device
 
-        /// <summary>The device folder for a special folder: on Android the documents folder the app asks for is its own files folder.</summary>
-        public static string GetFolderPath(Environment.SpecialFolder folder) => Microsoft.Maui.Storage.FileSystem.AppDataDirectory;
+        /// <summary>The path of a special folder of the app, created when missing.</summary>
+        public static string GetFolderPath(Environment.SpecialFolder folder) => Environment.GetFolderPath(folder, Environment.SpecialFolderOption.Create);
 
         /// <summary>Writes a JSON text to a file, creating its folder.</summary>
         public static void writeJson(string path, string json)

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Garmenix.Com.Droid.Fragments.AutoPay;
-using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Helpers;
 using System.Collections.Specialized;
 using System.Collections.ObjectModel;
@@ -13,7 +12,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Helpers;
 using Garmenix.Com.Models.BillPayment;
 using Garmenix.Com.ViewModels;

@@ -1,10 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Globalization;
-using Garmenix.Com.Droid.Adapters;
-using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Fragments.Usage;
-using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Fragments.AutoPay;

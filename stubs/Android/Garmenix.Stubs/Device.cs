@@ -43,6 +43,8 @@ namespace Garmenix.Stubs
             ApiLevel = apiLevel;
             ResourceConstant = resourceConstant;
             System.IO.Directory.CreateDirectory(storageDir);
+            // As Android does for an app's process, HOME is the app's files folder, so the special folders lie under it.
+            Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(storageDir, "files"));
             ResourceTable.Load(resourceConstant);
             loop ??= new MainLoop();
         }

@@ -1,5 +1,5 @@
 // Stand-in for MAUI Essentials' storage: Preferences and SecureStorage kept in JSON files under Device.StorageDir
-// (so they survive an app restart); FileSystem names the app's files folder there; ReadOnlyFile names a file on disk.
+// (so they survive an app restart); ReadOnlyFile names a file on disk.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -83,12 +83,6 @@ namespace Microsoft.Maui.Storage
         }
 
         public static bool Remove(string key) => Store.Use(d => d.Remove(key), true);
-    }
-
-    public static class FileSystem
-    {
-        /// <summary>The app's own files folder (Android's Context.FilesDir), under the device's storage.</summary>
-        public static string AppDataDirectory => Path.Combine(Device.StorageDir, "files");
     }
 
     public abstract class FileBase

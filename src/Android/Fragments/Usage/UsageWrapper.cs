@@ -6,8 +6,6 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using Garmenix.Com.Droid;
-using Garmenix.Com.Droid.Adapters;
-using Garmenix.Com.Droid;
 using Garmenix.Com.Droid.Activities.Home;
 using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid.Fragments;
@@ -21,7 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using static Garmenix.Com.Helpers.Configurations;
 
 namespace Garmenix.Com.Droid.Fragments.Usage
 {

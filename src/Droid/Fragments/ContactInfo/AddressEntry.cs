@@ -315,10 +315,10 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
         /// </summary>
         private void GetSelectedStateAndCountryCode(bool isFreeTxt, string stateText, ref string stateCode, ref string countryCode)
         {
-            ObservableCollection<Models.ContactInfo.CountryStates> CountryStates = new ObservableCollection<Models.ContactInfo.CountryStates>();
+            ObservableCollection<CountryStates> CountryStates = new ObservableCollection<CountryStates>();
             using (StreamReader sr = new StreamReader(Activity.Assets.Open("country_states.json")))
             {
-                CountryStates = JsonConvert.DeserializeObject<ObservableCollection<Models.ContactInfo.CountryStates>>(sr.ReadToEnd());
+                CountryStates = JsonConvert.DeserializeObject<ObservableCollection<CountryStates>>(sr.ReadToEnd());
             }
 
             if (isFreeTxt)
@@ -362,7 +362,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                         if (CountryStates[i].CountryName == selectedCountry)
                         {
                             countryCode = CountryStates[i].CountryCode;
-                            Models.ContactInfo.CountryStates countryInfo = CountryStates[i] as Models.ContactInfo.CountryStates;
+                            CountryStates countryInfo = CountryStates[i] as CountryStates;
                             if (countryInfo != null && countryInfo.stateNames != null && !string.IsNullOrEmpty(stateText))
                             {
                                 foreach (var stateInfo in countryInfo.stateNames)

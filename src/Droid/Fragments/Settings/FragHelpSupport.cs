@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
-using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Helpers;
 using Newtonsoft.Json;

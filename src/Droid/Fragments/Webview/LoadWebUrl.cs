@@ -9,7 +9,6 @@ using Android.Util;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Garmenix.Com.Droid.Fragments;
 using Garmenix.Com.Droid.Fragments.Usage;
 using Garmenix.Com.Droid.Helpers;
 using Garmenix.Com.Helpers;
