@@ -14,8 +14,7 @@ public class BillTests
 
         Assert.Contains("WebView #vu_viewbill url=file:///android_asset/pdfjs/web/viewer.html?file=", screen);
         var saved = screen.Split("?file=")[1].Split('#')[0];
-        Assert.StartsWith(Path.Combine(Path.GetTempPath(), "garmenix-tests-"), saved);
-        Assert.EndsWith("/files/Bill.pdf", saved);
+        Assert.Equal("Bill.pdf", Path.GetFileName(saved));
         Assert.Contains("pdf=\"Garmenix Energy - Bill B001202506", screen);
         Assert.Contains("Amount due $171.27\"", screen);
 

@@ -79,7 +79,7 @@ public class QuickLoginTests
         Assert.Contains("#currentAccountNum \"Account: 1000000001\"", Keypad(app, "button", "5678"));
         app.Execute("tap nav_settings");
         app.Execute("tap llLoginSecurity");
-        Assert.Contains("toast: ", app.Execute("check switch_settings_passcode"));
+        Assert.Contains("toast: Quick login is off", app.Execute("check switch_settings_passcode"));
         Assert.Contains("#btnLogin \"Log in\"", app.Execute("restart"));
     }
 
