@@ -61,18 +61,6 @@ namespace Garmenix.UtilityApi
             return token;
         }
 
-        internal static void Revoke(HttpContext context)
-        {
-            var token = TokenOf(context);
-            if (token != null)
-            {
-                lock (Tokens)
-                {
-                    Tokens.Remove(token);
-                }
-            }
-        }
-
         /// <summary>The signed-in user of the request, or null without a valid token.</summary>
         internal static SeedUser CurrentUser(HttpContext context)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the utility's payment servers: scheduled payments, bank checks, arrangements, AutoPay, card processor page.
+// Stand-in for the utility's payment servers: scheduled payments, bank checks, arrangements, AutoPay, card processor sessions.
 using System.Globalization;
 using Garmenix.Com.Models;
 using Garmenix.Com.Models.AutoPay;
@@ -141,12 +141,6 @@ namespace Garmenix.UtilityApi
                     PaymentusUrl = $"{context.Request.Scheme}://{context.Request.Host}/{CardPage}?session={session}&accountId={account.AccountId}&mode={Uri.EscapeDataString(mode)}&amount={Api.Money(account.Balance)}",
                 });
             });
-
-            app.MapGet(CardPage, (HttpContext context) => Results.Content(
-                "<html><body><h1>Garmenix card payments</h1>" +
-                $"<p>Account {System.Net.WebUtility.HtmlEncode(context.Request.Query["accountId"])}, mode {System.Net.WebUtility.HtmlEncode(context.Request.Query["mode"])}, " +
-                $"amount ${System.Net.WebUtility.HtmlEncode(context.Request.Query["amount"])}</p>" +
-                "<form><input name='card' placeholder='Card number'/><button>Pay</button></form></body></html>", "text/html"));
 
             app.MapGet(Routes.ActivePaymentArrangement, (HttpContext context) =>
             {

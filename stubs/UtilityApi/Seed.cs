@@ -107,7 +107,6 @@ namespace Garmenix.UtilityApi
         public string PersonId { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
-        public string IdType { get; set; }
         public string IdTypeDescr { get; set; }
         public string IdLastDigits { get; set; }
         public List<SeedPhone> Phones { get; set; } = new();
@@ -152,7 +151,6 @@ namespace Garmenix.UtilityApi
         public SeedBudgetBilling BudgetBilling { get; set; } = new();
         public SeedPaymentArrangement PaymentArrangement { get; set; } = new();
         public List<SeedAlert> Alerts { get; set; } = new();
-        public SeedEstimate EstimatedCharges { get; set; } = new();
     }
 
     public class SeedPremise
@@ -255,12 +253,6 @@ namespace Garmenix.UtilityApi
     {
         public string Code { get; set; }
         public string Description { get; set; }
-    }
-
-    public class SeedEstimate
-    {
-        public int BillDays { get; set; }
-        public int DaysSoFar { get; set; }
     }
 
     public class SeedOutage

@@ -27,12 +27,6 @@ namespace Garmenix.UtilityApi
             get { lock (LogLines) { return LogLines.ToList(); } }
         }
 
-        /// <summary>The sign-in public key (PEM) the app encrypts passwords with.</summary>
-        public static string PublicKeyPem
-        {
-            get { lock (Gate) { return Keys().ExportSubjectPublicKeyInfoPem(); } }
-        }
-
         internal static SeedData Data { get; private set; }
 
         /// <summary>Starts the servers on http://127.0.0.1:{port} (0 picks a free port) and returns the base URL; a second call returns the running one.</summary>
@@ -107,26 +101,13 @@ namespace Garmenix.UtilityApi
             }
         }
 
-        /// <summary>The key pair: keys/private.pem next to the assembly, generated and saved there when missing.</summary>
+        /// <summary>The key pair: keys/private.pem next to the assembly.</summary>
         private static RSA Keys()
         {
-            if (rsa != null)
+            if (rsa == null)
             {
-                return rsa;
-            }
-            var dir = Path.Combine(AppContext.BaseDirectory, "keys");
-            var file = Path.Combine(dir, "private.pem");
-            rsa = RSA.Create();
-            if (File.Exists(file))
-            {
-                rsa.ImportFromPem(File.ReadAllText(file));
-            }
-            else
-            {
-                rsa.KeySize = 2048;
-                Directory.CreateDirectory(dir);
-                File.WriteAllText(file, rsa.ExportRSAPrivateKeyPem());
-                File.WriteAllText(Path.Combine(dir, "public.pem"), rsa.ExportSubjectPublicKeyInfoPem());
+                rsa = RSA.Create();
+                rsa.ImportFromPem(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "keys", "private.pem")));
             }
             return rsa;
         }

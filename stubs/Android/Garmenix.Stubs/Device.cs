@@ -27,7 +27,6 @@ namespace Garmenix.Stubs
         public static string AppDir { get; set; } = System.IO.Path.Combine(AppContext.BaseDirectory, "App");
         public static Type ResourceConstant { get; private set; }
         public static List<string> OpenedUrls { get; } = new List<string>();
-        public static List<string> Events { get; } = new List<string>();
         public static List<string> Toasts { get; } = new List<string>();
         /// <summary>Exceptions that escaped code on the main thread (the app would have crashed).</summary>
         public static List<string> Errors { get; } = new List<string>();

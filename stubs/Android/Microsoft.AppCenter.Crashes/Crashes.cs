@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.AppCenter.Crashes: answers as on a fresh install (no earlier crash); tracked errors are recorded, nothing is sent.
+// Stand-in for Microsoft.AppCenter.Crashes: answers as on a fresh install (no earlier crash); nothing is sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,13 +16,12 @@ namespace Microsoft.AppCenter.Crashes
     public static class Crashes
     {
         public static Func<ErrorReport, bool> ShouldProcessErrorReport { get; set; }
-        public static UserConfirmation? LastConfirmation { get; private set; }
 
         public static Task<bool> HasCrashedInLastSessionAsync() => Task.FromResult(false);
         public static Task<bool> IsEnabledAsync() => Task.FromResult(true);
         public static Task<ErrorReport> GetLastSessionCrashReportAsync() => Task.FromResult<ErrorReport>(null);
 
-        /// <summary>Remembers the answer; with no pending report there is nothing to send.</summary>
-        public static void NotifyUserConfirmation(UserConfirmation confirmation) => LastConfirmation = confirmation;
+        /// <summary>With no pending report there is nothing to send.</summary>
+        public static void NotifyUserConfirmation(UserConfirmation confirmation) { }
     }
 }
