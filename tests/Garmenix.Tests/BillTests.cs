@@ -39,5 +39,12 @@ public class BillTests
         screen = app.Execute("tap recyclerView 2");
         Assert.Contains("pdf=\"Garmenix Energy - Bill B001202504", screen);
         Assert.Contains("Amount due $159.03\"", screen);
+
+        // After a switch the history holds the other account's own bills.
+        app.Execute("tap tv_cancel");
+        app.Execute("tap rvAccountsList 1");
+        app.Execute("tap rlBillHistoryHeader");
+        app.Execute("select billHistoryViewPager 1");
+        Assert.Contains("pdf=\"Garmenix Energy - Bill B002202412", app.Execute("tap recyclerView 2"));
     }
 }

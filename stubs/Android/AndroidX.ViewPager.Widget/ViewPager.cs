@@ -74,7 +74,9 @@ namespace AndroidX.ViewPager.Widget
 
         void DestroyAll()
         {
+            adapter.StartUpdate(this);
             foreach (var kv in pages.ToList()) adapter.DestroyItem(this, kv.Key, kv.Value);
+            adapter.FinishUpdate(this);
             pages.Clear();
         }
 
