@@ -195,7 +195,7 @@ namespace Garmenix.UtilityApi
                                 {
                                     AddressCountry = "USA",
                                     AddressLocality = premise.City,
-                                    AddressRegion = premise.State,
+                                    AddressRegion = Api.Data.StateNames[premise.State],
                                     AddressSubregion = "Maricopa",
                                     PostalCode = premise.Zip,
                                     StreetAddress = premise.AddressLine1,

@@ -17,6 +17,8 @@ namespace Garmenix.UtilityApi
         public List<SeedStreetlight> Streetlights { get; set; } = new();
         public Dictionary<string, List<SeedDayReading>> Intervals { get; set; } = new();
         public Dictionary<string, List<SeedMonthReading>> MonthlyReadings { get; set; } = new();
+        /// <summary>State names by the code the premises carry.</summary>
+        public Dictionary<string, string> StateNames { get; set; } = new();
         public Dictionary<string, string> Labels { get; set; } = new();
         public Dictionary<string, string> LongLabels { get; set; } = new();
         /// <summary>Public documents (terms, bill guide) by the file name of their URL: the lines each shows.</summary>

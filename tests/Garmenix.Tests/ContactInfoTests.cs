@@ -27,6 +27,10 @@ public class ContactInfoTests
         Assert.EndsWith("Contact: phone numbers of jsmith are now 6025550101 (preferred), 4805550177", UtilityApiServer.Log.Last(l => l.Contains("phone numbers of jsmith")));
 
         app.Execute("tap addressLayout");
+        app.Execute("type etAddress 4410 N 7th");
+        app.Execute("tap rvPlaceSuggestions 0");
+        Assert.Contains("#tvAddress \"4410 N 7th St, Phoenix, AZ, 85014\"", app.Execute("tap btnSave"));
+        app.Execute("tap addressLayout");
         app.Execute("tap tvAddNewAddress");
         app.Execute("type etStreet 500 N Central Ave");
         app.Execute("type etNewCity Phoenix");
