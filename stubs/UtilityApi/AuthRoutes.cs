@@ -126,7 +126,7 @@ namespace Garmenix.UtilityApi
                         FriendlyName = a.Premises.First().AddressLine1,
                         Address = a.Premises.First().FullAddress,
                         PersonId = a.PersonId,
-                        UserType = "AccountHolder",
+                        UserType = a.PersonId == user.PersonId ? "AccountHolder" : "GuestUser",
                         PremiseId = a.Premises.First().PremiseId,
                         SaId = a.Premises.First().Said,
                     }).ToList();
@@ -138,8 +138,8 @@ namespace Garmenix.UtilityApi
                         EmailAddress = user.Email,
                         PersonId = user.PersonId,
                         Phone = user.Phones.FirstOrDefault(p => p.IsPreferred)?.Number ?? user.Phones.FirstOrDefault()?.Number,
-                        Role = "Full Access",
-                        UserType = "AccountHolder",
+                        Role = user.Role,
+                        UserType = accounts.FirstOrDefault()?.UserType,
                         DefaultAccountId = user.Accounts.FirstOrDefault(),
                         Accounts = accounts,
                     });

@@ -367,8 +367,6 @@ namespace Garmenix.UtilityApi
                     PaymentType = bank.PaymentType,
                     Source = "WEB",
                     WebUserId = user.Username,
-                    UserType = "AccountHolder",
-                    Role = "Full Access",
                 };
                 var detail = Detail(payment);
                 if (date == DateTime.Today)

@@ -129,6 +129,7 @@ namespace Garmenix.UtilityApi
                         LastName = person.LastName,
                         PersonId = person.PersonId,
                         WebUserId = "WU" + person.PersonId,
+                        Role = "Full Access",
                         Accounts = ids.Select(a => a.AccountId).ToList(),
                         Phones = person.Phones,
                         MailingAddress = person.MailingAddress,

@@ -99,6 +99,8 @@ namespace Garmenix.UtilityApi
         public string LastName { get; set; }
         public string PersonId { get; set; }
         public string WebUserId { get; set; }
+        /// <summary>The user's role on the accounts; the account's own person is its holder, any other user a guest.</summary>
+        public string Role { get; set; }
         public List<string> Accounts { get; set; } = new();
         public List<SeedPhone> Phones { get; set; } = new();
         public SeedAddress MailingAddress { get; set; }
@@ -207,8 +209,6 @@ namespace Garmenix.UtilityApi
         public string PaymentType { get; set; }
         public string Source { get; set; }
         public string WebUserId { get; set; }
-        public string UserType { get; set; }
-        public string Role { get; set; }
     }
 
     public class SeedBankAccount

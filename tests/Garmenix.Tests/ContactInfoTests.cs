@@ -46,11 +46,16 @@ public class ContactInfoTests
         Assert.Contains("#tvPhone \"Mobile 6025550101\"", summary);
         Assert.Contains("#tvAddress \"500 N CENTRAL AVE, PHOENIX, AZ, 85004\"", summary);
         Assert.Contains("#tvEmail \"jane.smith@example.com\"", ChangeEmail(reread, "jane.smith@example.com"));
+
+        // A guest on the account gets only the email; no phone or address is asked for.
+        var guest = OpenSummary("dsmith", "Garden#2025").Execute("screen");
+        Assert.Contains("#tvEmail \"dan.smith@example.com\"", guest);
+        Assert.DoesNotContain("#tvPhone \"", guest);
     }
 
-    static DeviceHost OpenSummary()
+    static DeviceHost OpenSummary(string username = "jsmith", string password = "Sunny#2024")
     {
-        AppHost.SignedIn(out var app);
+        AppHost.SignedIn(out var app, username, password);
         app.Execute("tap nav_settings");
         app.Execute("tap tvUpdateContact");
         return app;

@@ -100,6 +100,13 @@ public class PaymentTests
         var row = Row(schedule, "$65.43");
         Assert.Equal(day.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture), Regex.Matches(schedule, "#tv_billDueDateTV \"([^\"]+)\"")[row].Groups[1].Value);
         Assert.DoesNotContain("#tv_amountTv \"$50.00\"", schedule);
+
+        // A guest on the account sees it as another user's payment and cannot open it.
+        AppHost.SignedIn(out var guest, "dsmith", "Garden#2025");
+        var shown = guest.Execute("tap llScheduledPayment");
+        Assert.Contains("#tv_title \"Scheduled payments\"", shown);
+        Assert.Contains("#tv_schedulerIdentifier_TV \"Scheduled by another user\"", shown);
+        Assert.DoesNotContain("#et_stepbill_amount", guest.Execute($"tap rv_scheduled_payments {Row(shown, "$65.43")}"));
     }
 
     [Fact]
