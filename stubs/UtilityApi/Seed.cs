@@ -148,6 +148,12 @@ namespace Garmenix.UtilityApi
         public List<SeedBill> Bills { get; set; } = new();
         public decimal Balance { get; set; }
         public decimal Delinquent { get; set; }
+        /// <summary>Payments are taken in cash only.</summary>
+        public bool CashOnly { get; set; }
+        public bool SeasonalHold { get; set; }
+        public bool Disconnected { get; set; }
+        /// <summary>The day service is cut for non-payment: active from then, a limit on payment dates before.</summary>
+        public DateTime? SeveranceStart { get; set; }
         public List<SeedPayment> Payments { get; set; } = new();
         public List<SeedScheduledPayment> ScheduledPayments { get; set; } = new();
         public List<SeedBankAccount> BankAccounts { get; set; } = new();

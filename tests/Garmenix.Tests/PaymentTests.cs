@@ -29,6 +29,8 @@ public class PaymentTests
 
         var day = DateTime.Today.AddDays(1);
         app.Execute("tap imgCalendar");
+        // The bill is due in 14 days; a later date is warned about.
+        Assert.Contains("The payment date is after your bill's due date.", TapDate(app, DateTime.Today.AddDays(15)));
         PickDate(app, day);
         app.Execute("tap btnReviewPayment");
         var confirmed = app.Execute("tap btn_confirm_payment");
@@ -75,6 +77,10 @@ public class PaymentTests
         // CODE_128 of 16 digits: start, 8 digit pairs, check and stop symbols make 34 bars.
         Assert.Matches("#ivBarCode bitmap \\d+x\\d+, 34 bars", barcode);
         Assert.Contains("#tvSaved \"Barcode saved to your photos.\"", app.Execute("tap btnSave"));
+
+        // mlee's account takes cash only.
+        Assert.Contains("#tvCashBudgetType \"Cash only \"", AppHost.SignedIn(out var cash, "mlee", "Desert!99"));
+        Assert.Contains("#tvCashOnly \"Cash only\"", cash.Execute("tap nav_pay"));
     }
 
     [Fact]
@@ -135,12 +141,18 @@ public class PaymentTests
     /// <summary>On the open date screen: moves to the month of the day, taps it and schedules.</summary>
     static void PickDate(DeviceHost app, DateTime day)
     {
+        TapDate(app, day);
+        app.Execute("tap button_schedule");
+    }
+
+    /// <summary>On the open date screen: moves to the month of the day and taps it; returns the screen.</summary>
+    static string TapDate(DeviceHost app, DateTime day)
+    {
         var month = new DateTime(day.Year, day.Month, 1);
         var shown = DateTime.ParseExact(Regex.Match(app.Execute("screen"), "#tv_date \"([^\"]+)\"").Groups[1].Value, "MMMM yyyy", CultureInfo.InvariantCulture);
         for (; shown < month; shown = shown.AddMonths(1)) app.Execute("tap btnright");
         for (; shown > month; shown = shown.AddMonths(-1)) app.Execute("tap btnleft");
-        app.Execute($"tap CalendarCellTextView {(int)month.DayOfWeek + day.Day - 1}");
-        app.Execute("tap button_schedule");
+        return app.Execute($"tap CalendarCellTextView {(int)month.DayOfWeek + day.Day - 1}");
     }
 
     /// <summary>The row of the schedule list that shows the amount.</summary>
