@@ -100,12 +100,13 @@ namespace Garmenix.UtilityApi
                     {
                         response.BudgetBillingAlerts.Add($"Your budget billing amount is ${Api.Money(account.BudgetBilling.Amount)} a month.");
                     }
-                    if (account.Bills.Count > 1 && account.Bills[0].Kwh > account.Bills[1].Kwh * 1.2m)
+                    var kwh = account.Bills.Take(2).Select(b => Kwh(account, b)).ToList();
+                    if (kwh.Count > 1 && kwh[0] > kwh[1] * 1.2m)
                     {
                         response.UsageAlerts.Add(new CcbUsageAlert
                         {
                             Code = "DAL1",
-                            Message = $"Your last bill used {account.Bills[0].Kwh:0} kWh, {(account.Bills[0].Kwh / account.Bills[1].Kwh - 1) * 100:0}% more than the bill before.",
+                            Message = $"Your last bill used {kwh[0]:0} kWh, {(kwh[0] / kwh[1] - 1) * 100:0}% more than the bill before.",
                         });
                     }
                     return Api.Json(response);
@@ -115,16 +116,16 @@ namespace Garmenix.UtilityApi
             app.MapGet(Routes.BillDetails, (HttpContext context) =>
             {
                 var account = Api.AccountOf(Api.User(context), context.Request.Query["accountId"]);
-                string said = context.Request.Query["saId"];
                 lock (Api.Data)
                 {
+                    var premise = Api.PremiseOf(account, context.Request.Query["saId"]);
                     var latest = account.Bills[0];
                     return Api.Json(new BillDetailsResponse
                     {
                         LatestBillDetails = LatestBillDetails(latest),
-                        LatestBill = Summary(latest, said),
-                        PreviousBill = account.Bills.Count > 1 ? Summary(account.Bills[1], said) : null,
-                        PreviousYearSameMonthBill = account.Bills.Count > 12 ? Summary(account.Bills[12], said) : null,
+                        LatestBill = Summary(latest, premise),
+                        PreviousBill = account.Bills.Count > 1 ? Summary(account.Bills[1], premise) : null,
+                        PreviousYearSameMonthBill = account.Bills.Count > 12 ? Summary(account.Bills[12], premise) : null,
                     });
                 }
             });
@@ -213,10 +214,10 @@ namespace Garmenix.UtilityApi
                             };
                             foreach (var service in bill.Services)
                             {
-                                var premise = account.Premises.FirstOrDefault(p => p.Said == service.Said);
-                                lines.Add($"{premise?.FullAddress ?? service.Said}: {service.Kwh:0.0} kWh  ${Api.Money(service.Amount)}");
+                                var premise = account.Premises.First(p => p.Said == service.Said);
+                                lines.Add($"{premise.FullAddress}: {UsageRoutes.CycleUsage(premise, bill).Total:0.0} kWh  ${Api.Money(service.Amount)}");
                             }
-                            lines.Add($"Total energy {bill.Kwh:0.0} kWh   Amount due ${Api.Money(bill.Amount)}");
+                            lines.Add($"Total energy {Kwh(account, bill):0.0} kWh   Amount due ${Api.Money(bill.Amount)}");
                             return Results.Bytes(Pdf(lines), "application/pdf");
                         }
                     }
@@ -255,11 +256,14 @@ namespace Garmenix.UtilityApi
 
         internal static int Days(SeedBill bill) => (bill.PeriodEnd.Date - bill.PeriodStart.Date).Days + 1;
 
-        private static BillSummary Summary(SeedBill bill, string said)
+        /// <summary>A bill's kWh at all the account's premises, from the meter readings.</summary>
+        private static decimal Kwh(SeedAccount account, SeedBill bill) => account.Premises.Sum(p => UsageRoutes.CycleUsage(p, bill).Total);
+
+        /// <summary>The bill at the premise: its charges, and its kWh and demand from the meter readings as the usage history has them.</summary>
+        private static BillSummary Summary(SeedBill bill, SeedPremise premise)
         {
-            var service = bill.Services.FirstOrDefault(s => s.Said == said);
-            var amount = service?.Amount ?? bill.Amount;
-            var kwh = service?.Kwh ?? bill.Kwh;
+            var amount = bill.Services.FirstOrDefault(s => s.Said == premise.Said)?.Amount ?? bill.Amount;
+            var demand = UsageRoutes.Demand(premise, bill);
             var days = Days(bill);
             var month = bill.PeriodStart.Month;
             return new BillSummary
@@ -270,10 +274,10 @@ namespace Garmenix.UtilityApi
                 BillDate = Api.Day(bill.BillDate),
                 BillID = bill.BillId,
                 BillingDays = days.ToString(CultureInfo.InvariantCulture),
-                DemandChargeAmt = "0.00",
-                DemandUsg = "0",
+                DemandChargeAmt = Api.Money(demand < 0 ? -1 : demand * premise.DemandRate),
+                DemandUsg = Api.Money(demand),
                 TotalChargeAmt = Api.Money(amount),
-                TotalKWHUsg = kwh.ToString("0", CultureInfo.InvariantCulture),
+                TotalKWHUsg = UsageRoutes.Num(UsageRoutes.CycleUsage(premise, bill).Total),
             };
         }
 

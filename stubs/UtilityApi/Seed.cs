@@ -174,6 +174,8 @@ namespace Garmenix.UtilityApi
         public string Zip { get; set; }
         public string RatePlan { get; set; }
         public DateTime RatePlanStart { get; set; }
+        /// <summary>Dollars a kW of a cycle's peak demand costs; 0 on plans without a demand charge.</summary>
+        public decimal DemandRate { get; set; }
         public string FullAddress => $"{AddressLine1}, {City}, {State} {Zip}";
     }
 
@@ -185,14 +187,12 @@ namespace Garmenix.UtilityApi
         public DateTime PeriodStart { get; set; }
         public DateTime PeriodEnd { get; set; }
         public decimal Amount { get; set; }
-        public decimal Kwh { get; set; }
         public List<SeedBillService> Services { get; set; } = new();
     }
 
     public class SeedBillService
     {
         public string Said { get; set; }
-        public decimal Kwh { get; set; }
         public decimal Amount { get; set; }
     }
 

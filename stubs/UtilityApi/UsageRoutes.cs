@@ -30,7 +30,7 @@ namespace Garmenix.UtilityApi
                             BillCycleStartDate = Api.Day(bill.PeriodStart),
                             BillID = bill.BillId,
                             BillingDays = AccountRoutes.Days(bill).ToString(CultureInfo.InvariantCulture),
-                            DemandUsg = Api.Money(PeakDemand(premise, bill.PeriodStart, bill.PeriodEnd)?.Kw ?? -1),
+                            DemandUsg = Api.Money(Demand(premise, bill)),
                             OnPeakUsg = Num(onPeak),
                             OffPeakUsg = Num(total - onPeak),
                             OvernightPeakUsg = "0",
@@ -147,14 +147,14 @@ namespace Garmenix.UtilityApi
             });
         }
 
-        private static string Num(decimal value) => Math.Round(value, 1).ToString("0.0", CultureInfo.InvariantCulture);
+        internal static string Num(decimal value) => Math.Round(value, 1).ToString("0.0", CultureInfo.InvariantCulture);
 
         private static bool IsOnPeak(DateTime day, int hour) => day.DayOfWeek != DayOfWeek.Saturday && day.DayOfWeek != DayOfWeek.Sunday && hour >= 16 && hour < 19;
 
         private static decimal Temperature(DateTime day) => Math.Round(72m + 22m * (decimal)Math.Cos((day.DayOfYear - 196) / 365.0 * 2 * Math.PI), 0);
 
         /// <summary>Total and on-peak kWh of a bill cycle at the premise: hourly readings where stored, else the monthly meter reading.</summary>
-        private static (decimal Total, decimal OnPeak) CycleUsage(SeedPremise premise, SeedBill bill)
+        internal static (decimal Total, decimal OnPeak) CycleUsage(SeedPremise premise, SeedBill bill)
         {
             var readings = Api.Data.Intervals.TryGetValue(premise.MeterId, out var list)
                 ? list.Where(r => r.Date.Date >= bill.PeriodStart.Date && r.Date.Date <= bill.PeriodEnd.Date).ToList()
@@ -167,9 +167,12 @@ namespace Garmenix.UtilityApi
             var month = Api.Data.MonthlyReadings.TryGetValue(premise.MeterId, out var months)
                 ? months.FirstOrDefault(m => m.Month == bill.PeriodStart.ToString("yyyy-MM"))
                 : null;
-            var total = month?.Kwh ?? bill.Services.FirstOrDefault(s => s.Said == premise.Said)?.Kwh ?? 0;
+            var total = month?.Kwh ?? 0;
             return (total, total * OnPeakShare);
         }
+
+        /// <summary>A bill cycle's peak demand in kW at the premise; -1 without hourly readings.</summary>
+        internal static decimal Demand(SeedPremise premise, SeedBill bill) => PeakDemand(premise, bill.PeriodStart, bill.PeriodEnd)?.Kw ?? -1;
 
         /// <summary>The highest hourly reading (kW over the hour) between two days, and when it began.</summary>
         private static (decimal Kw, DateTime At)? PeakDemand(SeedPremise premise, DateTime from, DateTime to)

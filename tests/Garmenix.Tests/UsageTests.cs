@@ -25,8 +25,17 @@ public class UsageTests
         var overview = app.Execute("tap nav_usage");
 
         Assert.Contains("#txtTotalEnergyUsageValue \"984\"", overview);
+        // Last year's bill at the premise has 716.6 kWh in its monthly reading.
+        Assert.Contains("#txtTotalEnergyUsageAvg \"+267.60 kWh\"", overview);
         Assert.Single(Regex.Matches(overview, "series DoughnutSeries: OnPeak="));
         Assert.Contains("#detailedUsageButton", overview);
+
+        // 1000000002's premise is on a demand plan: the cycle's highest hour at $8.40 a kW.
+        app.Execute("tap nav_home");
+        app.Execute("tap rvAccountsList 1");
+        var demand = app.Execute("tap nav_usage");
+        Assert.Contains("#txtpeakHrOrIntrvlUsgVal \"3.79 kW\"", demand);
+        Assert.Contains("#txtpeakHrUsgOrChrgsCost \"$31.85\"", demand);
     }
 
     [Fact]
