@@ -31,7 +31,7 @@ namespace Garmenix.Com.Helpers
             /// <summary>Residential rate plans without a demand charge; peak-hour usage is not shown for them.</summary>
             public static readonly List<string> ResNonDemandRates = new List<string>
             {
-                "E-221 AT", "E-221-8T", "R3-47", "RTOUE47", "REV-47", "REV47"
+                "E-221 AT", "E-221-8T", "RTOUE47", "REV-47", "REV47"
             };
         }
 
