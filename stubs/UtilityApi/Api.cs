@@ -48,7 +48,8 @@ namespace Garmenix.UtilityApi
             await context.Response.WriteAsync(JsonConvert.SerializeObject(new { message }));
         }
 
-        internal static ApiError Fail(string message, int status = 400) => new ApiError(status, message);
+        /// <summary>A refusal; a label key is sent as the label's text, which the app shows as it comes.</summary>
+        internal static ApiError Fail(string message, int status = 400) => new ApiError(status, Data.Labels.GetValueOrDefault(message, message));
 
         /// <summary>A new session token for the user.</summary>
         internal static string Issue(SeedUser user)

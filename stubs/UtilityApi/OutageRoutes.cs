@@ -123,10 +123,11 @@ namespace Garmenix.UtilityApi
                 throw Api.Fail("ReportOutageAndTroubleCallReq is required");
             }
             var phone = ContactRoutes.Digits(request.TroubleTickets?.LocalNumber);
-            if (phone.Length < 10)
-            {
-                throw Api.Fail("RPT_LBL_INVCONTNO");
-            }
+            // The address form sends its parts; the other screens send a whole line.
+            var street = string.IsNullOrWhiteSpace(request.AddressLine1)
+                ? string.Join(" ", new[] { request.StreetNumber, request.StreetPrefixCode, request.StreetName, request.StreetSuffixCode, request.UnitDesignator, request.UnitNumber }.Where(w => !string.IsNullOrWhiteSpace(w)))
+                : request.AddressLine1;
+            var entered = string.IsNullOrWhiteSpace(request.AddressLine1) ? $"{street}, {request.CityName}, {request.StateCode} {request.ZipCode}" : request.AddressLine1;
             lock (Api.Data)
             {
                 var premises = Api.Data.Accounts.SelectMany(a => a.Premises).ToList();
@@ -137,13 +138,15 @@ namespace Garmenix.UtilityApi
                 }
                 else
                 {
-                    var line = Normal(string.IsNullOrWhiteSpace(request.AddressLine1) ? $"{request.StreetNumber} {request.StreetPrefixCode} {request.StreetName} {request.StreetSuffixCode}" : request.AddressLine1);
+                    var line = Normal(street);
                     var words = line.Split(' ');
                     matches = premises.Where(p => words.Length >= 2 && ((Normal(p.AddressLine1) + " ").StartsWith(line + " ") || (line + " ").StartsWith(Normal(p.AddressLine1) + " ")
                             || Normal(p.AddressLine1).StartsWith(line)))
                         .Where(p => string.IsNullOrEmpty(request.ZipCode) || p.Zip == request.ZipCode.Trim()).ToList();
                 }
-                if (matches.Count > 1)
+                // Without a call-back number the report is not filed yet: the premises to choose
+                // from lead to the screen that asks for one.
+                if (matches.Count > 1 || phone.Length == 0 && (matches.Count == 1 || request.AddressValidationRequired == "N"))
                 {
                     return new ReportOutageResponse
                     {
@@ -151,10 +154,14 @@ namespace Garmenix.UtilityApi
                         {
                             ReportOutgEligibilityChkRes = new ReportOutgEligibilityChkRes
                             {
-                                MessageStatus = "MULTIPLE",
+                                MessageStatus = matches.Count > 1 ? "MULTIPLE" : "SINGLE",
                                 SearchPremiseResponse = new SearchPremiseResponse
                                 {
-                                    SearchResult = new SearchResult { PremiseList = matches.Select(p => new PremiseList { isSelected = false, PremiseID = p.PremiseId, PremiseInfo = p.FullAddress }).ToList() },
+                                    SearchResult = new SearchResult
+                                    {
+                                        PremiseList = matches.Select(p => new PremiseList { isSelected = false, PremiseID = p.PremiseId, PremiseInfo = p.FullAddress })
+                                            .DefaultIfEmpty(new PremiseList { isSelected = false, PremiseInfo = entered }).ToList(),
+                                    },
                                 },
                             },
                         },
@@ -162,10 +169,9 @@ namespace Garmenix.UtilityApi
                 }
                 if (matches.Count == 0 && request.AddressValidationRequired != "N")
                 {
-                    var parts = ContactRoutes.Parse(request.AddressLine1);
-                    var near = premises.FirstOrDefault(p => p.Zip == request.ZipCode?.Trim() && ContactRoutes.Parse(p.AddressLine1).Name.Equals(parts.Name, StringComparison.OrdinalIgnoreCase))
-                        ?? premises.FirstOrDefault(p => p.Zip == request.ZipCode?.Trim());
-                    var details = near == null ? Details(request.AddressLine1, request.CityName, request.StateCode, request.ZipCode) : Details(near.AddressLine1, near.City, near.State, near.Zip);
+                    var parts = ContactRoutes.Parse(street);
+                    var near = premises.FirstOrDefault(p => p.Zip == request.ZipCode?.Trim() && ContactRoutes.Parse(p.AddressLine1).Name.Equals(parts.Name, StringComparison.OrdinalIgnoreCase));
+                    var details = near == null ? Details(street, request.CityName, request.StateCode, request.ZipCode) : Details(near.AddressLine1, near.City, near.State, near.Zip);
                     return new ReportOutageResponse
                     {
                         ReportOutgEligibilityChkResponse = new ReportOutgEligibilityChkResponse
@@ -177,6 +183,10 @@ namespace Garmenix.UtilityApi
                             },
                         },
                     };
+                }
+                if (phone.Length < 10)
+                {
+                    throw Api.Fail("RPT_LBL_INVCONTNO");
                 }
                 var premise = matches.FirstOrDefault();
                 var outage = premise == null ? null : Active(premise.PremiseId);
@@ -198,7 +208,7 @@ namespace Garmenix.UtilityApi
                 }
                 var ticket = new SeedTicket { TicketId = Api.NextId("TT"), Phone = phone, Name = request.TroubleTickets?.FirstName ?? user?.FirstName, Created = DateTime.Now };
                 outage.Tickets.Add(ticket);
-                UtilityApiServer.Write($"Outage: ticket {ticket.TicketId} on incident {outage.IncidentId} at {premise?.FullAddress ?? request.AddressLine1}, call back {phone}");
+                UtilityApiServer.Write($"Outage: ticket {ticket.TicketId} on incident {outage.IncidentId} at {premise?.FullAddress ?? entered}, call back {phone}");
                 return new ReportOutageTrueResponse
                 {
                     OutageResponse = new OutageResponse

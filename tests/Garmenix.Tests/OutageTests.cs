@@ -64,6 +64,28 @@ public class OutageTests
 
         Assert.Contains("#tvOutageConfirmation \"Outage reported\"", reported);
         Assert.Contains(UtilityApiServer.Log, l => l.Contains("at 77 E Mill Ave Apt 5, Tempe, AZ 85281, call back 4805550199"));
+
+        // An address with no suggestion is typed into the address form; the phone is asked for last.
+        app.Execute("tap nav_outages");
+        app.Execute("tap llReportOutage");
+        app.Execute("type et_address_new 120 E University Dr");
+        app.Execute("tap rv_placeSuggestions 0");
+        app.Execute("type et_house_number 120");
+        app.Execute("select spn_address_prefix 3");
+        app.Execute("type et_street_name University");
+        app.Execute("select spn_address_suffix 4");
+        app.Execute("type et_city Tempe");
+        app.Execute("type et_zip_code 85281");
+        Assert.Contains("#tvSuggestedAddress \"120 E UNIVERSITY DR", app.Execute("tap btn_submit_new_address"));
+        app.Execute("check cbEnteredAddress");
+        app.Execute("tap btnSubmit");
+        app.Execute("tap rv_muti_addr_sugg 1");
+        app.Execute("tap btn_submit_new_address");
+        app.Execute("type etPhone 4805551");
+        Assert.Contains("#tvErrorMessage \"Please enter a valid 10-digit phone number.\"", app.Execute("tap btnSubmit"));
+        app.Execute("type etPhone 4805550123");
+        Assert.Contains("#tvOutageConfirmation \"Outage reported\"", app.Execute("tap btnSubmit"));
+        Assert.Contains(UtilityApiServer.Log, l => l.Contains("at 120 E University DR, Tempe, AZ 85281, call back 4805550123"));
     }
 
     [Fact]
