@@ -17,6 +17,8 @@ namespace Garmenix.UtilityApi
         public List<SeedStreetlight> Streetlights { get; set; } = new();
         public Dictionary<string, List<SeedDayReading>> Intervals { get; set; } = new();
         public Dictionary<string, List<SeedMonthReading>> MonthlyReadings { get; set; } = new();
+        /// <summary>State names by the code the premises carry.</summary>
+        public Dictionary<string, string> StateNames { get; set; } = new();
         public Dictionary<string, string> Labels { get; set; } = new();
         public Dictionary<string, string> LongLabels { get; set; } = new();
         /// <summary>Public documents (terms, bill guide) by the file name of their URL: the lines each shows.</summary>
@@ -97,6 +99,8 @@ namespace Garmenix.UtilityApi
         public string LastName { get; set; }
         public string PersonId { get; set; }
         public string WebUserId { get; set; }
+        /// <summary>The user's role on the accounts; the account's own person is its holder, any other user a guest.</summary>
+        public string Role { get; set; }
         public List<string> Accounts { get; set; } = new();
         public List<SeedPhone> Phones { get; set; } = new();
         public SeedAddress MailingAddress { get; set; }
@@ -107,7 +111,6 @@ namespace Garmenix.UtilityApi
         public string PersonId { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
-        public string IdType { get; set; }
         public string IdTypeDescr { get; set; }
         public string IdLastDigits { get; set; }
         public List<SeedPhone> Phones { get; set; } = new();
@@ -145,6 +148,12 @@ namespace Garmenix.UtilityApi
         public List<SeedBill> Bills { get; set; } = new();
         public decimal Balance { get; set; }
         public decimal Delinquent { get; set; }
+        /// <summary>Payments are taken in cash only.</summary>
+        public bool CashOnly { get; set; }
+        public bool SeasonalHold { get; set; }
+        public bool Disconnected { get; set; }
+        /// <summary>The day service is cut for non-payment: active from then, a limit on payment dates before.</summary>
+        public DateTime? SeveranceStart { get; set; }
         public List<SeedPayment> Payments { get; set; } = new();
         public List<SeedScheduledPayment> ScheduledPayments { get; set; } = new();
         public List<SeedBankAccount> BankAccounts { get; set; } = new();
@@ -152,7 +161,6 @@ namespace Garmenix.UtilityApi
         public SeedBudgetBilling BudgetBilling { get; set; } = new();
         public SeedPaymentArrangement PaymentArrangement { get; set; } = new();
         public List<SeedAlert> Alerts { get; set; } = new();
-        public SeedEstimate EstimatedCharges { get; set; } = new();
     }
 
     public class SeedPremise
@@ -166,6 +174,8 @@ namespace Garmenix.UtilityApi
         public string Zip { get; set; }
         public string RatePlan { get; set; }
         public DateTime RatePlanStart { get; set; }
+        /// <summary>Dollars a kW of a cycle's peak demand costs; 0 on plans without a demand charge.</summary>
+        public decimal DemandRate { get; set; }
         public string FullAddress => $"{AddressLine1}, {City}, {State} {Zip}";
     }
 
@@ -177,14 +187,12 @@ namespace Garmenix.UtilityApi
         public DateTime PeriodStart { get; set; }
         public DateTime PeriodEnd { get; set; }
         public decimal Amount { get; set; }
-        public decimal Kwh { get; set; }
         public List<SeedBillService> Services { get; set; } = new();
     }
 
     public class SeedBillService
     {
         public string Said { get; set; }
-        public decimal Kwh { get; set; }
         public decimal Amount { get; set; }
     }
 
@@ -207,8 +215,6 @@ namespace Garmenix.UtilityApi
         public string PaymentType { get; set; }
         public string Source { get; set; }
         public string WebUserId { get; set; }
-        public string UserType { get; set; }
-        public string Role { get; set; }
     }
 
     public class SeedBankAccount
@@ -255,12 +261,6 @@ namespace Garmenix.UtilityApi
     {
         public string Code { get; set; }
         public string Description { get; set; }
-    }
-
-    public class SeedEstimate
-    {
-        public int BillDays { get; set; }
-        public int DaysSoFar { get; set; }
     }
 
     public class SeedOutage
