@@ -83,6 +83,22 @@ public class QuickLoginTests
         Assert.Contains("#btnLogin \"Log in\"", app.Execute("restart"));
     }
 
+    [Fact]
+    public void PasscodeTurnedOnInSettingsIsConfirmedThenAskedForAfterRestart()
+    {
+        var app = SignedIn(33, "Skip");
+        app.Execute("tap nav_settings");
+        app.Execute("tap llLoginSecurity");
+        app.Execute("check switch_settings_passcode");
+        Keypad(app, "setPasscodeinlogin_", "8642");
+        app.Execute("tap Bl_Passcode_Submit");
+        Keypad(app, "setPasscodeinlogin_", "8642");
+        app.Execute("tap Bl_Passcode_Submit");
+
+        Assert.Contains("#txtConfirmPasscode \"Enter passcode\"", app.Execute("restart"));
+        Assert.Contains("toast: Incorrect passcode", Keypad(app, "button", "1111"));
+    }
+
     /// <summary>A device of its own at the given API level, signed in as jsmith, with the given quick-login option chosen.</summary>
     static DeviceHost SignedIn(int apiLevel, string option)
     {
