@@ -109,7 +109,9 @@ public class PaymentTests
         app.Execute("tap nav_pay");
         app.Execute("tap llPayBankAcct");
         app.Execute("type etMakePmtAmount 13.57");
-        app.Execute("tap imgCalendar");
+        var heading = Regex.Match(app.Execute("tap imgCalendar"), "#tv_schedule_date \"[^\"]+\"").Value;
+        // Days past the 45 the calendar offers are greyed and can't be picked.
+        Assert.Contains(heading, app.Execute($"tap CalendarCellTextView {Cell(app, DateTime.Today.AddDays(46))}"));
         PickDate(app, DateTime.Today.AddDays(3));
         app.Execute("tap btnReviewPayment");
         var reference = Regex.Match(app.Execute("tap btn_confirm_payment"), "#confirmNo \"(S\\d+)\"").Groups[1].Value;
@@ -125,15 +127,21 @@ public class PaymentTests
         Assert.DoesNotContain("$13.57", app.Execute("tap llSchedulePayment"));
     }
 
-    /// <summary>On the open date screen: moves to the month of the day, taps it and schedules.</summary>
+    /// <summary>On the open date screen: taps the day and schedules.</summary>
     static void PickDate(DeviceHost app, DateTime day)
+    {
+        app.Execute($"tap CalendarCellTextView {Cell(app, day)}");
+        app.Execute("tap button_schedule");
+    }
+
+    /// <summary>On the open date screen: moves to the month of the day; returns the day's cell.</summary>
+    static int Cell(DeviceHost app, DateTime day)
     {
         var month = new DateTime(day.Year, day.Month, 1);
         var shown = DateTime.ParseExact(Regex.Match(app.Execute("screen"), "#tv_date \"([^\"]+)\"").Groups[1].Value, "MMMM yyyy", CultureInfo.InvariantCulture);
         for (; shown < month; shown = shown.AddMonths(1)) app.Execute("tap btnright");
         for (; shown > month; shown = shown.AddMonths(-1)) app.Execute("tap btnleft");
-        app.Execute($"tap CalendarCellTextView {(int)month.DayOfWeek + day.Day - 1}");
-        app.Execute("tap button_schedule");
+        return (int)month.DayOfWeek + day.Day - 1;
     }
 
     /// <summary>The row of the schedule list that shows the amount.</summary>

@@ -53,6 +53,11 @@ public class UsageTests
             app.Execute("tap btnright");
             cell = (int)DateTime.Today.AddDays(1 - DateTime.Today.Day).DayOfWeek;
         }
+        if (DateTime.Today.AddDays(1).Month == DateTime.Today.Month)
+        {
+            // Tomorrow is greyed and can't be picked: the picker stays open.
+            Assert.Contains("#custom_calendar", app.Execute($"tap tvDateValue {cell + 1}"));
+        }
         var today = app.Execute($"tap tvDateValue {cell}");
 
         Assert.Contains($"#fromDate \"{DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)}\"", today);
@@ -71,6 +76,10 @@ public class UsageTests
         var previous = app.Execute("tap monthlyLeft");
         Assert.Contains("#totalUsageKwh \"570.47\"", previous);
         Assert.Contains("#monthlyRight", previous);
+
+        // A greyed day after the cycle can't be picked: no day of the picker changes.
+        var days = GreyedDays(app.Execute("tap selDateIcon"));
+        Assert.Equal(days, GreyedDays(app.Execute($"tap monthlyCalendarCellText {days.IndexOf(true, days.IndexOf(false))}")));
     }
 
     [Fact]
@@ -86,4 +95,8 @@ public class UsageTests
         Assert.Equal(984.2, double.Parse(offPeak, CultureInfo.InvariantCulture) + double.Parse(onPeak, CultureInfo.InvariantCulture), 1);
         Assert.DoesNotContain("#txtNoData", yearly);
     }
+
+    /// <summary>Whether each day of the open monthly picker is greyed.</summary>
+    static List<bool> GreyedDays(string screen) =>
+        Regex.Matches(screen, "#monthlyCalendarCellText \"\\d+\"( \\[disabled\\])?").Select(m => m.Groups[1].Success).ToList();
 }
