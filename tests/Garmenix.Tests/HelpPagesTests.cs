@@ -14,7 +14,9 @@ public class HelpPagesTests
         Assert.Contains("opened: tel:8005550102", app.Execute("link webView1 tel:8005550102"));
         app.Execute("back");
 
-        app.Execute("tap va_login_button_settings");
+        var settings = app.Execute("tap va_login_button_settings");
+        Assert.DoesNotContain("#tvUpdateContact", settings);
+        Assert.DoesNotContain("#llLoginSecurity", settings);
         foreach (var (row, page) in new[] { ("llHelpSupport", "help-and-support"), ("llContactus", "contact-us"), ("llPrivacyPolicy", "privacy-policy"), ("llTermsConditions", "terms-of-use") })
         {
             Assert.Contains("url=https://www.utility.example/" + page, app.Execute("tap " + row));
