@@ -6,6 +6,7 @@ public class AutoPayTests
     public void PastDueAccountSetsUpAnArrangementAndThenSeesItActive()
     {
         AppHost.SignedIn(out var app);
+        app.Execute("tap llAccountSelector");
         app.Execute("tap rvAccountsList 1");
 
         var form = app.Execute("tap llPaymentArrangement");
@@ -71,6 +72,7 @@ public class AutoPayTests
     public void EnrolledAccountPausesTheNextPaymentThenCancelsAutoPay()
     {
         AppHost.SignedIn(out var app);
+        app.Execute("tap llAccountSelector");
         app.Execute("tap rvAccountsList 1");
         app.Execute("tap llEnrolledAutoPay");
 

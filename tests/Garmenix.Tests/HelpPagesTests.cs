@@ -33,6 +33,7 @@ public class HelpPagesTests
         Assert.Matches(@"#webView1 url=https://www\.utility\.example/api/Mobile/Headless/PlanComparison\?accessToken=[0-9a-f]+&accountId=1000000001", app.Execute("tap llCompareAndChangePlan"));
         app.Execute("back");
         app.Execute("offline");
+        Assert.Contains(NoInternet, app.Execute("tap llCompareAndChangePlan"));
         Assert.Contains(NoInternet, app.Execute("tap llGARMENIXNews"));
     }
 }

@@ -13,6 +13,7 @@ public class OutageTests
         Assert.DoesNotContain("There is an outage at", camelback);
 
         app.Execute("tap nav_home");
+        app.Execute("tap llAddressSelector");
         app.Execute("tap rvAddressesList 1");
         var mill = app.Execute("tap nav_outages");
 

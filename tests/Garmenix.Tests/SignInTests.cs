@@ -60,11 +60,18 @@ public class SignInTests
     public void SwitchingAccountReloadsTheDashboard()
     {
         AppHost.SignedIn(out var app);
+        app.Execute("tap nav_settings");
+        app.Execute("tap llChooseAcct");
 
-        var second = app.Execute("tap rvAccountsList 1");
+        Assert.Contains("#accountName \"1000000002 - 4410 N 7th St\"", app.Execute("tap changeAccounts"));
+        app.Execute("tap rvsettingsList 1");
+        var second = app.Execute("tap nav_home");
 
         Assert.Contains("#currentAccountNum \"Account: 1000000002\"", second);
         Assert.Contains("#paymentTotal \"$206.70\"", second);
+        Assert.DoesNotContain("Your next scheduled payment", second);
+        app.Execute("tap nav_pay");
+        Assert.DoesNotContain("#llScheduledPayment", app.Execute("back"));
     }
 
     [Fact]

@@ -2385,6 +2385,7 @@ namespace Garmenix.Com.Droid.Fragments
             }
             else
             {
+                showAlerts.Visibility = ViewStates.Visible;
                 ShowError(tvError, DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"));
                 btnCurrentBill.Enabled = true;
             }
@@ -2747,6 +2748,7 @@ namespace Garmenix.Com.Droid.Fragments
             }
             else
             {
+                showAlerts.Visibility = ViewStates.Visible;
                 ShowError(tvError, DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"));
             }
         }
