@@ -18,6 +18,7 @@ public class BillTests
         Assert.EndsWith("/files/Bill.pdf", saved);
         Assert.Contains("pdf=\"Garmenix Energy - Bill B001202506", screen);
         Assert.Contains("Amount due $171.27\"", screen);
+        Assert.DoesNotContain("#tv_billSummaryTitle", screen);
 
         app.Execute("tap tv_cancel");
         app.Execute("offline");

@@ -62,7 +62,7 @@ public class PaymentTests
     public void OtherWaysToPayOpenTheProcessorTheBarcodeAndTheLocators()
     {
         AppHost.SignedIn(out var app);
-        app.Execute("tap nav_pay");
+        Assert.DoesNotContain("#tvCashOnly", app.Execute("tap nav_pay"));
 
         Assert.Contains("dialog: Leaving the Garmenix app", app.Execute("tap llPayCreditDebit"));
         Assert.Matches("opened: http://127.0.0.1:\\d+/processor/card\\?session=PMTUS\\d+&accountId=1000000001&mode=P", app.Execute("dialog Allow"));
