@@ -11,6 +11,7 @@ public class OutageTests
 
         var camelback = app.Execute("tap nav_outages");
         Assert.DoesNotContain("There is an outage at", camelback);
+        Assert.DoesNotContain("#tvOutageCtrCause", camelback);
 
         app.Execute("tap nav_home");
         app.Execute("tap llAddressSelector");
@@ -39,6 +40,7 @@ public class OutageTests
         var reported = app.Execute("tap btnRptOtgSubmit");
         Assert.Contains("#tvOutageConfirmation \"Outage reported\"", reported);
         Assert.Contains("#tvPowerOut \"Power off since\"", reported);
+        Assert.DoesNotContain("#tvExtOutage", reported);
 
         var center = app.Execute("tap btnCloseOutageConfirmation");
         Assert.Contains("#tvOutageCtrAddress \"There is an outage at 900 S Ash Ave, Tempe, AZ 85281", center);
@@ -50,7 +52,7 @@ public class OutageTests
     {
         var app = AppHost.Restarted();
         app.Execute("tap nav_outages");
-        app.Execute("tap llReportOutage");
+        Assert.DoesNotContain("#btn_transparent", app.Execute("tap llReportOutage"));
         Assert.Contains("[disabled]", app.Execute("type et_address_new 77 E Mill Ave"));
 
         app.Execute("type et_phone_new 4805550199");
@@ -103,5 +105,6 @@ public class OutageTests
         var tips = app.Execute("tap llOutageTips");
         Assert.Contains("#tvEditTitle \"Stay away from downed lines\"", tips);
         Assert.Contains("#tvEditTitle \"Keep a flashlight handy\"", tips);
+        Assert.DoesNotContain("#webview", tips);
     }
 }
