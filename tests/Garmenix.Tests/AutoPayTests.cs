@@ -27,6 +27,7 @@ public class AutoPayTests
         Assert.Contains("#tv_arrangement_amount \"$85.20\"", active);
         Assert.Contains("#tv_rem_installments \"3\"", active);
         Assert.Contains("#tv_curr_small_inst_amt \"$28.40\"", active);
+        Assert.DoesNotContain("#confirm_extension_split", active);
     }
 
     [Fact]
@@ -57,6 +58,7 @@ public class AutoPayTests
         Assert.Contains("#success_label \"You are enrolled in AutoPay\"", confirmation);
         Assert.Contains("#route_number \"122100024\"", confirmation);
         Assert.Contains("#bank_no \"****9870\"", confirmation);
+        Assert.DoesNotContain("#outstanding_label", confirmation);
 
         var dashboard = app.Execute("tap nav_home");
         Assert.Contains("#tvEnrolledAutoPay \"You are enrolled in AutoPay\"", dashboard);

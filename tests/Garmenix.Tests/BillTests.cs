@@ -30,7 +30,7 @@ public class BillTests
     [Fact]
     public void BillHistoryListsNewestFirstAndOpensAPastBill()
     {
-        AppHost.SignedIn(out var app);
+        Assert.DoesNotContain("#billHistoryViewPager", AppHost.SignedIn(out var app));
 
         var screen = app.Execute("tap rlBillHistoryHeader");
         var amounts = new[] { "\"$171.27\"", "\"$150.25\"", "\"$159.03\"", "\"$132.68\"" }.Select(a => screen.IndexOf("#tv_bill_amount_value " + a)).ToList();

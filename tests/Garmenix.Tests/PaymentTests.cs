@@ -15,7 +15,7 @@ public class PaymentTests
     {
         AppHost.SignedIn(out var app);
         app.Execute("tap nav_pay");
-        app.Execute("tap llPayBankAcct");
+        Assert.DoesNotContain("#tvTotalBillAmount", app.Execute("tap llPayBankAcct"));
         Assert.Contains("Enter an amount between $1.00 and $500,000.00.", app.Execute("type etMakePmtAmount 0"));
 
         app.Execute("type etMakePmtAmount 42.10");
