@@ -39,6 +39,9 @@ public class PasswordTests
     public void ChangePasswordStoresTheNewPassword()
     {
         AppHost.SignedIn(out var app, "mlee", "Desert!99");
+        app.Execute("tap nav_settings");
+        app.Execute("tap llLoginSecurity");
+        Assert.DoesNotContain("#include_loginSec_condition", app.Execute("tap change_password_option"));
         Assert.Contains("#tvErrorMessage \"The new passwords do not match.\"", ChangePassword(app, "Desert!99", "Canyon#77a", "Canyon#77b"));
         Assert.Contains("#tvErrorMessage \"The current password is incorrect.\"", ChangePassword(app, "Wrong!111", "Canyon#77a", "Canyon#77a"));
         Assert.Contains("#textViewHeaderMessage \"Password updated\"", ChangePassword(app, "Desert!99", "Canyon#77a", "Canyon#77a"));
@@ -63,7 +66,7 @@ public class PasswordTests
         {
             Assert.Contains("#tvErrorMessage \"Incorrect verification code. Please try again.\"", TypeCode(app, (code[0] - '0' + 1) % 10 + code[1..]));
         }
-        TypeCode(app, code);
+        Assert.DoesNotContain("#conditionLayout", TypeCode(app, code));
         app.Execute($"type inputNewpassword {password}");
         app.Execute($"type inputconfirmpwd {password}");
         return app.Execute("tap buttonchangepwd");

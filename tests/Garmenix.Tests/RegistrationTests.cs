@@ -32,10 +32,12 @@ public class RegistrationTests
         Assert.Contains("#textViewErrorMessage \"The verification code is incorrect.\"", wrong);
 
         var code = Regex.Match(string.Join("\n", UtilityApiServer.Log), @"EMAIL to r\.garcia@example\.com: .* is (\d{6})").Groups[1].Value;
+        var form = "";
         foreach (var digit in code)
         {
-            app.Execute("tap button" + Digits[digit - '0']);
+            form = app.Execute("tap button" + Digits[digit - '0']);
         }
+        Assert.DoesNotContain("#checked_eight_character", form);
         app.Execute("type et_user rgar");
         app.Execute("type et_password Garcia#2024");
         app.Execute("type et_confirm_password Garcia#2024");
