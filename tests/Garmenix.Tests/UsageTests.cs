@@ -27,6 +27,7 @@ public class UsageTests
         Assert.Contains("#txtTotalEnergyUsageValue \"984\"", overview);
         Assert.Single(Regex.Matches(overview, "series DoughnutSeries: OnPeak="));
         Assert.Contains("#detailedUsageButton", overview);
+        Assert.DoesNotContain("#fifthLayout", overview);
     }
 
     [Fact]
