@@ -17,6 +17,7 @@ public class BillTests
         Assert.Equal("Bill.pdf", Path.GetFileName(saved));
         Assert.Contains("pdf=\"Garmenix Energy - Bill B001202506", screen);
         Assert.Contains("Amount due $171.27\"", screen);
+        Assert.DoesNotContain("#tv_billSummaryTitle", screen);
 
         app.Execute("tap tv_cancel");
         app.Execute("offline");
@@ -28,7 +29,7 @@ public class BillTests
     [Fact]
     public void BillHistoryListsNewestFirstAndOpensAPastBill()
     {
-        AppHost.SignedIn(out var app);
+        Assert.DoesNotContain("#billHistoryViewPager", AppHost.SignedIn(out var app));
 
         var screen = app.Execute("tap rlBillHistoryHeader");
         var amounts = new[] { "\"$171.27\"", "\"$150.25\"", "\"$159.03\"", "\"$132.68\"" }.Select(a => screen.IndexOf("#tv_bill_amount_value " + a)).ToList();
@@ -41,6 +42,7 @@ public class BillTests
 
         // After a switch the history holds the other account's own bills.
         app.Execute("tap tv_cancel");
+        app.Execute("tap llAccountSelector");
         app.Execute("tap rvAccountsList 1");
         app.Execute("tap rlBillHistoryHeader");
         app.Execute("select billHistoryViewPager 1");

@@ -15,7 +15,7 @@ public class PaymentTests
     {
         AppHost.SignedIn(out var app);
         app.Execute("tap nav_pay");
-        app.Execute("tap llPayBankAcct");
+        Assert.DoesNotContain("#tvTotalBillAmount", app.Execute("tap llPayBankAcct"));
         Assert.Contains("Enter an amount between $1.00 and $500,000.00.", app.Execute("type etMakePmtAmount 0"));
 
         app.Execute("type etMakePmtAmount 42.10");
@@ -67,7 +67,7 @@ public class PaymentTests
     public void OtherWaysToPayOpenTheProcessorTheBarcodeAndTheLocators()
     {
         AppHost.SignedIn(out var app);
-        app.Execute("tap nav_pay");
+        Assert.DoesNotContain("#tvCashOnly", app.Execute("tap nav_pay"));
 
         Assert.Contains("dialog: Leaving the Garmenix app", app.Execute("tap llPayCreditDebit"));
         Assert.Matches("opened: http://127.0.0.1:\\d+/processor/card\\?session=PMTUS\\d+&accountId=1000000001&mode=P", app.Execute("dialog Allow"));
@@ -83,7 +83,9 @@ public class PaymentTests
 
         // mlee's account takes cash only.
         Assert.Contains("#tvCashBudgetType \"Cash only \"", AppHost.SignedIn(out var cash, "mlee", "Desert!99"));
-        Assert.Contains("#tvCashOnly \"Cash only\"", cash.Execute("tap nav_pay"));
+        var cashPay = cash.Execute("tap nav_pay");
+        Assert.Contains("#tvCashOnly \"Cash only\"", cashPay);
+        Assert.DoesNotContain("#llPayBankAcct", cashPay);
     }
 
     [Fact]
@@ -125,7 +127,9 @@ public class PaymentTests
         app.Execute("tap nav_pay");
         app.Execute("tap llPayBankAcct");
         app.Execute("type etMakePmtAmount 13.57");
-        app.Execute("tap imgCalendar");
+        var heading = Regex.Match(app.Execute("tap imgCalendar"), "#tv_schedule_date \"[^\"]+\"").Value;
+        // Days past the 45 the calendar offers are greyed and can't be picked.
+        Assert.Contains(heading, TapDate(app, DateTime.Today.AddDays(46)));
         PickDate(app, DateTime.Today.AddDays(3));
         app.Execute("tap btnReviewPayment");
         var reference = Regex.Match(app.Execute("tap btn_confirm_payment"), "#confirmNo \"(S\\d+)\"").Groups[1].Value;

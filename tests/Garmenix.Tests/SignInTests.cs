@@ -67,16 +67,26 @@ public class SignInTests
     public void SwitchingAccountOrAddressReloadsTheDashboard()
     {
         AppHost.SignedIn(out var app);
-
+        app.Execute("tap llAddressSelector");
         Assert.Contains("#tvPlanName \"Basic Residential Plan\"", app.Execute("tap rvAddressesList 1"));
         Assert.Contains("#txtServicePlanId \"Basic Residential Plan\"", app.Execute("tap nav_usage"));
 
         app.Execute("tap nav_home");
+        app.Execute("tap llAccountSelector");
         var second = app.Execute("tap rvAccountsList 1");
 
         Assert.Contains("#currentAccountNum \"Account: 1000000002\"", second);
         Assert.Contains("#tvNickname \" - 4410 N 7th St \"", second);
         Assert.Contains("#paymentTotal \"$206.70\"", second);
+        Assert.DoesNotContain("Your next scheduled payment", second);
+        app.Execute("tap nav_pay");
+        Assert.DoesNotContain("#llScheduledPayment", app.Execute("back"));
+
+        app.Execute("tap nav_settings");
+        app.Execute("tap llChooseAcct");
+        Assert.Contains("#accountName \"1000000001 - 1234 W Camelback Rd\"", app.Execute("tap changeAccounts"));
+        app.Execute("tap rvsettingsList 0");
+        Assert.Contains("#currentAccountNum \"Account: 1000000001\"", app.Execute("tap nav_home"));
     }
 
     [Fact]

@@ -29,9 +29,11 @@ public class UsageTests
         Assert.Contains("#txtTotalEnergyUsageAvg \"+267.60 kWh\"", overview);
         Assert.Single(Regex.Matches(overview, "series DoughnutSeries: OnPeak="));
         Assert.Contains("#detailedUsageButton", overview);
+        Assert.DoesNotContain("#fifthLayout", overview);
 
         // 1000000002's premise is on a demand plan: the cycle's highest hour at $8.40 a kW.
         app.Execute("tap nav_home");
+        app.Execute("tap llAccountSelector");
         app.Execute("tap rvAccountsList 1");
         var demand = app.Execute("tap nav_usage");
         Assert.Contains("#txtpeakHrOrIntrvlUsgVal \"3.79 kW\"", demand);
@@ -62,6 +64,11 @@ public class UsageTests
             app.Execute("tap btnright");
             cell = (int)DateTime.Today.AddDays(1 - DateTime.Today.Day).DayOfWeek;
         }
+        if (DateTime.Today.AddDays(1).Month == DateTime.Today.Month)
+        {
+            // Tomorrow is greyed and can't be picked: the picker stays open.
+            Assert.Contains("#custom_calendar", app.Execute($"tap tvDateValue {cell + 1}"));
+        }
         var today = app.Execute($"tap tvDateValue {cell}");
 
         Assert.Contains($"#fromDate \"{DateTime.Today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)}\"", today);
@@ -85,6 +92,10 @@ public class UsageTests
         var previous = app.Execute("tap monthlyLeft");
         Assert.Contains("#totalUsageKwh \"570.47\"", previous);
         Assert.Contains("#monthlyRight", previous);
+
+        // A greyed day after the cycle can't be picked: no day of the picker changes.
+        var days = GreyedDays(app.Execute("tap selDateIcon"));
+        Assert.Equal(days, GreyedDays(app.Execute($"tap monthlyCalendarCellText {days.IndexOf(true, days.IndexOf(false))}")));
     }
 
     [Fact]
@@ -100,4 +111,8 @@ public class UsageTests
         Assert.Equal(984.2, double.Parse(offPeak, CultureInfo.InvariantCulture) + double.Parse(onPeak, CultureInfo.InvariantCulture), 1);
         Assert.DoesNotContain("#txtNoData", yearly);
     }
+
+    /// <summary>Whether each day of the open monthly picker is greyed.</summary>
+    static List<bool> GreyedDays(string screen) =>
+        Regex.Matches(screen, "#monthlyCalendarCellText \"\\d+\"( \\[disabled\\])?").Select(m => m.Groups[1].Success).ToList();
 }

@@ -5,7 +5,7 @@ using Garmenix.Com.Services;
 
 namespace Garmenix.Com.ViewModels;
 
-/// <summary>Address suggestions for the text typed so far.</summary>
+/// <summary>Address suggestions for the text typed so far; every answer, even an empty one, changes the collection.</summary>
 public class PlaceSuggestionsViewModel
 {
     public ObservableCollection<Value> SuggestionsResponse { get; } = new();
@@ -18,7 +18,7 @@ public class PlaceSuggestionsViewModel
             () => ApiClient.PostAsync<List<Value>>(Routes.PlaceSuggestions, (AutoSuggest)request),
             values =>
             {
-                Results.Reset(SuggestionsResponse);
+                SuggestionsResponse.Clear();
                 foreach (var value in values)
                 {
                     SuggestionsResponse.Add(value);

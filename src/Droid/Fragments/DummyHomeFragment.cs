@@ -2382,6 +2382,7 @@ namespace Garmenix.Com.Droid.Fragments
             }
             else
             {
+                showAlerts.Visibility = ViewStates.Visible;
                 ShowError(tvError, DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"));
                 btnCurrentBill.Enabled = true;
             }
@@ -2744,6 +2745,7 @@ namespace Garmenix.Com.Droid.Fragments
             }
             else
             {
+                showAlerts.Visibility = ViewStates.Visible;
                 ShowError(tvError, DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"));
             }
         }
