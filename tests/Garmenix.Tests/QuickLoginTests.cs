@@ -84,7 +84,7 @@ public class QuickLoginTests
     }
 
     [Fact]
-    public void PasscodeTurnedOnInSettingsIsConfirmedThenAskedForAfterRestart()
+    public void PasscodeTurnedOnInSettingsSignsInAfterRestart()
     {
         var app = SignedIn(33, "Skip");
         app.Execute("tap nav_settings");
@@ -96,7 +96,7 @@ public class QuickLoginTests
         app.Execute("tap Bl_Passcode_Submit");
 
         Assert.Contains("#txtConfirmPasscode \"Enter passcode\"", app.Execute("restart"));
-        Assert.Contains("toast: Incorrect passcode", Keypad(app, "button", "1111"));
+        Assert.Contains("#currentAccountNum \"Account: 1000000001\"", Keypad(app, "button", "8642"));
     }
 
     /// <summary>A device of its own at the given API level, signed in as jsmith, with the given quick-login option chosen.</summary>

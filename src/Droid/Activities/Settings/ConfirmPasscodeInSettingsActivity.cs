@@ -146,6 +146,7 @@ namespace Garmenix.Com.Droid.Activities.Settings
                     }
                     else
                         await Session.SetLoginOptionTokenValue("CREATEPASSCODE");
+                    await Session.SetRefreshTokenValue(Session.RefreshToken);
                     Intent i = new Intent(Activity, typeof(HomePageDummyActivity));
                     StartActivity(i);
                 }
