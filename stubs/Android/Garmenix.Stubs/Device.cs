@@ -172,7 +172,8 @@ namespace Garmenix.Stubs
             Host.Top?.OnUserInteraction();
             tv.RequestFocus();
             tv.Text = text;
-            if (tv is EditText et) et.SetSelection((text ?? "").Length);
+            // The cursor ends after what the field holds once the app's watchers have run (they may clear it).
+            if (tv is EditText et) et.SetSelection(et.Text.Length);
         });
 
         public static void Check(string idName) => Run(() =>
