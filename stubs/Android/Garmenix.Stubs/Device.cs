@@ -149,7 +149,7 @@ namespace Garmenix.Stubs
             var list = view as AdapterView;
             // Item N of a view repeated in each row of a list or grid (a calendar's day cells) is row N of that list.
             for (var p = view.Parent as View; list == null && view is not ViewGroup && p != null; p = p.Parent as View) list = p as AdapterView;
-            var children = view.ChildViews.Where(c => c.Visibility == ViewStates.Visible).ToList();
+            var children = Shown(view);
             if (list is AdapterView adapterView)
             {
                 if (item < 0 || item >= adapterView.ItemViews.Count) throw new ArgumentException($"{idName} has {adapterView.ItemViews.Count} items, no item {item}");
@@ -261,7 +261,7 @@ namespace Garmenix.Stubs
         {
             if (v == null || v.Visibility != ViewStates.Visible) return;
             bool printed = Line(sb, v, depth);
-            foreach (var child in v.ChildViews.ToList()) Print(sb, child, printed ? depth + 1 : depth);
+            foreach (var child in Shown(v)) Print(sb, child, printed ? depth + 1 : depth);
         }
 
         static bool Line(StringBuilder sb, View v, int depth)
@@ -286,7 +286,7 @@ namespace Garmenix.Stubs
         {
             if (root == null || root.Visibility != ViewStates.Visible) yield break;
             yield return (root, depth);
-            foreach (var child in root.ChildViews.ToList())
+            foreach (var child in Shown(root))
                 foreach (var x in Walk(child, depth + 1)) yield return x;
         }
 
@@ -298,10 +298,21 @@ namespace Garmenix.Stubs
         {
             if (root == null || root.Visibility != ViewStates.Visible) yield break;
             yield return root;
-            var children = root.ChildViews.ToList();
+            var children = Shown(root);
             if (root is FrameLayout) children.Reverse();
             foreach (var child in children)
                 foreach (var v in TouchOrder(child)) yield return v;
+        }
+
+        /// <summary>The visible children a user sees: in a FrameLayout, a full-size child that holds a screen covers those before it.</summary>
+        static List<View> Shown(View root)
+        {
+            var children = root.ChildViews.Where(c => c.Visibility == ViewStates.Visible).ToList();
+            if (root is not FrameLayout) return children;
+            var cover = children.FindLastIndex(c => c.LayoutParameters is { Width: ViewGroup.LayoutParams.MatchParent, Height: ViewGroup.LayoutParams.MatchParent }
+                && c.ChildViews.Any(g => g.Visibility == ViewStates.Visible));
+            if (cover > 0) children.RemoveRange(0, cover);
+            return children;
         }
 
         static View Find(string idName)
