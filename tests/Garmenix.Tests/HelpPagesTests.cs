@@ -32,6 +32,8 @@ public class HelpPagesTests
         Assert.DoesNotContain("url=", offline);
 
         AppHost.SignedIn(out app);
+        app.Execute("tap llContactUs");
+        Assert.Contains("#alertMessage \"Go paperless and get your bill by email.\"", app.Execute("tap img_back"));
         Assert.Matches(@"#webView1 url=https://www\.utility\.example/api/Mobile/Headless/PlanComparison\?accessToken=[0-9a-f]+&accountId=1000000001", app.Execute("tap llCompareAndChangePlan"));
         app.Execute("back");
         app.Execute("offline");

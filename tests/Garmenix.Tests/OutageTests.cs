@@ -33,11 +33,15 @@ public class OutageTests
 
         app.Execute("type etPhoneNum");
         Assert.Contains("#btnRptOtgSubmit \"Submit\" [disabled]", app.Execute("screen"));
-        app.Execute("type etPhoneNum 623555");
+        app.Execute("type etPhoneNum 6235551");
+        var logged = UtilityApiServer.Log.Count;
         Assert.Contains("Please enter a valid 10-digit phone number.", app.Execute("tap btnRptOtgSubmit"));
+        Assert.Equal(logged, UtilityApiServer.Log.Count);
 
         app.Execute("type etPhoneNum 6235550142");
         var reported = app.Execute("tap btnRptOtgSubmit");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(reported, "#rlOutageReportedMainview"));
+        Assert.Single(UtilityApiServer.Log, l => l.Contains("call back 6235550142"));
         Assert.Contains("#tvOutageConfirmation \"Outage reported\"", reported);
         Assert.Contains("#tvPowerOut \"Power off since\"", reported);
         Assert.DoesNotContain("#tvExtOutage", reported);
@@ -45,6 +49,12 @@ public class OutageTests
         var center = app.Execute("tap btnCloseOutageConfirmation");
         Assert.Contains("#tvOutageCtrAddress \"There is an outage at 900 S Ash Ave, Tempe, AZ 85281", center);
         Assert.Contains("#tvOutageCrew \"Crew status Assigned\"", center);
+
+        app.Execute("tap updateContactInfo");
+        var closed = app.Execute("tap closeImgVw");
+        Assert.DoesNotContain("#closeImgVw", closed);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(closed, "#llReportOutage"));
+        Assert.Contains("#nav_outages \"Outages\" [selected]", closed);
     }
 
     [Fact]

@@ -1504,8 +1504,6 @@ namespace Garmenix.Com.Droid.Fragments
 
         private void OnCcbAlertsApiDataLoaded(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Cleared before any early return, so a cached replay never stacks duplicates.
-            llDashboardAlerts.RemoveAllViews();
             if (Activity == null)
             {
                 return;
@@ -1521,6 +1519,8 @@ namespace Garmenix.Com.Droid.Fragments
                 return;
             }
 
+            // Cleared before drawing, so a cached replay never stacks duplicates.
+            llDashboardAlerts.RemoveAllViews();
             if (Session.Alerts != null && Session.Alerts.Count > 0)
             {
                 // Get the LayoutInflater instance.

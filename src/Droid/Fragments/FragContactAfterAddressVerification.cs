@@ -197,6 +197,8 @@ namespace Garmenix.Com.Droid.Fragments
                 try
                 {
                     ShowLoading(Activity);
+                    EnteredAddressViewModel.AddressVerificationResponse.CollectionChanged -= AddressVerificationResponse_CollectionChanged;
+                    EnteredAddressViewModel.ErrorResponse.CollectionChanged -= ErrorResponse_CollectionChanged;
                     EnteredAddressViewModel.AddressVerificationResponse.CollectionChanged += AddressVerificationResponse_CollectionChanged;
                     EnteredAddressViewModel.ErrorResponse.CollectionChanged += ErrorResponse_CollectionChanged;
 
@@ -245,9 +247,8 @@ namespace Garmenix.Com.Droid.Fragments
                 return false;
             }
 
-            // The raw text length is checked, so any characters the formatter inserts count toward
-            // the 10.
-            if (etPhone.Text.Length < 10)
+            // Only the digits count, not the characters the formatter inserts.
+            if (etPhone.Text.Count(char.IsDigit) < 10)
             {
                 ShowError(tvError, DataDictionary.GetShortSiteCoreDescription("RPT_LBL_INVCONTNO"));
                 SetETError(etPhone);

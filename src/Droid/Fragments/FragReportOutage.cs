@@ -154,8 +154,10 @@ namespace Garmenix.Com.Droid.Fragments
                 try
                 {
                     ShowLoading(Activity);
-                    // Handlers are attached on each submit and detached only on a successful
-                    // response.
+                    // Handlers are attached once, whatever an earlier refused submit left attached,
+                    // and detached on a successful response.
+                    ReportOutageVM.AddressVerificationResponse.CollectionChanged -= AddressVerificationResponse_CollectionChanged;
+                    ReportOutageVM.ErrorResponse.CollectionChanged -= ErrorResponse_CollectionChanged;
                     ReportOutageVM.AddressVerificationResponse.CollectionChanged += AddressVerificationResponse_CollectionChanged;
                     ReportOutageVM.ErrorResponse.CollectionChanged += ErrorResponse_CollectionChanged;
 
@@ -241,9 +243,9 @@ namespace Garmenix.Com.Droid.Fragments
                 SetETError(etPhoneNum);
                 return false;
             }
-            // The length includes any separators the formatter added, so fewer than 10 characters
-            // in total is rejected.
-            if (etPhoneNum.Text.Length < 10)
+            // Only the digits count, not the separators the formatter added, so fewer than 10
+            // digits is rejected.
+            if (etPhoneNum.Text.Count(char.IsDigit) < 10)
             {
                 ShowError(tvError, DataDictionary.GetShortSiteCoreDescription("RPT_LBL_INVCONTNO"));
                 SetETError(etPhoneNum);

@@ -275,6 +275,7 @@ namespace Garmenix.Stubs
             if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
             if (!v.Enabled) sb.Append(" [disabled]");
             if (v is CompoundButton cb && cb.Checked) sb.Append(" [checked]");
+            if (v.Selected) sb.Append(" [selected]");
             if (v is AdapterView av && av.SelectedItemPosition >= 0 && v is Spinner) sb.Append(" [selected ").Append(av.SelectedItemPosition).Append(']');
             if (v is TextView tv && !string.IsNullOrEmpty(tv.Hint) && string.IsNullOrEmpty(tv.Text)) sb.Append(" hint=\"").Append(tv.Hint).Append('"');
             if (!string.IsNullOrEmpty(describe)) sb.Append(' ').Append(describe);

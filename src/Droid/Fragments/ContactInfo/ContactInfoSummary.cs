@@ -254,10 +254,10 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
         {
             if (isComingFromOutage)
             {
-                // Coming from the outage screen, Close replaces the main container with the outage
-                // fragment and selects menu item 3 instead of popping the back stack.
+                // Coming from the outage screen, Close replaces the host's main container with the
+                // outage fragment and selects menu item 3 instead of popping the back stack.
                 var manageIxbeVelFragment = FragOutageCenter.NewInstance();
-                FragmentManager.BeginTransaction().Replace(Resource.Id.main_frag_container, manageIxbeVelFragment).Commit();
+                FragmentManager.BeginTransaction().Replace(Resource.Id.content_frame, manageIxbeVelFragment).Commit();
                 ((HomePageDummyActivity)Activity).SetSelectedMenu(3);
             }
             else
