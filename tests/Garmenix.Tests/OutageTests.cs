@@ -22,6 +22,14 @@ public class OutageTests
         Assert.Contains("#tvOutageCtrCause \"Cause Equipment failure\"", mill);
         Assert.Contains("#tvOutageCrew \"Crew status On site\"", mill);
         Assert.Matches("#tvOutageCtrEtrTime \"\\d{2}/\\d{2}/\\d{4} 01:30 PM\"", mill);
+
+        // Contact info opened from a card lies over the cards; back returns to them.
+        var contact = app.Execute("tap updateContactInfo");
+        Assert.Contains("#tvLabel \"Contact information\"", contact);
+        Assert.DoesNotContain("#llOutageMap", contact);
+        var back = app.Execute("back");
+        Assert.Contains("#tvOutageCtrCause", back);
+        Assert.DoesNotContain("#tvLabel", back);
     }
 
     [Fact]
@@ -29,7 +37,9 @@ public class OutageTests
     {
         AppHost.SignedIn(out var app, "mlee", "Desert!99");
         Assert.DoesNotContain("There is an outage at", app.Execute("tap nav_outages"));
-        app.Execute("tap llReportOutage");
+        Assert.Contains("#tvRptOtgEnterNewAddress \"Enter a new address\"", app.Execute("tap llReportOutage"));
+        Assert.Contains("#use_address_on_account \"Use the address on my account\"", app.Execute("tap tvRptOtgEnterNewAddress"));
+        Assert.Contains("#tvRptOtgAddress \"900 S Ash Ave", app.Execute("tap use_address_on_account"));
 
         app.Execute("type etPhoneNum");
         Assert.Contains("#btnRptOtgSubmit \"Submit\" [disabled]", app.Execute("screen"));
@@ -59,6 +69,8 @@ public class OutageTests
         var choices = app.Execute("tap btn_submit_address_outage_data");
         Assert.Contains("#tvSugAddress \"77 E Mill Ave Apt 4, Tempe, AZ 85281\"", choices);
         Assert.Contains("#tvSugAddress \"77 E Mill Ave Apt 5, Tempe, AZ 85281\"", choices);
+        Assert.Contains("#tvEditAddress \"Edit\"", choices);
+        Assert.Contains("#cbSelectedAddress \"Select this address\"", choices);
 
         app.Execute("tap rv_muti_addr_sugg 2");
         app.Execute("tap btn_submit_new_address");
@@ -80,6 +92,8 @@ public class OutageTests
         app.Execute("type et_city Tempe");
         app.Execute("type et_zip_code 85281");
         Assert.Contains("#tvSuggestedAddress \"120 E UNIVERSITY DR", app.Execute("tap btn_submit_new_address"));
+        Assert.Contains("#et_zip_code \"85281\"", app.Execute("tap tvEditAddress"));
+        Assert.Contains("#tvEditAddress \"Edit\"", app.Execute("tap btn_submit_new_address"));
         app.Execute("check cbEnteredAddress");
         app.Execute("tap btnSubmit");
         app.Execute("tap rv_muti_addr_sugg 1");
@@ -111,14 +125,25 @@ public class OutageTests
 
         var ticket = System.Text.RegularExpressions.Regex.Match(done, "#success_response \"(SL\\d+)\"").Groups[1].Value;
         Assert.NotEmpty(ticket);
+        Assert.Contains("TextView \"Streetlight outage reported\"", done);
+        // The confirmation lies over the form: its Confirm can't be tapped again.
+        Assert.DoesNotContain("#btn_confirm", done);
+        Assert.Throws<InvalidOperationException>(() => app.Execute("tap btn_confirm"));
+        Assert.Single(UtilityApiServer.Log, l => l.Contains("Streetlight: ticket") && l.Contains("call back 4805550123"));
         Assert.Contains(UtilityApiServer.Log, l => l.Contains($"Streetlight: ticket {ticket} at 1200 W Main St, Mesa (Light is out)"));
+        Assert.Contains("#btn_confirm \"Confirm\"", app.Execute("back"));
     }
 
     [Fact]
     public void MapShowsItsUrlAndTipsListTheirHeadings()
     {
         var app = AppHost.Restarted();
-        app.Execute("tap nav_outages");
+        var center = app.Execute("tap nav_outages");
+        Assert.Matches("#llReportOutage\\s+TextView \"Report outage\"", center);
+        Assert.Matches("#llReportStreetLightOutage\\s+TextView \"Report streetlight outage\"", center);
+        Assert.Matches("#updateContactInfo\\s+TextView \"Update contact information\"", center);
+        Assert.Matches("#llOutageMap\\s+TextView \"Outage map\"", center);
+        Assert.Matches("#llOutageTips\\s+TextView \"Tips while you wait\"", center);
 
         var map = app.Execute("tap llOutageMap");
         Assert.Contains("opened: https://outagemap.utility.example/outageviewer/?from=nativeapp", map);

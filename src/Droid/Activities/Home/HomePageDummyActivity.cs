@@ -102,6 +102,11 @@ namespace Garmenix.Com.Droid.Activities.Home
             {
                 SupportFragmentManager.PopBackStack();
             }
+            else if (current is FragOutageCenter && current.View.FindViewById<ViewGroup>(Resource.Id.container_id).ChildCount > 0)
+            {
+                SupportFragmentManager.BeginTransaction().Remove(SupportFragmentManager.FindFragmentById(Resource.Id.container_id)).Commit();
+                SetSelectedMenu(3);
+            }
             else if (!(current is DummyHomeFragment))
             {
                 OpenTab(0);
