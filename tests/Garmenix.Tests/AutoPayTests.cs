@@ -18,6 +18,7 @@ public class AutoPayTests
         app.Execute("check cb_agreement");
         var confirmation = app.Execute("tap btn_confirm");
         Assert.Contains("#tvInstallmentDescription \"Your balance has been split into 3 monthly installments.\"", confirmation);
+        Assert.DoesNotContain("#tv_payment_amount", confirmation);
         Assert.Contains("#tvInstallmentAmount \"28.40\"", confirmation);
 
         app.Execute("tap ivCancelPrint");
@@ -28,6 +29,9 @@ public class AutoPayTests
         Assert.Contains("#tv_rem_installments \"3\"", active);
         Assert.Contains("#tv_curr_small_inst_amt \"$28.40\"", active);
         Assert.DoesNotContain("#confirm_extension_split", active);
+        var tip = app.Execute("tap ic_download_info");
+        Assert.Contains("#payInstallmentAmtDesc \"Amount due with each monthly bill.\"", tip);
+        Assert.DoesNotContain("#tv_arrangement_amount", tip);
     }
 
     [Fact]
@@ -48,6 +52,8 @@ public class AutoPayTests
     {
         AppHost.SignedIn(out var app, "mlee", "Desert!99");
         app.Execute("tap tvSetUpAutoPay");
+        Assert.DoesNotContain("#AutoPay_Routing", app.Execute("tap AutoPay_Download"));
+        Assert.Contains("#AutoPay_Routing", app.Execute("tap tv_cancel"));
         app.Execute("type AutoPay_Routing 122100024");
         app.Execute("type AutoPay_AccNumber 3216549870");
 
@@ -59,6 +65,8 @@ public class AutoPayTests
         Assert.Contains("#route_number \"122100024\"", confirmation);
         Assert.Contains("#bank_no \"****9870\"", confirmation);
         Assert.DoesNotContain("#outstanding_label", confirmation);
+        Assert.DoesNotContain("#success_label", app.Execute("tap print_message_text 0"));
+        Assert.Contains("#success_label", app.Execute("tap tv_cancel"));
 
         var dashboard = app.Execute("tap nav_home");
         Assert.Contains("#tvEnrolledAutoPay \"You are enrolled in AutoPay\"", dashboard);

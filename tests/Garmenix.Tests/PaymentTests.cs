@@ -67,7 +67,9 @@ public class PaymentTests
     public void OtherWaysToPayOpenTheProcessorTheBarcodeAndTheLocators()
     {
         AppHost.SignedIn(out var app);
-        Assert.DoesNotContain("#tvCashOnly", app.Execute("tap nav_pay"));
+        var pay = app.Execute("tap nav_pay");
+        Assert.DoesNotContain("#tvCashOnly", pay);
+        Assert.Matches("#llUpdateText\\n\\s+TextView \"Find a payment location\"", pay);
 
         Assert.Contains("dialog: Leaving the Garmenix app", app.Execute("tap llPayCreditDebit"));
         Assert.Matches("opened: http://127.0.0.1:\\d+/processor/card\\?session=PMTUS\\d+&accountId=1000000001&mode=P", app.Execute("dialog Allow"));
@@ -79,7 +81,9 @@ public class PaymentTests
         Assert.Contains("#tvBarcodeCode \"7720001000000001\"", barcode);
         // CODE_128 of 16 digits: start, 8 digit pairs, check and stop symbols make 34 bars.
         Assert.Matches("#ivBarCode bitmap \\d+x\\d+, 34 bars", barcode);
+        Assert.DoesNotContain("#llPayBankAcct", barcode);
         Assert.Contains("#tvSaved \"Barcode saved to your photos.\"", app.Execute("tap btnSave"));
+        Assert.Contains("#llPayBankAcct", app.Execute("back"));
 
         // mlee's account takes cash only.
         Assert.Contains("#tvCashBudgetType \"Cash only \"", AppHost.SignedIn(out var cash, "mlee", "Desert!99"));
@@ -92,7 +96,12 @@ public class PaymentTests
     public void ModifyingAScheduledPaymentChangesAmountAndDate()
     {
         AppHost.SignedIn(out var app);
-        app.Execute("tap llScheduledPayment");
+        var list = app.Execute("tap llScheduledPayment");
+        Assert.Matches("#ll_edit\\n\\s+TextView #tv_amt \"Amount: \"", list);
+        var modify = app.Execute($"tap rv_scheduled_payments {Row(list, "$50.00")}");
+        Assert.Contains("#currency \"$\"", modify);
+        Assert.DoesNotContain("#rv_scheduled_payments", modify);
+        app.Execute("tap iv_close");
         app.Execute($"tap rv_scheduled_payments {Row(app.Execute("screen"), "$50.00")}");
         app.Execute("type et_stepbill_amount 0");
         Assert.Contains("Please enter a valid amount.", app.Execute("tap btn_review_pay"));
@@ -125,14 +134,18 @@ public class PaymentTests
     {
         AppHost.SignedIn(out var app);
         app.Execute("tap nav_pay");
-        app.Execute("tap llPayBankAcct");
+        var add = app.Execute("tap llPayBankAcct");
+        Assert.Matches("#llSchedulePaymentTap\\n\\s+TextView #tvSchdleBillAmt \"You have", add);
+        Assert.Contains("#tvDollarSymbol \"$\"", add);
         app.Execute("type etMakePmtAmount 13.57");
         var heading = Regex.Match(app.Execute("tap imgCalendar"), "#tv_schedule_date \"[^\"]+\"").Value;
         // Days past the 45 the calendar offers are greyed and can't be picked.
         Assert.Contains(heading, TapDate(app, DateTime.Today.AddDays(46)));
         PickDate(app, DateTime.Today.AddDays(3));
-        app.Execute("tap btnReviewPayment");
+        Assert.Matches("#llBillAmount\\n\\s+TextView #tvDollarSymbol \"\\$\"\\n\\s+EditText #etBillAmount \"13.57 \"", app.Execute("tap btnReviewPayment"));
         var reference = Regex.Match(app.Execute("tap btn_confirm_payment"), "#confirmNo \"(S\\d+)\"").Groups[1].Value;
+        Assert.DoesNotContain("#confirmNo", app.Execute("tap ivSettings"));
+        Assert.Contains($"#confirmNo \"{reference}\"", app.Execute("back"));
         app.Execute("tap ivSettings");
         app.Execute($"tap rv_scheduled_payments {Row(app.Execute("tap llSchedulePayment"), "$13.57")}");
 
