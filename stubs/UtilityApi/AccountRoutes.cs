@@ -46,7 +46,7 @@ namespace Garmenix.UtilityApi
                         LastPaymentDate = lastPayment?.Date.ToString("MM-dd-yyyy") ?? "",
                         IsOnSeasHold = account.SeasonalHold ? "true" : "false",
                         IsAccountDisconnected = account.Disconnected,
-                        IsAutoPayEligibleAndEnabled = !account.AutoPay.Enrolled,
+                        IsAutoPayEligibleAndEnabled = !account.AutoPay.Enrolled && !account.CashOnly,
                         IsAutoPaySetupAndEnabled = account.AutoPay.Enrolled,
                         IsEnrolledInBudget = account.BudgetBilling.Enrolled,
                         IsSeveranceActive = account.SeveranceStart <= DateTime.Today,
@@ -165,7 +165,7 @@ namespace Garmenix.UtilityApi
                 {
                     GetBudgetEnrolmentDetailsResponse = new GetBudgetEnrolmentDetailsResponse
                     {
-                        GetBudgetEnrolmentDetailsRes = new GetBudgetEnrolmentDetailsRes { EligibleForBudget = account.BudgetBilling.Eligible ? "Y" : "N" },
+                        GetBudgetEnrolmentDetailsRes = new GetBudgetEnrolmentDetailsRes { EligibleForBudget = account.BudgetBilling.Eligible ? "true" : "false" },
                     },
                 });
             });

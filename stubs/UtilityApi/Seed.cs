@@ -99,7 +99,7 @@ namespace Garmenix.UtilityApi
         public string LastName { get; set; }
         public string PersonId { get; set; }
         public string WebUserId { get; set; }
-        /// <summary>The user's role on the accounts; the account's own person is its holder, any other user a guest.</summary>
+        /// <summary>What the user may do on the accounts: "Full Access" (manages their AutoPay payments as a holder does) or "View Only".</summary>
         public string Role { get; set; }
         public List<string> Accounts { get; set; } = new();
         public List<SeedPhone> Phones { get; set; } = new();

@@ -46,7 +46,7 @@ public class AutoPayTests
     [Fact]
     public void CheckingAccountEnrolmentNeedsTheTermsAndEndsOnTheConfirmation()
     {
-        AppHost.SignedIn(out var app, "mlee", "Desert!99");
+        AppHost.SignedIn(out var app);
         app.Execute("tap tvSetUpAutoPay");
         app.Execute("type AutoPay_Routing 122100024");
         app.Execute("type AutoPay_AccNumber 3216549870");
@@ -58,16 +58,19 @@ public class AutoPayTests
         Assert.Contains("#success_label \"You are enrolled in AutoPay\"", confirmation);
         Assert.Contains("#route_number \"122100024\"", confirmation);
         Assert.Contains("#bank_no \"****9870\"", confirmation);
-        Assert.DoesNotContain("#outstanding_label", confirmation);
+        Assert.Contains("#outstanding_amount \"$171.27\"", confirmation);
+        Assert.DoesNotContain("#tvSetUpAutoPay", app.Execute("tap nav_home"));
 
-        var dashboard = app.Execute("tap nav_home");
-        Assert.Contains("#tvEnrolledAutoPay \"You are enrolled in AutoPay\"", dashboard);
-        Assert.DoesNotContain("#tvSetUpAutoPay", dashboard);
-
-        // Nothing is owed, so no AutoPay payment is scheduled and a pause is refused.
-        app.Execute("tap llEnrolledAutoPay");
-        app.Execute("tap ll_pause_autopay");
-        Assert.Contains("#tv_pause_error_msg \"There is no scheduled AutoPay payment that can be paused.\"", app.Execute("tap btn_pause_autopay"));
+        // AutoPay set up today can't be cancelled in the same session; after a new sign-in it can, which puts the account back.
+        app.Execute("tap nav_pay");
+        app.Execute("tap llUpdateAutoPay");
+        Assert.Contains("#tv_cancel_autopay_error \"We could not cancel AutoPay. Please try again later.\"", app.Execute("tap ll_cancel_autopay"));
+        AppHost.SignedIn(out app);
+        app.Execute("tap nav_pay");
+        app.Execute("tap llUpdateAutoPay");
+        app.Execute("tap ll_cancel_autopay");
+        Assert.Contains("#tv_cancel_need_to_pay \"You will need to pay your bills another way.\"", app.Execute("tap img_toggle_off"));
+        Assert.Contains("#tvSetUpAutoPay", app.Execute("tap nav_home"));
     }
 
     [Fact]

@@ -35,6 +35,7 @@ public class BillTests
         var amounts = new[] { "\"$171.27\"", "\"$150.25\"", "\"$159.03\"", "\"$132.68\"" }.Select(a => screen.IndexOf("#tv_bill_amount_value " + a)).ToList();
         Assert.DoesNotContain(-1, amounts);
         Assert.Equal(amounts.OrderBy(i => i), amounts);
+        Assert.Matches("#billHistoryIndicator\\s+TextView \"•\"", screen);
 
         screen = app.Execute("tap recyclerView 2");
         Assert.Contains("pdf=\"Garmenix Energy - Bill B001202504", screen);

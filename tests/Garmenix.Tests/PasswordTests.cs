@@ -28,7 +28,10 @@ public class PasswordTests
     public void ForgotPasswordChecksTheMailedCodeAndSetsTheNewPassword()
     {
         var app = AppHost.Restarted();
-        Assert.Contains("Password reset successful", ResetPassword(app, "Mesa!2025x", wrongCodeFirst: true));
+        var reset = ResetPassword(app, "Mesa!2025x", wrongCodeFirst: true);
+        Assert.Contains("Password reset successful", reset);
+        Assert.Contains("#textView2 \"For your security, we have sent a confirmation of this change to your email address.\"", reset);
+        Assert.Contains("#textView3 \"Your password has been reset. You can now log in with your new password.\"", reset);
         app.Execute("tap buttonLogin");
 
         Assert.Contains("activity: IdamLoginIntentDataActivity", SignIn(app, "Mesa!2025x"));
@@ -44,7 +47,9 @@ public class PasswordTests
         Assert.DoesNotContain("#include_loginSec_condition", app.Execute("tap change_password_option"));
         Assert.Contains("#tvErrorMessage \"The new passwords do not match.\"", ChangePassword(app, "Desert!99", "Canyon#77a", "Canyon#77b"));
         Assert.Contains("#tvErrorMessage \"The current password is incorrect.\"", ChangePassword(app, "Wrong!111", "Canyon#77a", "Canyon#77a"));
-        Assert.Contains("#textViewHeaderMessage \"Password updated\"", ChangePassword(app, "Desert!99", "Canyon#77a", "Canyon#77a"));
+        var updated = ChangePassword(app, "Desert!99", "Canyon#77a", "Canyon#77a");
+        Assert.Contains("#textViewHeaderMessage \"Password updated\"", updated);
+        Assert.Contains("#textViewUpdate \"For your security, we have sent a confirmation of this change to your email address.\"", updated);
 
         app = AppHost.Restarted();
         Assert.Contains("The username or password is incorrect. Please try again.", SignIn(app, "Desert!99"));

@@ -39,9 +39,13 @@ public class PaymentTests
         Assert.Matches("#confirmNo \"S\\d+\"", confirmed);
 
         // The confirmation asks for the store review 1.5 s after it shows.
-        Thread.Sleep(2000);
+        var review = confirmed;
+        for (var until = DateTime.UtcNow.AddSeconds(10); !review.Contains("opened: in-app review flow") && DateTime.UtcNow < until; Thread.Sleep(100))
+        {
+            review += app.Execute("screen");
+        }
         var dashboard = app.Execute("tap nav_home");
-        Assert.Single(Regex.Matches(confirmed + dashboard + app.Execute("screen"), "opened: in-app review flow on HomePageDummyActivity"));
+        Assert.Single(Regex.Matches(review + dashboard + app.Execute("screen"), "opened: in-app review flow on HomePageDummyActivity"));
         Assert.Matches("#tvScheduledPayment \"(You have \\d+ scheduled payments|Your next scheduled payment is on .+)\"", dashboard);
         var schedule = app.Execute("tap llScheduledPayment");
         Assert.Contains("#tv_billDueDateTV \"" + day.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "\"", schedule);
@@ -82,7 +86,9 @@ public class PaymentTests
         Assert.Contains("#tvSaved \"Barcode saved to your photos.\"", app.Execute("tap btnSave"));
 
         // mlee's account takes cash only.
-        Assert.Contains("#tvCashBudgetType \"Cash only \"", AppHost.SignedIn(out var cash, "mlee", "Desert!99"));
+        var cashHome = AppHost.SignedIn(out var cash, "mlee", "Desert!99");
+        Assert.Contains("#tvCashBudgetType \"Cash only \"", cashHome);
+        Assert.DoesNotContain("#tvSetUpAutoPay", cashHome);
         var cashPay = cash.Execute("tap nav_pay");
         Assert.Contains("#tvCashOnly \"Cash only\"", cashPay);
         Assert.DoesNotContain("#llPayBankAcct", cashPay);

@@ -60,6 +60,9 @@ public class SignInTests
         Assert.Matches("#dueDate \"[A-Z][a-z]{2} \\d{2}, \\d{4}\"", dashboard);
         Assert.Contains("#row1PositiveLayoutAmount \"$111.38\"", dashboard);
         Assert.Contains("#row2PositiveLayoutAmount \"$99.60\"", dashboard);
+        Assert.Contains("#tvEnrollinBB \"Enroll in budget billing\"", dashboard);
+        Assert.Contains("#tv_PageTitle \"Enroll in budget billing\"", app.Execute("tap tvEnrollinBB"));
+        app.Execute("back");
         Assert.DoesNotContain("activity:", app.Execute("back"));
     }
 
@@ -83,10 +86,15 @@ public class SignInTests
         Assert.DoesNotContain("#llScheduledPayment", app.Execute("back"));
 
         app.Execute("tap nav_settings");
-        app.Execute("tap llChooseAcct");
+        Assert.Contains("#rvsettingsList", app.Execute("tap llChooseAcct"));
         Assert.Contains("#accountName \"1000000001 - 1234 W Camelback Rd\"", app.Execute("tap changeAccounts"));
         app.Execute("tap rvsettingsList 0");
         Assert.Contains("#currentAccountNum \"Account: 1000000001\"", app.Execute("tap nav_home"));
+
+        // One account at one address has nothing to choose.
+        AppHost.SignedIn(out app, "mlee", "Desert!99");
+        app.Execute("tap nav_settings");
+        Assert.DoesNotContain("#rvsettingsList", app.Execute("tap llChooseAcct"));
     }
 
     [Fact]

@@ -302,7 +302,7 @@ namespace Garmenix.Com.Helpers
 
         /// <summary>The energy-analytics page for the selected account and service agreement.</summary>
         public static string GetAgentisURL() =>
-            AppSettings.SitecoreBaseURL + "business/energy-analytics?accountId=" + Uri.EscapeDataString(Session.accountID ?? "")
+            AppSettings.SitecoreBaseURL + "business/energy-analytics?accountId=" + Uri.EscapeDataString(Session.AccountId ?? "")
             + "&saId=" + Uri.EscapeDataString(Session.SAID ?? "");
 
         /// <summary>The rate plan of the selected service agreement over the period the bills cover.</summary>
@@ -351,7 +351,7 @@ namespace Garmenix.Com.Helpers
             return result;
         }
 
-        private static UserAccount CurrentAccount() => Session.accountLists?.FirstOrDefault(a => a.AccountId == Session.accountID);
+        private static UserAccount CurrentAccount() => Session.accountLists?.FirstOrDefault(a => a.AccountId == Session.AccountId);
 
         private static SASPDetails CurrentSa()
         {

@@ -66,7 +66,7 @@ namespace Garmenix.Com.Services
         /// <summary>GET (bearer) ?accountId=&amp;saId= → Garmenix.Com.Models.Dashboard.EstimatedChargesDetails: charges so far in the open bill cycle, from the stored readings.</summary>
         public const string EstimatedCharges = "api/account/estimated-charges";
 
-        /// <summary>GET (bearer) ?accountId= → Garmenix.Com.Models.BudgetEnrolment.BudgetEnrolmentDetailsResponse: EligibleForBudget "Y"/"N".</summary>
+        /// <summary>GET (bearer) ?accountId= → Garmenix.Com.Models.BudgetEnrolment.BudgetEnrolmentDetailsResponse: EligibleForBudget "true"/"false".</summary>
         public const string BudgetEnrolment = "api/account/budget";
 
         /// <summary>GET (bearer) ?accountId= → Garmenix.Com.Models.BillPayment.PaymentScheduleResponse: the account's scheduled payments.</summary>

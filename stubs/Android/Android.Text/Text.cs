@@ -130,7 +130,7 @@ namespace Android.Text
             return result;
         }
 
-        static string Plain(string s) => WebUtility.HtmlDecode(Regex.Replace(s, "<[^>]+>", ""));
+        static string Plain(string s) => WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(s, "<[^>]+>", ""), @"&#(\d+(?![\d;])|[xX][0-9a-fA-F]+(?![0-9a-fA-F;]))", "&#$1;"));
     }
 }
 

@@ -20,6 +20,7 @@ namespace Android.Views
         static View focused;
         Dictionary<int, Java.Lang.Object> keyedTags;
         IOnClickListener clickListener;
+        EventHandler click;
         IOnTouchListener touchListener;
         ViewTreeObserver treeObserver;
 
@@ -61,12 +62,13 @@ namespace Android.Views
         public int PaddingRight { get; private set; }
         public int PaddingBottom { get; private set; }
         public IBinder WindowToken => new Binder();
-        public bool HasOnClickListeners => Click != null || clickListener != null;
+        public bool HasOnClickListeners => click != null || clickListener != null;
         public bool IsFocused => focused == this;
         public bool HasFocus => focused != null && (focused == this || focused.IsInside(this));
         public ViewTreeObserver ViewTreeObserver => treeObserver ??= new ViewTreeObserver();
 
-        public event EventHandler Click;
+        /// <summary>Wiring a click makes the view clickable, as on Android.</summary>
+        public event EventHandler Click { add { click += value; Clickable = true; } remove => click -= value; }
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<ScrollChangeEventArgs> ScrollChange;
@@ -75,19 +77,19 @@ namespace Android.Views
         public View FindViewById(int id) => FindViewTraversal(id);
         internal virtual View FindViewTraversal(int id) => id == Id && id != NoId ? this : null;
 
-        public void SetOnClickListener(IOnClickListener listener) => clickListener = listener;
+        public void SetOnClickListener(IOnClickListener listener) { clickListener = listener; Clickable = true; }
         public void SetOnTouchListener(IOnTouchListener listener) => touchListener = listener;
 
         /// <summary>Fires Click and the click listener, as a tap does.</summary>
         public virtual bool PerformClick()
         {
             bool handled = false;
-            if (Click != null) { Click(this, EventArgs.Empty); handled = true; }
+            if (click != null) { click(this, EventArgs.Empty); handled = true; }
             if (clickListener != null) { clickListener.OnClick(this); handled = true; }
             return handled;
         }
 
-        /// <summary>A finger tap: touch listeners and Touch see Down/Up, then the click runs unless handled. A disabled view ignores it.</summary>
+        /// <summary>A finger tap: touch listeners and Touch see Down/Up, then the click runs unless handled or the view is not clickable. A disabled view ignores it.</summary>
         internal virtual void Tap()
         {
             if (!Enabled) return;
@@ -102,7 +104,7 @@ namespace Android.Views
                     if (args.Handled) return;
                 }
             }
-            PerformClick();
+            if (Clickable) PerformClick();
         }
 
         public bool RequestFocus()

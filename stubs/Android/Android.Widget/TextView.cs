@@ -23,6 +23,7 @@ namespace Android.Widget
         readonly List<ITextWatcher> watchers = new List<ITextWatcher>();
         readonly Drawable[] compound = new Drawable[4];
         List<IInputFilter> filters;
+        IMovementMethod movementMethod;
 
         public TextView(Context context) : base(context) { }
         public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -67,7 +68,8 @@ namespace Android.Widget
 
         public string Hint { get; set; }
         public InputTypes InputType { get; set; } = InputTypes.ClassText;
-        public IMovementMethod MovementMethod { get; set; }
+        /// <summary>A movement method (one that follows links) makes the view clickable, as on Android.</summary>
+        public IMovementMethod MovementMethod { get => movementMethod; set { movementMethod = value; Clickable = value != null; } }
         public Typeface Typeface { get; set; }
         public float TextSize { get; set; } = 14;
         public GravityFlags Gravity { get; set; }

@@ -42,8 +42,6 @@ namespace Garmenix.Stubs
             ApiLevel = apiLevel;
             ResourceConstant = resourceConstant;
             System.IO.Directory.CreateDirectory(storageDir);
-            // As Android does for an app's process, HOME is the app's files folder, so the special folders lie under it.
-            Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(storageDir, "files"));
             ResourceTable.Load(resourceConstant);
             loop ??= new MainLoop();
         }
@@ -82,6 +80,8 @@ namespace Garmenix.Stubs
         public static void Run(Action action)
         {
             if (loop == null) throw new InvalidOperationException("Device.Boot first");
+            // As Android does for an app's process, HOME is the files folder of the device that runs the command, so the special folders lie under it.
+            Environment.SetEnvironmentVariable("HOME", System.IO.Path.Combine(StorageDir, "files"));
             if (loop.IsMainThread) { action(); return; }
             Exception error = null;
             using (var done = new ManualResetEventSlim())
@@ -167,13 +167,13 @@ namespace Garmenix.Stubs
 
         public static void Type(string idName, string text) => Run(() =>
         {
-            if (Find(idName) is not TextView tv) throw new ArgumentException($"{idName} is not a text field");
+            if (Find(idName) is not EditText tv) throw new ArgumentException($"{idName} is not a text field");
             if (!tv.Enabled) throw new InvalidOperationException($"{idName} is disabled");
             Host.Top?.OnUserInteraction();
             tv.RequestFocus();
             tv.Text = text;
             // The cursor ends after what the field holds once the app's watchers have run (they may clear it).
-            if (tv is EditText et) et.SetSelection(et.Text.Length);
+            tv.SetSelection(tv.Text.Length);
         });
 
         public static void Check(string idName) => Run(() =>

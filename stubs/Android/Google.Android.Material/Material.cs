@@ -154,7 +154,7 @@ namespace Google.Android.Material.Tabs
         public class TabView : LinearLayout
         {
             readonly Tab tab;
-            internal TabView(Context context, Tab tab) : base(context) { this.tab = tab; }
+            internal TabView(Context context, Tab tab) : base(context) { this.tab = tab; Clickable = true; }
             public override bool PerformClick()
             {
                 base.PerformClick();
