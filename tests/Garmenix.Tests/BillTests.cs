@@ -36,6 +36,7 @@ public class BillTests
         Assert.DoesNotContain(-1, amounts);
         Assert.Equal(amounts.OrderBy(i => i), amounts);
         Assert.Contains("#tv_view_bill \"View bill\"", screen);
+        Assert.Matches("#billHistoryIndicator\\s+TextView \"•\"", screen);
 
         screen = app.Execute("tap recyclerView 2");
         Assert.Contains("pdf=\"Garmenix Energy - Bill B001202504", screen);
