@@ -89,6 +89,9 @@ namespace Android.Views
             return handled;
         }
 
+        /// <summary>Whether a finger's touch stops at this view; otherwise it reaches the parent, as on Android.</summary>
+        internal virtual bool TakesTouch => Clickable || touchListener != null || Touch != null;
+
         /// <summary>A finger tap: touch listeners and Touch see Down/Up, then the click runs unless handled or the view is not clickable. A disabled view ignores it.</summary>
         internal virtual void Tap()
         {

@@ -161,6 +161,8 @@ namespace Android.Widget
             SelectionStart = start; SelectionEnd = stop;
         }
 
+        internal override bool TakesTouch => true;
+
         /// <summary>A tap on a text field focuses it, as a finger does.</summary>
         internal override void Tap()
         {

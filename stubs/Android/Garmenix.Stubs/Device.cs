@@ -137,6 +137,8 @@ namespace Garmenix.Stubs
         {
             var view = Find(idName);
             Host.Top?.OnUserInteraction();
+            // A view that takes no touch passes the finger to the nearest parent that does (a label in its row).
+            for (var p = view.Parent as View; item == null && !view.TakesTouch && p != null && p is not AdapterView; p = p.Parent as View) view = p;
             if (item == null) { view.Tap(); return; }
             if (view is TextView textView && textView.TextFormatted is Android.Text.ISpanned spanned)
             {
