@@ -17,14 +17,21 @@ public class HelpPagesTests
         var settings = app.Execute("tap va_login_button_settings");
         Assert.DoesNotContain("#tvUpdateContact", settings);
         Assert.DoesNotContain("#llLoginSecurity", settings);
-        foreach (var (row, page) in new[] { ("llHelpSupport", "help-and-support"), ("llContactus", "contact-us"), ("llPrivacyPolicy", "privacy-policy"), ("llTermsConditions", "terms-of-use") })
+        foreach (var (row, text, page) in new[] { ("llHelpSupport", "Help and support", "help-and-support"), ("llContactus", "Contact us", "contact-us"), ("llPrivacyPolicy", "Privacy policy", "privacy-policy"), ("llTermsConditions", "Terms and conditions", "terms-of-use") })
         {
-            Assert.Contains("url=https://www.utility.example/" + page, app.Execute("tap " + row));
-            Assert.DoesNotContain("url=", app.Execute("back"));
+            Assert.Matches($"#{row}\n +TextView[^\n]*\"{text}\"", settings);
+            var opened = app.Execute("tap " + row);
+            Assert.Contains("url=https://www.utility.example/" + page, opened);
+            Assert.DoesNotContain("#" + row, opened);
+            var back = app.Execute("back");
+            Assert.DoesNotContain("url=", back);
+            Assert.Contains("#" + row, back);
         }
+        Assert.Matches("#llEndUserLicense\n +TextView \"End user license agreement\"", settings);
         var licence = app.Execute("tap llEndUserLicense");
         Assert.Contains("#TxtTitle \"End user license agreement\"", licence);
         Assert.Contains("#txtContentNew \"The Garmenix mobile app is licensed, not sold,", licence);
+        Assert.DoesNotContain("#llEndUserLicense", licence);
         Assert.DoesNotContain("#TxtTitle", app.Execute("back"));
         app.Execute("offline");
         var offline = app.Execute("tap llHelpSupport");

@@ -39,9 +39,13 @@ public class PasswordTests
     public void ChangePasswordStoresTheNewPassword()
     {
         AppHost.SignedIn(out var app, "mlee", "Desert!99");
-        app.Execute("tap nav_settings");
-        app.Execute("tap llLoginSecurity");
+        Assert.Matches("#llLoginSecurity\n +TextView \"Login and security\"", app.Execute("tap nav_settings"));
+        Assert.Matches("#change_password_option\n +TextView #txtViewChngPass \"Update password\"", app.Execute("tap llLoginSecurity"));
         Assert.DoesNotContain("#include_loginSec_condition", app.Execute("tap change_password_option"));
+        app.Execute("type et_loginSec_current Desert!99");
+        var shown = app.Execute("tap tv_loginSec_currentshow");
+        Assert.Contains("#et_loginSec_current \"Desert!99\"", shown);
+        Assert.Contains("#tv_loginSec_currentshow \"Hide\"", shown);
         Assert.Contains("#tvErrorMessage \"The new passwords do not match.\"", ChangePassword(app, "Desert!99", "Canyon#77a", "Canyon#77b"));
         Assert.Contains("#tvErrorMessage \"The current password is incorrect.\"", ChangePassword(app, "Wrong!111", "Canyon#77a", "Canyon#77a"));
         Assert.Contains("#textViewHeaderMessage \"Password updated\"", ChangePassword(app, "Desert!99", "Canyon#77a", "Canyon#77a"));
@@ -68,7 +72,8 @@ public class PasswordTests
         }
         Assert.DoesNotContain("#conditionLayout", TypeCode(app, code));
         app.Execute($"type inputNewpassword {password}");
-        app.Execute($"type inputconfirmpwd {password}");
+        Assert.Contains("#textviewshowconfirmPswrd \"Show\"", app.Execute($"type inputconfirmpwd {password}"));
+        Assert.Contains("#textviewshowconfirmPswrd \"Hide\"", app.Execute("tap textviewshowconfirmPswrd"));
         return app.Execute("tap buttonchangepwd");
     }
 

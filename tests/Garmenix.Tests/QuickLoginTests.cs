@@ -33,7 +33,9 @@ public class QuickLoginTests
     {
         var app = SignedIn(33, "Use biometrics");
         app.Execute("tap buttonUseBiometric");
-        Assert.Contains("#txtBiometricReady \"Biometric login is ready\"", app.Execute("finger ok"));
+        var ready = app.Execute("finger ok");
+        Assert.Contains("#txtBiometricReady \"Biometric login is ready\"", ready);
+        Assert.DoesNotContain("#buttonUseBiometric", ready);
         app.Execute("tap btnOk");
 
         Assert.Contains("dialog: Authentication / Confirm your identity to log in / buttons Cancel", app.Execute("restart"));
@@ -63,8 +65,10 @@ public class QuickLoginTests
         Keypad(app, "button", "1234");
         app.Execute("tap btnSubmit");
         app.Execute("tap nav_settings");
-        Assert.Contains("#switch_settings_passcode \"Use passcode\" [checked]", app.Execute("tap llLoginSecurity"));
+        Assert.Matches("#change_passcode_layout\n +TextView #changePasscodeTextview \"Change passcode\"", app.Execute("tap llLoginSecurity"));
 
+        Assert.DoesNotContain("#switch_settings_passcode", app.Execute("tap change_passcode_layout"));
+        Assert.Contains("#switch_settings_passcode \"Use passcode\" [checked]", app.Execute("back"));
         app.Execute("tap change_passcode_layout");
         Keypad(app, "setPasscodeinlogin_", "1111");
         Assert.Contains("toast: The passcode does not match.", app.Execute("tap setPasscodeinlogin_proceed"));
@@ -89,7 +93,9 @@ public class QuickLoginTests
         var app = SignedIn(33, "Skip");
         app.Execute("tap nav_settings");
         app.Execute("tap llLoginSecurity");
-        app.Execute("check switch_settings_passcode");
+        var keypad = app.Execute("check switch_settings_passcode");
+        Assert.Contains("#setPasscodeinlogin_1", keypad);
+        Assert.DoesNotContain("#switch_settings_passcode", keypad);
         Keypad(app, "setPasscodeinlogin_", "8642");
         app.Execute("tap Bl_Passcode_Submit");
         Keypad(app, "setPasscodeinlogin_", "8642");

@@ -85,6 +85,8 @@ public class SignInTests
         app.Execute("tap nav_settings");
         app.Execute("tap llChooseAcct");
         Assert.Contains("#accountName \"1000000001 - 1234 W Camelback Rd\"", app.Execute("tap changeAccounts"));
+        Assert.Contains("#tvNoData \"No matches found\"", app.Execute("type searchText zzz"));
+        app.Execute("type searchText 1000");
         app.Execute("tap rvsettingsList 0");
         Assert.Contains("#currentAccountNum \"Account: 1000000001\"", app.Execute("tap nav_home"));
     }
@@ -93,7 +95,7 @@ public class SignInTests
     public void LogOutReturnsToTheLandingScreen()
     {
         AppHost.SignedIn(out var app);
-        app.Execute("tap nav_settings");
+        Assert.Matches("#btnLogOut\n +TextView \"Log out\"", app.Execute("tap nav_settings"));
 
         var landing = app.Execute("tap btnLogOut");
 
