@@ -11,12 +11,15 @@ public class ContactInfoTests
     public void EmailPhoneAndMailingAddressAreChangedAndReadBack()
     {
         var app = OpenSummary();
-        app.Execute("tap emailLayout");
+        Assert.Matches("( +)LinearLayout #cancelLink\n\\1  TextView #tvEmlCancelLink \"Cancel\"", app.Execute("tap emailLayout"));
         app.Execute("type etEmail abc");
         Assert.Contains("#tvInlineErrText \"Please enter a valid email address.\"", app.Execute("tap sendCodeBtn"));
+        app.Execute("type etEmail jane.new@example.com");
+        app.Execute("tap sendCodeBtn");
+        Assert.DoesNotContain("#ov_otp1", app.Execute("tap ov_cancelLink"));
         Assert.Contains("#tvEmail \"jane.new@example.com\"", ChangeEmail(app, "jane.new@example.com"));
 
-        app.Execute("tap phoneLayout");
+        Assert.Matches("( +)LinearLayout #ll_addPhn\n\\1  TextView #tv_addPhnNum \"Add phone number\"", app.Execute("tap phoneLayout"));
         app.Execute("tap ll_addPhn");
         app.Execute("select spn_phn_type 3");
         app.Execute("type et_mobile 6025550199");
@@ -72,12 +75,16 @@ public class ContactInfoTests
     {
         app.Execute("tap emailLayout");
         app.Execute($"type etEmail {email}");
-        app.Execute("tap sendCodeBtn");
+        var verify = app.Execute("tap sendCodeBtn");
+        Assert.Matches("( +)LinearLayout #ov_cancelLink\n\\1  TextView #cancelTextLink \"Cancel\"", verify);
+        Assert.DoesNotContain("#emailLayout", verify);
         var code = Regex.Match(UtilityApiServer.Log.Last(l => l.Contains($"EMAIL to {email}: your Garmenix verification code")), @"\d{6}$").Value;
+        var confirm = "";
         for (var i = 0; i < 6; i++)
         {
-            app.Execute($"type ov_otp{i + 1} {code[i]}");
+            confirm = app.Execute($"type ov_otp{i + 1} {code[i]}");
         }
+        Assert.Matches("( +)LinearLayout #cancelLink\n\\1  TextView #tvEmlCancelLink \"Cancel\"", confirm);
         return app.Execute("tap confirmBtn");
     }
 }

@@ -60,6 +60,9 @@ public class SignInTests
         Assert.Matches("#dueDate \"[A-Z][a-z]{2} \\d{2}, \\d{4}\"", dashboard);
         Assert.Contains("#row1PositiveLayoutAmount \"$111.38\"", dashboard);
         Assert.Contains("#row2PositiveLayoutAmount \"$99.60\"", dashboard);
+        Assert.Matches("( +)LinearLayout #llContactUs\n\\1  TextView \"Contact us\"", dashboard);
+        Assert.DoesNotContain("#llContactUs", app.Execute("tap llContactUs"));
+        Assert.Contains("#llContactUs", app.Execute("back"));
         Assert.DoesNotContain("activity:", app.Execute("back"));
     }
 

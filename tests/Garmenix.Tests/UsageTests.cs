@@ -14,7 +14,7 @@ public class UsageTests
     {
         AppHost.SignedIn(out var app);
         app.Execute("tap nav_usage");
-        app.Execute("tap options_layout1");
+        Assert.DoesNotContain("#firstCard", app.Execute("tap options_layout1"));
         return app;
     }
 
@@ -30,6 +30,9 @@ public class UsageTests
         Assert.Single(Regex.Matches(overview, "series DoughnutSeries: OnPeak="));
         Assert.Contains("#detailedUsageButton", overview);
         Assert.DoesNotContain("#fifthLayout", overview);
+        Assert.Matches("( +)LinearLayout #options_layout2\n\\1  TextView \"Ways to save energy\"", overview);
+        Assert.DoesNotContain("#firstCard", app.Execute("tap options_layout2"));
+        Assert.Contains("#firstCard", app.Execute("back"));
 
         // 1000000002's premise is on a demand plan: the cycle's highest hour at $8.40 a kW.
         app.Execute("tap nav_home");
@@ -53,6 +56,11 @@ public class UsageTests
         }
         Assert.Contains("#totalUsageKwh \"42.16\"", daily);
         Assert.Contains("series BarSeries Value0: 12:00 AM=", daily);
+
+        var picker = app.Execute("tap selDateIcon");
+        Assert.Contains("#frag_close_multi \"Close\"", picker);
+        Assert.DoesNotContain("#daily_scroll", picker);
+        Assert.Contains("#daily_scroll", app.Execute("tap frag_close_multi"));
 
         // The picker shows yesterday's month; its cells start on the Sunday before the 1st.
         var yesterday = DateTime.Today.AddDays(-1);
@@ -94,8 +102,11 @@ public class UsageTests
         Assert.Contains("#monthlyRight", previous);
 
         // A greyed day after the cycle can't be picked: no day of the picker changes.
-        var days = GreyedDays(app.Execute("tap selDateIcon"));
+        var picker = app.Execute("tap selDateIcon");
+        Assert.DoesNotContain("#monthlyScrollView", picker);
+        var days = GreyedDays(picker);
         Assert.Equal(days, GreyedDays(app.Execute($"tap monthlyCalendarCellText {days.IndexOf(true, days.IndexOf(false))}")));
+        Assert.Contains("#monthlyScrollView", app.Execute("tap tvClose"));
     }
 
     [Fact]
@@ -110,6 +121,7 @@ public class UsageTests
         var onPeak = Regex.Match(yearly, @"Value1: \w+=([\d.]+)").Groups[1].Value;
         Assert.Equal(984.2, double.Parse(offPeak, CultureInfo.InvariantCulture) + double.Parse(onPeak, CultureInfo.InvariantCulture), 1);
         Assert.DoesNotContain("#txtNoData", yearly);
+        Assert.Contains("#firstCard", app.Execute("back"));
     }
 
     /// <summary>Whether each day of the open monthly picker is greyed.</summary>
