@@ -63,6 +63,9 @@ public class SignInTests
         Assert.Contains("#tvEnrollinBB \"Enroll in budget billing\"", dashboard);
         Assert.Contains("#tv_PageTitle \"Enroll in budget billing\"", app.Execute("tap tvEnrollinBB"));
         app.Execute("back");
+        Assert.Matches("( +)LinearLayout #llContactUs\n\\1  TextView \"Contact us\"", dashboard);
+        Assert.DoesNotContain("#llContactUs", app.Execute("tap llContactUs"));
+        Assert.Contains("#llContactUs", app.Execute("back"));
         Assert.DoesNotContain("activity:", app.Execute("back"));
     }
 
