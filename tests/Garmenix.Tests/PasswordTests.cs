@@ -44,8 +44,8 @@ public class PasswordTests
         AppHost.SignedIn(out var app, "mlee", "Desert!99");
         Assert.Matches("#llLoginSecurity\n +TextView \"Login and security\"", app.Execute("tap nav_settings"));
         Assert.Matches("#change_password_option\n +TextView #txtViewChngPass \"Update password\"", app.Execute("tap llLoginSecurity"));
-        Assert.DoesNotContain("#include_loginSec_condition", app.Execute("tap change_password_option"));
-        app.Execute("type et_loginSec_current Desert!99");
+        Assert.DoesNotContain("#include_loginSec_condition", app.Execute("tap txtViewChngPass"));
+        Assert.Contains("#et_loginSec_current \"•••••••••\"", app.Execute("type et_loginSec_current Desert!99"));
         var shown = app.Execute("tap tv_loginSec_currentshow");
         Assert.Contains("#et_loginSec_current \"Desert!99\"", shown);
         Assert.Contains("#tv_loginSec_currentshow \"Hide\"", shown);
