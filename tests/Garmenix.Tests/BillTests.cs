@@ -41,6 +41,7 @@ public class BillTests
         screen = app.Execute("tap recyclerView 2");
         Assert.Contains("pdf=\"Garmenix Energy - Bill B001202504", screen);
         Assert.Contains("Amount due $159.03\"", screen);
+        Assert.DoesNotContain("#rlBillHistoryHeader", screen);
 
         // After a switch the history holds the other account's own bills.
         app.Execute("tap tv_cancel");
