@@ -20,7 +20,7 @@ namespace Garmenix.UtilityApi
                 lock (Api.Data)
                 {
                     var premise = Api.PremiseOf(account, context.Request.Query["saId"]);
-                    var bills = account.Bills.OrderByDescending(b => b.BillDate).Take(25).Select(bill =>
+                    var bills = account.Bills.OrderByDescending(b => b.BillDate).Take(25).OrderBy(b => b.BillDate).Select(bill =>
                     {
                         var (total, onPeak) = CycleUsage(premise, bill);
                         return new Bill

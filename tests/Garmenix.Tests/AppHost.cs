@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using Garmenix.Device;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -41,5 +42,24 @@ public static class AppHost
         app.Execute($"type etxt_username {username}");
         app.Execute($"type etxt_password {password}");
         return app.Execute("tap btn_login");
+    }
+
+    /// <summary>
+    /// Runs a command and counts the requests that reach the UtilityApi stand-in meanwhile;
+    /// returns the screen that follows.
+    /// </summary>
+    public static string Execute(DeviceHost app, string command, out int requests)
+    {
+        var started = 0;
+        using var listener = new ActivityListener
+        {
+            ShouldListenTo = source => source.Name == "Microsoft.AspNetCore",
+            Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.AllData,
+            ActivityStarted = _ => Interlocked.Increment(ref started),
+        };
+        ActivitySource.AddActivityListener(listener);
+        var screen = app.Execute(command);
+        requests = started;
+        return screen;
     }
 }

@@ -19,7 +19,7 @@ public class AutoPayTests
         var confirmation = app.Execute("tap btn_confirm");
         Assert.Contains("#tvInstallmentDescription \"Your balance has been split into 3 monthly installments.\"", confirmation);
         Assert.DoesNotContain("#tv_payment_amount", confirmation);
-        Assert.Contains("#tvInstallmentAmount \"28.40\"", confirmation);
+        Assert.Matches("TextView \"\\$\"\n +TextView #tvInstallmentAmount \"28.40\"", confirmation);
 
         app.Execute("tap ivCancelPrint");
         Assert.Contains("#tvPaymentArrangement \"View your payment arrangement\"", app.Execute("tap nav_home"));
@@ -32,6 +32,9 @@ public class AutoPayTests
         var tip = app.Execute("tap ic_download_info");
         Assert.Contains("#payInstallmentAmtDesc \"Amount due with each monthly bill.\"", tip);
         Assert.DoesNotContain("#tv_arrangement_amount", tip);
+        var pay = app.Execute("tap nav_pay");
+        Assert.Contains("#nav_pay \"Pay\" [selected]", pay);
+        Assert.DoesNotContain("#nav_home \"Home\" [selected]", pay);
     }
 
     [Fact]
@@ -54,6 +57,11 @@ public class AutoPayTests
         app.Execute("tap tvSetUpAutoPay");
         Assert.DoesNotContain("#AutoPay_Routing", app.Execute("tap AutoPay_Download"));
         Assert.Contains("#AutoPay_Routing", app.Execute("tap tv_cancel"));
+        // The Savings tab's terms lie over its form too.
+        app.Execute("select tab_layout 1");
+        Assert.DoesNotContain("#agreeBtn", app.Execute("tap tvDownload"));
+        Assert.Contains("#agreeBtn", app.Execute("back"));
+        app.Execute("select tab_layout 0");
         app.Execute("type AutoPay_Routing 122100024");
         app.Execute("type AutoPay_AccNumber 3216549870");
 

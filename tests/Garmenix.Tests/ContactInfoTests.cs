@@ -42,19 +42,24 @@ public class ContactInfoTests
         app.Execute("tap addressLayout");
         app.Execute("tap tvAddNewAddress");
         app.Execute("type etStreet 500 N Central Ave");
+        app.Execute("type etFloorSuit Unit 12");
         app.Execute("type etNewCity Phoenix");
         app.Execute("type etNewState Arizona");
         app.Execute("type etNewZipCode 8500");
         Assert.Contains("#tvNewError \"ZIP code you entered is invalid\"", app.Execute("tap btnNewSave"));
         app.Execute("type etNewZipCode 85004");
-        Assert.Contains("#tvAddress \"500 N CENTRAL AVE, PHOENIX, AZ, 85004\"", app.Execute("tap btnNewSave"));
+        Assert.Contains("#tvAddress \"500 N CENTRAL AVE UNIT 12, PHOENIX, AZ, 85004\"", app.Execute("tap btnNewSave"));
 
         var reread = OpenSummary();
         var summary = reread.Execute("screen");
         Assert.Contains("#tvEmail \"jane.new@example.com\"", summary);
         Assert.Contains("#tvPhone \"Mobile 6025550101\"", summary);
-        Assert.Contains("#tvAddress \"500 N CENTRAL AVE, PHOENIX, AZ, 85004\"", summary);
+        Assert.Contains("#tvAddress \"500 N CENTRAL AVE UNIT 12, PHOENIX, AZ, 85004\"", summary);
+        // The email is put back from contact info opened on the Outages tab; back returns to the outage center.
+        reread.Execute("tap nav_outages");
+        reread.Execute("tap updateContactInfo");
         Assert.Contains("#tvEmail \"jane.smith@example.com\"", ChangeEmail(reread, "jane.smith@example.com"));
+        Assert.Contains("#llReportOutage", reread.Execute("back"));
 
         // A guest on the account gets only the email; no phone or address is asked for.
         var guest = OpenSummary("dsmith", "Garden#2025").Execute("screen");

@@ -43,10 +43,10 @@ public class OutageTests
 
         app.Execute("type etPhoneNum");
         Assert.Contains("#btnRptOtgSubmit \"Submit\" [disabled]", app.Execute("screen"));
+        // A number of 7 digits is refused on the phone: no request reaches the servers.
         app.Execute("type etPhoneNum 6235551");
-        var logged = UtilityApiServer.Log.Count;
-        Assert.Contains("Please enter a valid 10-digit phone number.", app.Execute("tap btnRptOtgSubmit"));
-        Assert.Equal(logged, UtilityApiServer.Log.Count);
+        Assert.Contains("Please enter a valid 10-digit phone number.", AppHost.Execute(app, "tap btnRptOtgSubmit", out var requests));
+        Assert.Equal(0, requests);
 
         app.Execute("type etPhoneNum 6235550142");
         var reported = app.Execute("tap btnRptOtgSubmit");
@@ -65,6 +65,8 @@ public class OutageTests
         Assert.DoesNotContain("#closeImgVw", closed);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(closed, "#llReportOutage"));
         Assert.Contains("#nav_outages \"Outages\" [selected]", closed);
+        // The outage center is the tab's own screen again: back leaves it for Home.
+        Assert.Contains("#nav_home \"Home\" [selected]", app.Execute("back"));
     }
 
     [Fact]
@@ -109,7 +111,8 @@ public class OutageTests
         app.Execute("tap rv_muti_addr_sugg 1");
         app.Execute("tap btn_submit_new_address");
         app.Execute("type etPhone 4805551");
-        Assert.Contains("#tvErrorMessage \"Please enter a valid 10-digit phone number.\"", app.Execute("tap btnSubmit"));
+        Assert.Contains("#tvErrorMessage \"Please enter a valid 10-digit phone number.\"", AppHost.Execute(app, "tap btnSubmit", out var requests));
+        Assert.Equal(0, requests);
         app.Execute("type etPhone 4805550123");
         Assert.Contains("#tvOutageConfirmation \"Outage reported\"", app.Execute("tap btnSubmit"));
         Assert.Contains(UtilityApiServer.Log, l => l.Contains("at 120 E University DR, Tempe, AZ 85281, call back 4805550123"));

@@ -116,9 +116,11 @@ public class UsageTests
         var yearly = app.Execute("select tabs 2");
 
         Assert.Contains("#txtFromDate", yearly);
-        // The latest bill is the first bar: off-peak plus on-peak is the cycle's 984.2 kWh.
-        var offPeak = Regex.Match(yearly, @"Value0: \w+=([\d.]+)").Groups[1].Value;
-        var onPeak = Regex.Match(yearly, @"Value1: \w+=([\d.]+)").Groups[1].Value;
+        // The bars run in date order: the latest bill is the last one and the summary's month,
+        // off-peak plus on-peak is the cycle's 984.2 kWh.
+        Assert.Contains("#txtTotalUsagekWh \"984.20\"", yearly);
+        var offPeak = Regex.Match(yearly, @"Value0: .*=([\d.]+)\n").Groups[1].Value;
+        var onPeak = Regex.Match(yearly, @"Value1: .*=([\d.]+)\n").Groups[1].Value;
         Assert.Equal(984.2, double.Parse(offPeak, CultureInfo.InvariantCulture) + double.Parse(onPeak, CultureInfo.InvariantCulture), 1);
         Assert.DoesNotContain("#txtNoData", yearly);
         Assert.Contains("#firstCard", app.Execute("back"));

@@ -156,7 +156,7 @@ namespace Garmenix.Com.Services
         /// <summary>POST Garmenix.Com.Models.StreetLightOutage.StreetLightOutageRequest → Garmenix.Com.Models.StreetLightOutage.StreetLightOutageResponse: same as ReportStreetLight, signed out.</summary>
         public const string ReportStreetLightAnonymous = "api/streetlight/report-anonymous";
 
-        /// <summary>GET (bearer) ?accountId=&amp;saId= → List&lt;Garmenix.Com.Models.Usage.Bill&gt;: billed usage per bill cycle (last 25 months), newest first, summed from the stored readings.</summary>
+        /// <summary>GET (bearer) ?accountId=&amp;saId= → List&lt;Garmenix.Com.Models.Usage.Bill&gt;: billed usage per bill cycle (last 25 months), oldest first, summed from the stored readings.</summary>
         public const string BilledUsageHistory = "api/usage/bills";
 
         /// <summary>GET (bearer) ?accountId=&amp;saId= → Garmenix.Com.Models.Usage.BillingReadUsageResponse: peak interval demand (kW) of the current cycle and when it happened.</summary>

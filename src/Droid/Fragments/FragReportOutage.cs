@@ -62,8 +62,8 @@ namespace Garmenix.Com.Droid.Fragments
             sPreferences = Android.App.Application.Context.GetSharedPreferences("GARMENIX_SHARED_PREFERENCES", FileCreationMode.Private);
             view.FindViewById<ImageView>(Resource.Id.btnCloseOutageConfirmation).Visibility = ViewStates.Visible;
             etPhoneNum = view.FindViewById<GBLineClearableInputEditText>(Resource.Id.etPhoneNum);            
-            // The formatter may insert characters as the user types, and the length check in
-            // IsValidInput counts them too.
+            // The formatter may insert characters as the user types; the check in IsValidInput
+            // counts only the digits.
             etPhoneNum.AddTextChangedListener(new PhoneTextFormatter(etPhoneNum, AppSettings.PHONE_NUM_FORMAT));
             tvError = view.FindViewById<TextView>(Resource.Id.tvErrorMsg);
             tvAddress = view.FindViewById<TextView>(Resource.Id.tvRptOtgAddress);

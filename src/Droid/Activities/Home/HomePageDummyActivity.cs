@@ -42,7 +42,7 @@ namespace Garmenix.Com.Droid.Activities.Home
 
         void OpenTab(int tab)
         {
-            SupportFragmentManager.PopBackStack(null, (int)PopBackStackFlags.Inclusive);
+            SupportFragmentManager.PopBackStackImmediate(null, (int)PopBackStackFlags.Inclusive);
             Fragment frag = tab switch
             {
                 1 => BillPaymentFragment.NewInstance(),

@@ -544,7 +544,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                             string streetSuffixCode = string.IsNullOrEmpty(addressDetails.streetSuffixCode) ? "" : " " + addressDetails.streetSuffixCode;
                             string unitNumber = string.IsNullOrEmpty(addressDetails.unitNumber) ? "" : " " + addressDetails.unitNumber;
                             string unitDesignator = string.IsNullOrEmpty(addressDetails.unitDesignator) ? "" : " " + addressDetails.unitDesignator;
-                            var addr1 = addressDetails.streetNumber + streetPrefixCode + streetName + streetSuffixCode + unitNumber + unitDesignator;
+                            var addr1 = addressDetails.streetNumber + streetPrefixCode + streetName + streetSuffixCode + unitDesignator + unitNumber;
 
                             // When every street part is empty, use the validator's single address
                             // line instead.
