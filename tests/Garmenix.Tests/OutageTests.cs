@@ -148,6 +148,32 @@ public class OutageTests
     }
 
     [Fact]
+    public void AlertsFromSettingsTurnOnAndOffAndCloseToSettings()
+    {
+        AppHost.SignedIn(out var app);
+        app.Execute("tap nav_settings");
+        var outage = app.Execute("tap llOutageAlerts");
+        Assert.Contains("#tv_Header \"Outage alerts\"", outage);
+        Assert.Contains("•  Power restored in your area\"", outage);
+        Assert.Contains("#tv_EmailId \"jane.smith@example.com\"", outage);
+        app.Execute("check cb_Email");
+        Assert.Contains(UtilityApiServer.Log, l => l.Contains("Alerts: 12 EMAI on for account 1000000001"));
+        app.Execute("tap ivClose");
+        Assert.Contains("#cb_Email \"Email\" [checked]", app.Execute("tap llOutageAlerts"));
+        app.Execute("check cb_Email");
+        Assert.Contains(UtilityApiServer.Log, l => l.Contains("Alerts: 12 EMAI off for account 1000000001"));
+        Assert.DoesNotContain("#tv_Header", app.Execute("back"));
+
+        var due = app.Execute("tap llPaymentDueAlerts");
+        Assert.Contains("#tv_ScreenTitle \"Notify me 3 days before my payment is due\"", due);
+        Assert.Contains("#cbOption \"Send text alerts\" [checked]", app.Execute("check cbOption"));
+        Assert.Contains(UtilityApiServer.Log, l => l.Contains("SMS on for account 1000000001 (P-6025550101)"));
+        app.Execute("check cbOption");
+        Assert.Contains(UtilityApiServer.Log, l => l.Contains("SMS off for account 1000000001 (P-6025550101)"));
+        Assert.Contains("#llPaymentDueAlerts", app.Execute("tap ivClose"));
+    }
+
+    [Fact]
     public void MapShowsItsUrlAndTipsListTheirHeadings()
     {
         var app = AppHost.Restarted();

@@ -144,7 +144,7 @@ namespace Garmenix.Com.Services
         /// <summary>GET (bearer) ?accountId=&amp;premiseId= → Garmenix.Com.Models.ReportOutage.OutageStatusResponse: the open incident at the premise (ActiveIncidentCallReply null when none).</summary>
         public const string OutageStatus = "api/outage/status";
 
-        /// <summary>POST (bearer) ?notificationType= Garmenix.Com.Models.OutageAlerts.FetchModel.OutageAlertsFetch → Garmenix.Com.Models.OutageAlerts.NotificationPreference: the account's notification settings of that type (e.g. "12" payment due).</summary>
+        /// <summary>POST (bearer) ?notificationType= Garmenix.Com.Models.OutageAlerts.FetchModel.OutageAlertsFetch → Garmenix.Com.Models.OutageAlerts.NotificationPreference: the account's notification settings of that type ("12" outage alerts; any other type, payment due).</summary>
         public const string FetchOutageAlerts = "api/outage/alerts/fetch";
 
         /// <summary>POST (bearer) Garmenix.Com.Models.OutageAlerts.UpdateModel.OutageAlertsUpdate → Garmenix.Com.Models.OutageAlerts.NotificationPreference: stores the subscription changes and answers the new settings.</summary>

@@ -7,6 +7,7 @@ using AndroidX.RecyclerView.Widget;
 using Garmenix.Com.Droid;
 using Garmenix.Com.Droid.Adapters;
 using Garmenix.Com.Droid.Fragments.ContactInfo;
+using Garmenix.Com.Droid.Fragments.OutageAlert;
 using Garmenix.Com.Droid.Fragments.Webview;
 using Garmenix.Com.Droid.Activities.Home;
 using Android.Content;
@@ -141,6 +142,8 @@ namespace Garmenix.Com.Droid.Fragments.Settings
 
             searchText.Hint = DataDictionary.GetShortSiteCoreDescription("DBD_LBL_ACCBUSSRCHSERVICEADDR");
             view.FindViewById<TextView>(Resource.Id.tvNotificationAlerts).Text = DataDictionary.GetShortSiteCoreDescription("ASC_LBL_NOTALRTS");
+            view.FindViewById<TextView>(Resource.Id.tvOutageAlerts).Text = DataDictionary.GetShortSiteCoreDescription("ALR_LBL_OUTGALRTS");
+            view.FindViewById<TextView>(Resource.Id.tvPaymentDueAlerts).Text = DataDictionary.GetShortSiteCoreDescription("ALR_LBL_PMNT_DUE");
             view.FindViewById<TextView>(Resource.Id.tvServiceAdd).Text = DataDictionary.GetShortSiteCoreDescription("SETT_SRV_ADD_LBL") + ":";
             view.FindViewById<TextView>(Resource.Id.tvContactUs).Text = DataDictionary.GetShortSiteCoreDescription("SETT_CONTACTUS_TITLE");
             tvUpdateContact.Text = DataDictionary.GetShortSiteCoreDescription("SETT_CNTCT_INFO");
@@ -157,6 +160,8 @@ namespace Garmenix.Com.Droid.Fragments.Settings
             llChooseAcct1.Click += AccountSelect1;
             searchText.TextChanged += DynamicUpdateList;
             llNotificationAlerts.Click += OnAlertsOptionClicked;
+            view.FindViewById<LinearLayout>(Resource.Id.llOutageAlerts).Click += (o, s) => OpenNotificationAlerts("12");
+            view.FindViewById<LinearLayout>(Resource.Id.llPaymentDueAlerts).Click += (o, s) => OpenNotificationAlerts(null);
             tvUpdateContact.Click += OnUpdateContactClicked;
 
             // Any value other than "true", compared without case, hides the contact info link.
@@ -900,6 +905,22 @@ namespace Garmenix.Com.Droid.Fragments.Settings
             {
                 ShowErrorView(DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"), mainLayout);
             }
+        }
+
+        /// <summary>
+        /// Opens the alerts screen for one notification type. Without a type it manages payment-due alerts.
+        /// </summary>
+        private void OpenNotificationAlerts(string notificationType)
+        {
+            FragOutageNotificationAlerts mFrag = FragOutageNotificationAlerts.NewInstance();
+            if (notificationType != null)
+            {
+                mFrag.Arguments.PutString("ArgNotificationType", notificationType);
+            }
+            FragmentTransaction mTransaction = this.FragmentManager.BeginTransaction();
+            mTransaction.Replace(Resource.Id.container, mFrag);
+            mTransaction.AddToBackStack(typeof(SettingsFragment).Name);
+            mTransaction.Commit();
         }
 
         private void OnUpdateContactClicked(object sender, EventArgs e)

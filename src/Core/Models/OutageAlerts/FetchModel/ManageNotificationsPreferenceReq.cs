@@ -2,5 +2,5 @@ namespace Garmenix.Com.Models.OutageAlerts.FetchModel;
 
 public class ManageNotificationsPreferenceReq
 {
-    public FetchNotifications FetchNotifications { get; set; }
+    public FetchNotifications FetchNotifications { get; set; } = new();
 }

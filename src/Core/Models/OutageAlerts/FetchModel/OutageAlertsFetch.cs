@@ -2,5 +2,5 @@ namespace Garmenix.Com.Models.OutageAlerts.FetchModel;
 
 public class OutageAlertsFetch
 {
-    public ManageNotificationsPreferenceRequest ManageNotificationsPreferenceRequest { get; set; }
+    public ManageNotificationsPreferenceRequest ManageNotificationsPreferenceRequest { get; set; } = new();
 }

@@ -2,5 +2,5 @@ namespace Garmenix.Com.Models.OutageAlerts.UpdateModel;
 
 public class ManageNotificationsPreferenceReq
 {
-    public UpdateBillNotifications UpdateBillNotifications { get; set; }
+    public UpdateBillNotifications UpdateBillNotifications { get; set; } = new();
 }

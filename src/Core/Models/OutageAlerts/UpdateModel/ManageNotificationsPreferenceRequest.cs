@@ -2,5 +2,5 @@ namespace Garmenix.Com.Models.OutageAlerts.UpdateModel;
 
 public class ManageNotificationsPreferenceRequest
 {
-    public ManageNotificationsPreferenceReq ManageNotificationsPreferenceReq { get; set; }
+    public ManageNotificationsPreferenceReq ManageNotificationsPreferenceReq { get; set; } = new();
 }

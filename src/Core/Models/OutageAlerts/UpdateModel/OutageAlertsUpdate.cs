@@ -2,5 +2,5 @@ namespace Garmenix.Com.Models.OutageAlerts.UpdateModel;
 
 public class OutageAlertsUpdate
 {
-    public ManageNotificationsPreferenceRequest ManageNotificationsPreferenceRequest { get; set; }
+    public ManageNotificationsPreferenceRequest ManageNotificationsPreferenceRequest { get; set; } = new();
 }
