@@ -174,6 +174,23 @@ public class OutageTests
     }
 
     [Fact]
+    public void AlertsOpenedOfflineShowNoInternetAndLoadOnceOnline()
+    {
+        AppHost.SignedIn(out var app);
+        app.Execute("tap nav_settings");
+        app.Execute("offline");
+        var offline = app.Execute("tap llOutageAlerts");
+        Assert.Contains("#tvErrorMessage \"No internet connection. Please check your connection and try again.\"", offline);
+        offline += app.Execute("online");
+        var settings = app.Execute("tap ivClose");
+        Assert.Contains("#llOutageAlerts", settings);
+        var reopened = app.Execute("tap llOutageAlerts");
+        Assert.Contains("#tv_EmailId \"jane.smith@example.com\"", reopened);
+        Assert.Contains("#tv_MobileNumber \"6025550101\"", reopened);
+        Assert.DoesNotContain("error:", offline + settings + reopened);
+    }
+
+    [Fact]
     public void MapShowsItsUrlAndTipsListTheirHeadings()
     {
         var app = AppHost.Restarted();

@@ -59,9 +59,9 @@ namespace Garmenix.Com.Droid.Fragments.OutageAlert
         public OutageAlertsViewModel AlertViewModel { get; set; }
         public Garmenix.Com.Models.OutageAlerts.FetchModel.OutageAlertsFetch FetchRequest { get; set; }
         public int NotificationDetailsChanged { get; private set; }
-        public List<DeliveryTypeDetail>? PeakUsageTextNumbers { get; set; }
+        public List<DeliveryTypeDetail>? PeakUsageTextNumbers { get; set; } = new();
         public List<DeliveryTypeDetail>? TextEmails { get; set; }
-        public List<NotificationPrefList>? PeakUsageSubscribedTextNumbers { get; set; }
+        public List<NotificationPrefList>? PeakUsageSubscribedTextNumbers { get; set; } = new();
 
         public override View? OnCreateView(LayoutInflater inflater, ViewGroup? container, Bundle? savedInstanceState)
         {
