@@ -41,6 +41,13 @@ public class BillHistoryFragment : BaseFragment
     }
 
     /// <summary>
+    /// Used when the system recreates the fragment; the list starts empty.
+    /// </summary>
+    public BillHistoryFragment() : this(new List<BillPaymentHistoryList>())
+    {
+    }
+
+    /// <summary>
     /// Runs each time the view is created. The adapter and its click handler are rebuilt with the
     /// view.
     /// </summary>
