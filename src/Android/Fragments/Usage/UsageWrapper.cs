@@ -222,9 +222,16 @@ namespace Garmenix.Com.Droid.Fragments.Usage
                 tvDownloadMessage.Click += async (a, b) =>
                 {
                     // HideSuccessView runs only after OpenAsync returns without throwing.
-                    await Launcher.OpenAsync(new OpenFileRequest()
-                    { File = new ReadOnlyFile(filePath) });
-                    HideSuccessView();
+                    try
+                    {
+                        await Launcher.OpenAsync(new OpenFileRequest()
+                        { File = new ReadOnlyFile(filePath) });
+                        HideSuccessView();
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Console.WriteLine(ex.Message);
+                    }
                 };
                 SetStatusBarColorErrorBlack();
             }
