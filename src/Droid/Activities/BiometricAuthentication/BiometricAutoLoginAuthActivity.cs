@@ -211,9 +211,13 @@ namespace Garmenix.Com.Droid.Activities.BiometricAuthentication
             }
             else if (errorCode == BiometricErrorCode.Timeout)
             {
-                // A timeout restarts the prompt with a new CancellationSignal. Other error codes,
-                // including user cancel, get no handling here.
+                // A timeout restarts the prompt with a new CancellationSignal. User cancel and
+                // permanent lockout fall back to passcode or login.
                 builder.Authenticate(new global::Android.OS.CancellationSignal(), MainExecutor, authHandler);
+            }
+            else if (errorCode == BiometricErrorCode.UserCanceled || errorCode == BiometricErrorCode.LockoutPermanent)
+            {
+                FallbackToPasscodeOrLoginPage();
             }
 
         }
