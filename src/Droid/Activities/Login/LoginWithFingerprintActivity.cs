@@ -122,6 +122,10 @@ namespace Garmenix.Com.Droid.Activities.Login
                 alertDialog.SetButton(DataDictionary.GetShortSiteCoreDescription("LGN_LBL_OK"), (c, ev) =>
                 {
                     alertDialog.Dismiss();
+                    var intent = new Intent(this, typeof(SplashActivity));
+                    intent.PutExtra("data", "USER_CANCEL_FP_OR_DO_MANUALLOGIN");
+                    StartActivity(intent);
+                    Finish();
                 });
             }
             alertDialog.Show();
