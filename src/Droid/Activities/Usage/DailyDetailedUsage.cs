@@ -997,7 +997,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
             
             // The "E-32L SP" rate plan names the other-peak row with USG_LBL_REM; any other plan
             // uses USG_LBL_SUP.
-            string seasonalRatesPeak = Session.SAID == null || Session.SASpDetails == null ? "" : Session.SASpDetails.FirstOrDefault(item => item.SaId == Session.SAID).SaRatePlancCode;
+            string seasonalRatesPeak = Session.SAID == null || Session.SASpDetails == null ? "" : Session.SASpDetails.FirstOrDefault(item => item.SaId == Session.SAID)?.SaRatePlancCode ?? "";
             string peaktopeak = "";
                 if (seasonalRatesPeak.Equals("E-32L SP"))
             {
@@ -1056,7 +1056,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
         {
             solarDataPoints.Clear();
             
-            string seasonalRatesPeak = Session.SAID == null || Session.SASpDetails == null ? "" : Session.SASpDetails.FirstOrDefault(item => item.SaId == Session.SAID).SaRatePlancCode;
+            string seasonalRatesPeak = Session.SAID == null || Session.SASpDetails == null ? "" : Session.SASpDetails.FirstOrDefault(item => item.SaId == Session.SAID)?.SaRatePlancCode ?? "";
             string peaktopeak = "";
                 if (seasonalRatesPeak.Equals("E-32L SP"))
             {
@@ -1630,6 +1630,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
                     // real axis maximum can be read. The first build uses 0, which leaves
                     // extraAmountForEmpty at 0. Each load replaces the static aTimer with a new
                     // one.
+                    aTimer?.Stop();
                     aTimer = new System.Timers.Timer();
                     aTimer.Interval = 500;
                     aTimer.Elapsed += OnTimedEvent;
