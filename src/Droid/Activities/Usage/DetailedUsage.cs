@@ -36,6 +36,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
         List<Tuple<String, String, int>> alertList = new List<Tuple<String, String, int>>();
         NonSwipeableViewPager viewPager;
         AndroidX.AppCompat.Widget.Toolbar toolbar;
+        EventHandler<PageSelectedEventArgs> pageSelectedHandler;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -247,7 +248,9 @@ namespace Garmenix.Com.Droid.Activities.Usage
             // The daily view is logged here directly; the handler below only logs later page
             // changes.
             Analytics.TrackEvent("Usage", new Dictionary<string, string> { { "Daily", "Click" } });            
-            viewPager.PageSelected += (object sender, PageSelectedEventArgs e) =>
+            if (pageSelectedHandler != null)
+                viewPager.PageSelected -= pageSelectedHandler;
+            pageSelectedHandler = (object sender, PageSelectedEventArgs e) =>
             {
                 currentTabNum = e.Position;
                 // Each branch closes the tooltips of the two tabs not selected; any position past
@@ -271,6 +274,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
                     fragMonthly.CloseMonthlyToolTip();
                 }
             };
+            viewPager.PageSelected += pageSelectedHandler;
         }
 
         /// <summary>
