@@ -458,15 +458,15 @@ public class YearlyDetailedUsage : BaseFragment
 
     private bool IsDataExistsForThisYear(int year)
     {
-        if (UsageBills0.Count > 0 && UsageBills0[0].BillCycleDate.Contains(year.ToString()))
+        if (UsageBills0 != null && UsageBills0.Count > 0 && UsageBills0[0].BillCycleDate.Contains(year.ToString()))
         {
             return true;
         }
-        if (UsageBills1.Count > 0 && UsageBills1[0].BillCycleDate.Contains(year.ToString()))
+        if (UsageBills1 != null && UsageBills1.Count > 0 && UsageBills1[0].BillCycleDate.Contains(year.ToString()))
         {
             return true;
         }
-        if (UsageBills2.Count > 0 && UsageBills2[0].BillCycleDate.Contains(year.ToString()))
+        if (UsageBills2 != null && UsageBills2.Count > 0 && UsageBills2[0].BillCycleDate.Contains(year.ToString()))
         {
             return true;
         }
@@ -532,7 +532,7 @@ public class YearlyDetailedUsage : BaseFragment
                 strTextPeakIntervalDemand = Utils.TrimFloatTo2DecimalPlaceString(peakInterval) + DataDictionary.GetShortSiteCoreDescription("USG_LBL_KWTITLE");
                 strTextOtherPeak = Utils.TrimFloatTo2DecimalPlaceString(otherPeak) + DataDictionary.GetShortSiteCoreDescription("USG_LBL_KWH");
                 strTextOvernightPeak = Utils.TrimFloatTo2DecimalPlaceString(overnightPeak) + DataDictionary.GetShortSiteCoreDescription("USG_LBL_KWH");
-                float totalUsage = ((bill.TotalUsg != null) ? float.Parse(bill.TotalUsg) : (-1f));
+                float totalUsage = ((!string.IsNullOrEmpty(bill.TotalUsg)) ? float.Parse(bill.TotalUsg) : (-1f));
                 // A missing total shows as 0 in the header rather than -1.
                 totalUsagekWh.Text = Utils.TrimFloatTo2DecimalPlaceString((totalUsage < 0f) ? 0f : totalUsage);
                 string formattedDate = DateTime.ParseExact(bill.BillCycleDate, "yyyy-MM-dd", CultureInfo.InvariantCulture).ToString("MMM dd, yyyy");
