@@ -65,7 +65,11 @@ namespace Garmenix.Com.Droid.Adapters
                 }
                 // The handler uses the adapter position captured at bind time, header included,
                 // and subtracts one to reach the premise.
-                vh.cbSelectedAddress.Click += delegate {
+                if (vh.selectClickHandler != null)
+                {
+                    vh.cbSelectedAddress.Click -= vh.selectClickHandler;
+                }
+                vh.selectClickHandler = delegate {
                     UpdateSelection(position);
         
                     // The address listener is optional. The selection is updated whether or not it
@@ -75,15 +79,21 @@ namespace Garmenix.Com.Droid.Adapters
                         addressListener.onAddressSelect(premiseList[position - 1]);
                     }
                 };
+                vh.cbSelectedAddress.Click += vh.selectClickHandler;
             }
             else if (holder.GetType() == typeof(HeaderViewHolder))
             {
                 HeaderViewHolder vh = holder as HeaderViewHolder;
                 vh.tvAddress.Text = enteredAddress;
-                vh.tvEditAddress.Click += delegate (object sender, EventArgs args)
+                if (vh.editClickHandler != null)
+                {
+                    vh.tvEditAddress.Click -= vh.editClickHandler;
+                }
+                vh.editClickHandler = delegate (object sender, EventArgs args)
                 {
                     defaultAddrListener.onEditAddressSelect();
                 };
+                vh.tvEditAddress.Click += vh.editClickHandler;
             }
         }
 
@@ -141,6 +151,7 @@ namespace Garmenix.Com.Droid.Adapters
     {
         public TextView tvAddress;
         public TextView tvEditAddress;
+        public EventHandler editClickHandler;
 
         public HeaderViewHolder(View itemView, Context ctx) : base(itemView)
         {
@@ -153,6 +164,7 @@ namespace Garmenix.Com.Droid.Adapters
     {
         public TextView tvSugAddress;
         public CheckBox cbSelectedAddress;
+        public EventHandler selectClickHandler;
 
         public CCBSugViewHolder(View itemView, Context ctx) : base(itemView)
         {
