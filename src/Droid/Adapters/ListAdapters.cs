@@ -705,6 +705,7 @@ namespace Garmenix.Com.Droid.Adapters
         private bool setItemsEnabled = true;
         private bool isEnabled = true;
         private bool value;
+        private bool suppressCheckedChange;
 
         public string notificationType;
 
@@ -782,6 +783,7 @@ namespace Garmenix.Com.Droid.Adapters
             holder.ContactId.Text = cell.ContactId.ToString();
 
             // The checked state is worked out from the subscribed list on every bind.
+            suppressCheckedChange = true;
             if (subscribedTextNumbers.Any(contact => contact.ContactID == cell.ContactId))
             {
                 holder.ChkBox.Checked = true;
@@ -790,6 +792,8 @@ namespace Garmenix.Com.Droid.Adapters
             {
                 holder.ChkBox.Checked = false;
             }
+
+            suppressCheckedChange = false;
 
             holder.ChkBox.Enabled = isEnabled;
 
@@ -800,6 +804,10 @@ namespace Garmenix.Com.Droid.Adapters
                 holder.CheckedChangeListenerAdded = true;
                 holder.ChkBox.CheckedChange += (s, e) =>
                 {
+                    if (suppressCheckedChange)
+                    {
+                        return;
+                    }
                     // After SetEnabled(false) the box is disabled and toggles send nothing.
                     if (isEnabled)
                     {
@@ -808,9 +816,10 @@ namespace Garmenix.Com.Droid.Adapters
                             // A number already subscribed sends "C1IN" and one not subscribed
                             // sends "C1AC". The listener's result decides whether the change
                             // stands.
-                            if (subscribedTextNumbers.Any(item => item.ContactID == cell.ContactId))
+                            var current = textNumbers[holder.AdapterPosition];
+                            if (subscribedTextNumbers.Any(item => item.ContactID == current.ContactId))
                             {
-                                if (!checkedChangeListener.Update("C1IN", "SMS", this.notificationType, cell.ContactId))
+                                if (!checkedChangeListener.Update("C1IN", "SMS", this.notificationType, current.ContactId))
                                 {
                                     // A false result flips the box back so it shows the unchanged
                                     // state.
@@ -820,7 +829,7 @@ namespace Garmenix.Com.Droid.Adapters
                             }
                             else
                             {
-                                if (!checkedChangeListener.Update("C1AC", "SMS", this.notificationType, cell.ContactId))
+                                if (!checkedChangeListener.Update("C1AC", "SMS", this.notificationType, current.ContactId))
                                 {
                                     holder.ChkBox.Checked = !holder.ChkBox.Checked;
                                     return;
