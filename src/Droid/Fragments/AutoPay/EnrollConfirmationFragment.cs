@@ -177,6 +177,7 @@ namespace Garmenix.Com.Droid.Fragments.AutoPay
             }
             else
             {
+                ivDownload.Enabled = true;
                 ShowError(DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"));
             }
         }
