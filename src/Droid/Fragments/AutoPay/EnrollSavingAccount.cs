@@ -61,12 +61,12 @@ public class EnrollSavingAccount : BaseFragment, IViewPdf
     }
 
     /// <summary>
-    /// Static, so it is shared by every instance of this fragment, and each OnCreate replaces it.
-    /// Handlers only receive events from the model created in the latest OnCreate.
+    /// Owned by each instance of this fragment and created in its OnCreate.
+    /// Handlers only receive events from the model created in this instance's OnCreate.
     /// </summary>
-    private static BillDiffBankAcctViewModel? billDiffBankAcctViewModel { get; set; }
+    private BillDiffBankAcctViewModel? billDiffBankAcctViewModel { get; set; }
 
-    private static AutoPayViewModel? autoPayViewModel { get; set; }
+    private AutoPayViewModel? autoPayViewModel { get; set; }
 
     public override void OnCreate(Bundle? savedInstanceState)
     {
@@ -223,6 +223,7 @@ public class EnrollSavingAccount : BaseFragment, IViewPdf
         }
         else
         {
+            tvDownload.Enabled = true;
             ShowErrorBanner(DataDictionary.GetShortSiteCoreDescription("ERR_NOINTERNET"));
         }
     }
