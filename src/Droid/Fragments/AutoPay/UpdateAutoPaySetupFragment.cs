@@ -81,6 +81,8 @@ namespace Garmenix.Com.Droid.Fragments.AutoPay
 		/// </summary>
 		private static AutoPayViewModel AutoPayVm { get; set; }
 		private static PaymentusViewModel paymentusViewModel { get; set; }
+		private AutoPayViewModel subscribedAutoPayVm;
+		private PaymentusViewModel subscribedPaymentusVm;
 
 		public override void OnCreate(Bundle savedInstanceState)
 		{
@@ -101,6 +103,29 @@ namespace Garmenix.Com.Droid.Fragments.AutoPay
 			paymentusViewModel = new PaymentusViewModel();
 			paymentusViewModel.GetPaymentusUrlResponses.CollectionChanged += GetPaymentusAutoPayUrlCollectionChanged;
 			paymentusViewModel.errorResponse.CollectionChanged += GetPaymentusAutoPayUrlErrorCollectionChanged;
+			subscribedAutoPayVm = AutoPayVm;
+			subscribedPaymentusVm = paymentusViewModel;
+		}
+
+		public override void OnDestroy()
+		{
+			if (subscribedAutoPayVm != null)
+			{
+				subscribedAutoPayVm.ReadAutoPayResponse.CollectionChanged -= ReadAutoPaySuccessResponseChanged;
+				subscribedAutoPayVm.ReadAutoPayErrorResponse.CollectionChanged -= ReadAutoPayErrorResponseChanged;
+				subscribedAutoPayVm.PauseAutoPayResponse.CollectionChanged -= PauseAutoPaySuccessResponseChanged;
+				subscribedAutoPayVm.PauseAutoPayErrorResponse.CollectionChanged -= PauseAutoPayErrorResponseChanged;
+				subscribedAutoPayVm.EnrollAutoPayResponse.CollectionChanged -= CancelAutoPaySuccessResponseChanged;
+				subscribedAutoPayVm.EnrollAutoPayErrorResponse.CollectionChanged -= CancelAutoPayErrorResponseChanged;
+				subscribedAutoPayVm = null;
+			}
+			if (subscribedPaymentusVm != null)
+			{
+				subscribedPaymentusVm.GetPaymentusUrlResponses.CollectionChanged -= GetPaymentusAutoPayUrlCollectionChanged;
+				subscribedPaymentusVm.errorResponse.CollectionChanged -= GetPaymentusAutoPayUrlErrorCollectionChanged;
+				subscribedPaymentusVm = null;
+			}
+			base.OnDestroy();
 		}
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
