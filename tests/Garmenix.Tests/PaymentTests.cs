@@ -53,6 +53,21 @@ public class PaymentTests
     }
 
     [Fact]
+    public void AmountEmptiedAfterAReviewIsNotReviewed()
+    {
+        AppHost.SignedIn(out var app);
+        app.Execute("tap nav_pay");
+        app.Execute("tap llPayBankAcct");
+        app.Execute("type etMakePmtAmount 42.10");
+        Assert.Contains("#etBillAmount \"42.10 \"", app.Execute("tap btnReviewPayment"));
+        app.Execute("back");
+        app.Execute("type etMakePmtAmount");
+        var review = app.Execute("tap btnReviewPayment");
+        Assert.Contains("Enter an amount between $1.00 and $500,000.00.", review);
+        Assert.DoesNotContain("#etBillAmount", review);
+    }
+
+    [Fact]
     public void NewBankAccountNeedsAValidNumberAndAType()
     {
         AppHost.SignedIn(out var app);

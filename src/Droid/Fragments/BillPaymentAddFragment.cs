@@ -342,12 +342,13 @@ namespace Garmenix.Com.Droid.Fragments
             try
             {
                 // Parsing uses the current culture. A trailing sign is accepted, so "5-" reads as
-                // -5 and fails the range check. If the parse throws, billAmount keeps its earlier
-                // value, which is 0 before any successful parse.
+                // -5 and fails the range check. If the parse throws, billAmount is set to 0 and
+                // fails the range check.
                 billAmount = decimal.Parse(etBillAmount.Text.ToString().Trim(), NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowCurrencySymbol);
             }
             catch (Exception)
             {
+                billAmount = 0;
             }
             // Allowed range is 1 to 500000 inclusive, the same bounds
             // BillAmountEditText_TextChanged checks.
