@@ -391,8 +391,8 @@ namespace Garmenix.Com.Droid.Fragments
                             }
                             // Splits only on the first '-', so "12-Balance too low" gives the code
                             // "12" and the lookup key "PAY_ARRANGEMENT_CODE_12". A null
-                            // ReasonMessage throws here, and the catch below discards the
-                            // exception.
+                            // ReasonMessage throws here, and the catch below shows the
+                            // generic error.
                             var reasonMessage = processPaymentArrangement.ReasonMessage.Split(new char[] { '-' }, 2);
                             // If there is no dictionary text for the code, the default description
                             // set in OnCreateView stays.
@@ -454,7 +454,7 @@ namespace Garmenix.Com.Droid.Fragments
                     }              
 
                 }
-                catch (Exception) { }
+                catch (Exception) { DismissDialog(); ShowErrorUI(null); }
             }
         }
 
@@ -481,7 +481,7 @@ namespace Garmenix.Com.Droid.Fragments
             {
                 string str;
                 // Options are sorted by numeric count, so a non-numeric InstallmentCount throws
-                // here and is swallowed by the caller's catch. Position 0 is therefore the
+                // here and is handled by the caller's catch. Position 0 is therefore the
                 // smallest count.
                 foreach (EligInstAmtDetails installment in processArangementRes.EligInstAmtDetailsList.OrderBy(inst => int.Parse(inst.InstallmentCount)))
                 {
