@@ -430,12 +430,6 @@ namespace Garmenix.Com.Droid.Fragments
                     int position = (int)v.Tag;
                     bool showEditButton = false;
                     bool isGARMENIXScheduler = false;
-                    // A row with no WebUserId does nothing on click, whatever the branches below
-                    // would decide.
-                    if (paymentDetails[position].WebUserId == null)
-                    {
-                        return;
-                    }
                     if (paymentDetails[position].Source.ToUpper().Equals("CCB") && paymentDetails[position].ReferenceId.Length == 12)
                     {
                         isGARMENIXScheduler = true;
@@ -452,7 +446,7 @@ namespace Garmenix.Com.Droid.Fragments
                             showEditButton = false;
                         }
                     }
-                    else if (Session.UserName.ToLower().Equals(paymentDetails[position].WebUserId.ToLower()))
+                    else if (paymentDetails[position].WebUserId != null && Session.UserName.ToLower().Equals(paymentDetails[position].WebUserId.ToLower()))
                     {
                         showEditButton = true;
                     }
