@@ -302,7 +302,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                     }
                     else
                     {
-                        ShowError(tvError, mailAddrRes.manageMailingAddressResponse.manageMailingAddressRes.returnMessage.ToString());
+                        ShowError(tvError, mailAddrRes?.manageMailingAddressResponse?.manageMailingAddressRes?.returnMessage?.ToString() ?? string.Empty);
                     }
                 }
             }
@@ -610,6 +610,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                 };
                 etAddress.SetBackgroundResource(Resource.Drawable.reset_line_prim);
                 suggestions.Clear();
+                adapter.NotifyDataSetChanged();
                 // Runs the lookup off the UI thread; results come back through
                 // PlaceSuggestionsUpdated.
                 Task.Run(() => PlaceSuggestViewModel.PlaceSuggestionsCommand.Execute(PlaceSuggestDataInputModel)).ConfigureAwait(false);
@@ -633,19 +634,25 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
 
         private void PlaceSuggestionsUpdated(object sender, NotifyCollectionChangedEventArgs e)
         {
-            suggestions.Clear();
             var locationSuggestions = PlaceSuggestViewModel.SuggestionsResponse;
             if (locationSuggestions != null)
             {
-                foreach (var suggestion in locationSuggestions)
-                {
-                    suggestions.Add(suggestion);
-                }
+                var results = locationSuggestions.ToList();
 
                 // Lookups run from Task.Run in GetLocationSuggestions, so view changes are posted
                 // to the UI thread.
-                Activity.RunOnUiThread(() =>
+                var activity = Activity;
+                if (activity == null)
                 {
+                    return;
+                }
+                activity.RunOnUiThread(() =>
+                {
+                    suggestions.Clear();
+                    foreach (var suggestion in results)
+                    {
+                        suggestions.Add(suggestion);
+                    }
                     cardSuggestions.Visibility = ViewStates.Visible;
                     tvAddNewAddress.Visibility = ViewStates.Visible;
                     // With no results, both the list card and the add-new link are hidden.
@@ -715,7 +722,12 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                     DismissDialog();
                 }
             }
-            catch (Exception ex) { Console.WriteLine(ex.Message); }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                llinlineError.Visibility = ViewStates.Visible;
+                DismissDialog();
+            }
         }
 
         /// <summary>
