@@ -173,7 +173,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
             if (Session.ReadMailingAddrResponseCache != null && Session.ReadMailingAddrResponseCache.Count > 0)
             {
                 var response = Session.ReadMailingAddrResponseCache[0];
-                if (response != null && response.manageMailingAddressResponse != null)
+                if (response != null && response.manageMailingAddressResponse != null && response.manageMailingAddressResponse.manageMailingAddressRes != null)
                 {
                     var manageMailingAddressRes = response.manageMailingAddressResponse.manageMailingAddressRes;
 
@@ -189,7 +189,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                         // the state is left out with its comma when empty. For example, "1 Main
                         // St", "Springfield", "IL", "12345-6789" becomes "1 Main St, Springfield,
                         // IL, 12345".
-                        mailingAddress = $"{manageMailingAddressRes.addressLine1}, {manageMailingAddressRes.city}, {state}{manageMailingAddressRes.postal.Split('-')[0]}";
+                        mailingAddress = $"{manageMailingAddressRes.addressLine1}, {manageMailingAddressRes.city}, {state}{manageMailingAddressRes.postal?.Split('-')[0]}";
                     }
                     // The formatted text is also kept in mailingAddress, which OnAddressClicked
                     // passes to the address editor.
