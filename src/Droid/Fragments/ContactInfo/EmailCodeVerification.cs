@@ -272,8 +272,8 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
 
                     case "Exceeded number of allowed attempts":
                         // alert doubles as the "lockout dialog is showing" flag. It keeps a
-                        // repeated error from stacking dialogs, and it is only reset when the
-                        // resend link is tapped.
+                        // repeated error from stacking dialogs, and it is reset when the resend
+                        // link is tapped or the dialog is cancelled with Back.
                         if (alert == null)
                         {
                             VerCodeShowpopupAlert();
@@ -316,6 +316,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
             txtLockOutMessage.Text = DataDictionary.GetShortSiteCoreDescription("REG_ERR_INCORRECT_CODE");
             txtRestEmail.Text = DataDictionary.GetShortSiteCoreDescription("REG_LBL_RSNTEMAILID");
             alert = builder.Create();
+            alert.CancelEvent += (s, e) => alert = null;
 
             txtRestEmail.Click += ((s, e) =>
             {
