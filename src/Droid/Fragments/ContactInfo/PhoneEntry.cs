@@ -159,7 +159,7 @@ namespace Garmenix.Com.Droid.Fragments.ContactInfo
                 return;
             }
             var position = phnTypes.IndexOf(currentPhoneType);
-            spinner.SetSelection(position);
+            spinner.SetSelection(position < 0 ? 0 : position);
         }
 
         private List<string> GetPhoneTypeList(bool excludeInternational)
