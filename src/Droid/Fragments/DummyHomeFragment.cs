@@ -1886,16 +1886,19 @@ namespace Garmenix.Com.Droid.Fragments
                 row1NegativeLayout.Visibility = ViewStates.Gone;
                 row2NegativeLayout.Visibility = ViewStates.Gone;
                 row3NegativeLayout.Visibility = ViewStates.Gone;
+                row1PositiveLayout.Visibility = ViewStates.Visible;
+                row2PositiveLayout.Visibility = ViewStates.Visible;
+                row3PositiveLayout.Visibility = ViewStates.Visible;
 
                 // Each bar scales against the largest charge. With 686px, a 100px widest label and
                 // charges 120, 80 and 60, the widths are 586, 391 and 293px.
-                row1PositiveLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(totalChargeValues[0] / maxVal * availableBarLength), barHeight);
+                row1PositiveLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(maxVal > 0 ? totalChargeValues[0] / maxVal * availableBarLength : 0), barHeight);
                 row1PositiveLayoutBar.LayoutParameters = row1PositiveLayoutParams;
 
-                row2PositiveLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(totalChargeValues[1] / maxVal * availableBarLength), barHeight);
+                row2PositiveLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(maxVal > 0 ? totalChargeValues[1] / maxVal * availableBarLength : 0), barHeight);
                 row2PositiveLayoutBar.LayoutParameters = row2PositiveLayoutParams;
 
-                row3PositiveLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(totalChargeValues[2] / maxVal * availableBarLength), barHeight);
+                row3PositiveLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(maxVal > 0 ? totalChargeValues[2] / maxVal * availableBarLength : 0), barHeight);
                 row3PositiveLayoutBar.LayoutParameters = row3PositiveLayoutParams;
             }
             else if (totalChargeValues.Any(x => x >= 0) && totalChargeValues.Any(x => x < 0))
@@ -2029,6 +2032,7 @@ namespace Garmenix.Com.Droid.Fragments
                     row1NegativeLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(System.Math.Abs(totalChargeValues[0] * ratio)), barHeight);
                     row1NegativeLayoutBar.LayoutParameters = row1NegativeLayoutParams;
                     row1PositiveLayout.Visibility = ViewStates.Gone;
+                    row1NegativeLayout.Visibility = ViewStates.Visible;
                 }
                 else
                 {
@@ -2037,6 +2041,7 @@ namespace Garmenix.Com.Droid.Fragments
                     // Invisible rather than Gone keeps the empty negative block's width. The zero
                     // line then stays aligned with rows that do draw a negative bar.
                     row1NegativeLayout.Visibility = ViewStates.Invisible;
+                    row1PositiveLayout.Visibility = ViewStates.Visible;
                 }
 
                 if (!String.IsNullOrEmpty(row2NegativeLayoutAmount.Text))
@@ -2044,12 +2049,14 @@ namespace Garmenix.Com.Droid.Fragments
                     row2NegativeLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(System.Math.Abs(totalChargeValues[1]) * ratio), barHeight);
                     row2NegativeLayoutBar.LayoutParameters = row2NegativeLayoutParams;
                     row2PositiveLayout.Visibility = ViewStates.Gone;
+                    row2NegativeLayout.Visibility = ViewStates.Visible;
                 }
                 else
                 {
                     row2PositiveLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(totalChargeValues[1] * ratio), barHeight);
                     row2PositiveLayoutBar.LayoutParameters = row2PositiveLayoutParams;
                     row2NegativeLayout.Visibility = ViewStates.Invisible;
+                    row2PositiveLayout.Visibility = ViewStates.Visible;
                 }
 
                 if (!String.IsNullOrEmpty(row3NegativeLayoutAmount.Text))
@@ -2057,12 +2064,14 @@ namespace Garmenix.Com.Droid.Fragments
                     row3NegativeLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(System.Math.Abs(totalChargeValues[2]) * ratio), barHeight);
                     row3NegativeLayoutBar.LayoutParameters = row3NegativeLayoutParams;
                     row3PositiveLayout.Visibility = ViewStates.Gone;
+                    row3NegativeLayout.Visibility = ViewStates.Visible;
                 }
                 else
                 {
                     row3PositiveLayoutParams = new RelativeLayout.LayoutParams(Convert.ToInt32(totalChargeValues[2] * ratio), barHeight);
                     row3PositiveLayoutBar.LayoutParameters = row3PositiveLayoutParams;
                     row3NegativeLayout.Visibility = ViewStates.Invisible;
+                    row3PositiveLayout.Visibility = ViewStates.Visible;
                 }
 
                 // The bars constant position should start after the longest negative bar text.
@@ -2100,6 +2109,9 @@ namespace Garmenix.Com.Droid.Fragments
                 row1PositiveLayout.Visibility = ViewStates.Gone;
                 row2PositiveLayout.Visibility = ViewStates.Gone;
                 row3PositiveLayout.Visibility = ViewStates.Gone;
+                row1NegativeLayout.Visibility = ViewStates.Visible;
+                row2NegativeLayout.Visibility = ViewStates.Visible;
+                row3NegativeLayout.Visibility = ViewStates.Visible;
 
                 // Both the value and minVal are negative, so the quotient is positive and the most
                 // negative charge gets the full available width. For example, -40, -20 and -10
