@@ -44,6 +44,13 @@ public class UsageTests
     }
 
     [Fact]
+    public void ChargesLowerThanLastYearsReadAsADecrease()
+    {
+        AppHost.SignedIn(out var app, "mlee", "Desert!99");
+        Assert.Contains("#avgTotalChargeCost \"-$1.54\"", app.Execute("tap nav_usage"));
+    }
+
+    [Fact]
     public void DailyChartShowsYesterdaysHoursAndTodayHasNoData()
     {
         var app = DetailedUsage();

@@ -480,7 +480,7 @@ namespace Garmenix.Com.Droid.Fragments
                     OvernightPeakUsageText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_KWH_OVRNGT"),
                     TotalChargesCost = Session.LatestBill != null ? (string.IsNullOrEmpty(Session.LatestBill.TotalChargeAmt) ? "" : ("$" + AdjustDecimal(Session.LatestBill.TotalChargeAmt))) : "",
                     TotalChargesText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_TOTAL") + "\n" + DataDictionary.GetShortSiteCoreDescription("USG_LBL_CHRGES"),
-                    DiffTotalChargesCost = Session.PreviousYearSameMonthBill != null ? (string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalChargeAmt) ? "" : (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}").Replace("-", ""))) : "",
+                    DiffTotalChargesCost = Session.PreviousYearSameMonthBill != null ? (string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalChargeAmt) ? "" : (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}".Replace("-", "")))) : "",
                     AvgTemprature = Session.LatestBill != null ? (string.IsNullOrEmpty(Session.LatestBill.AverageOutdoorTemperature) ? "" : string.Format("{0}°", float.Parse(Session.LatestBill.AverageOutdoorTemperature).ToString("0.##"))) : "",
                     AvgTempratureText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_AVG") + "\n" + DataDictionary.GetShortSiteCoreDescription("USG_LBL_TEMP"),
                     AvgTempratureDiff = AvgTempratureDiff,
@@ -503,7 +503,7 @@ namespace Garmenix.Com.Droid.Fragments
                     AverageEnergyUsage = Session.CurrentSession.DiffTotalUsage,
                     TotalChargesCost = Session.LatestBill != null ? (string.IsNullOrEmpty(Session.LatestBill.TotalChargeAmt) ? "" : ("$" + AdjustDecimal(Session.LatestBill.TotalChargeAmt))) : "",
                     TotalChargesText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_TOTAL") + "\n" + DataDictionary.GetShortSiteCoreDescription("USG_LBL_CHRGES"),
-                    DiffTotalChargesCost = Session.PreviousYearSameMonthBill != null ? (string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalChargeAmt) ? "" : (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}").Replace("-", ""))) : "",
+                    DiffTotalChargesCost = Session.PreviousYearSameMonthBill != null ? (string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalChargeAmt) ? "" : (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}".Replace("-", "")))) : "",
                     AvgTemprature = Session.LatestBill != null ? (string.IsNullOrEmpty(Session.LatestBill.AverageOutdoorTemperature) ? "" : string.Format("{0}°", float.Parse(Session.LatestBill.AverageOutdoorTemperature).ToString("0.##"))) : "",
                     AvgTempratureText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_AVG") + "\n" + DataDictionary.GetShortSiteCoreDescription("USG_LBL_TEMP"),
                     AvgTempratureDiff = AvgTempratureDiff,
@@ -534,7 +534,7 @@ namespace Garmenix.Com.Droid.Fragments
                     OvernightPeakUsageText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_KWH_OVRNGT"),
                     TotalChargesCost = Session.LatestBill != null ? (string.IsNullOrEmpty(Session.LatestBill.TotalChargeAmt) ? "" : ("$" + AdjustDecimal(Session.LatestBill.TotalChargeAmt))) : "",
                     TotalChargesText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_TOTAL") + "\n" + DataDictionary.GetShortSiteCoreDescription("USG_LBL_CHRGES"),
-                    DiffTotalChargesCost = Session.PreviousYearSameMonthBill != null ? (string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalChargeAmt) ? "" : (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}").Replace("-", ""))) : "",
+                    DiffTotalChargesCost = Session.PreviousYearSameMonthBill != null ? (string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalChargeAmt) ? "" : (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}".Replace("-", "")))) : "",
                     AvgTemprature = Session.LatestBill != null ? (string.IsNullOrEmpty(Session.LatestBill.AverageOutdoorTemperature) ? "" : string.Format("{0}°", float.Parse(Session.LatestBill.AverageOutdoorTemperature).ToString("0.##"))) : "",
                     AvgTempratureText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_AVG") + "\n" + DataDictionary.GetShortSiteCoreDescription("USG_LBL_TEMP"),
                     AvgTempratureDiff = AvgTempratureDiff,
@@ -560,7 +560,7 @@ namespace Garmenix.Com.Droid.Fragments
                     AverageEnergyUsage = Session.CurrentSession.DiffTotalUsage,
                     TotalChargesCost = Session.LatestBill != null ? (string.IsNullOrEmpty(Session.LatestBill.TotalChargeAmt) ? "" : ("$" + AdjustDecimal(Session.LatestBill.TotalChargeAmt))) : "",
                     TotalChargesText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_TOTAL") + "\n" + DataDictionary.GetShortSiteCoreDescription("USG_LBL_CHRGES"),
-                    DiffTotalChargesCost = Session.PreviousYearSameMonthBill != null ? (string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalChargeAmt) ? "" : (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}").Replace("-", ""))) : "",
+                    DiffTotalChargesCost = Session.PreviousYearSameMonthBill != null ? (string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalChargeAmt) ? "" : (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}".Replace("-", "")))) : "",
                     AvgTemprature = Session.LatestBill != null ? (string.IsNullOrEmpty(Session.LatestBill.AverageOutdoorTemperature) ? "" : string.Format("{0}°", float.Parse(Session.LatestBill.AverageOutdoorTemperature).ToString("0.##"))) : "",
                     AvgTempratureText = DataDictionary.GetShortSiteCoreDescription("USG_LBL_AVG") + "\n" + DataDictionary.GetShortSiteCoreDescription("USG_LBL_TEMP"),
                     AvgTempratureDiff = AvgTempratureDiff,
@@ -998,7 +998,7 @@ namespace Garmenix.Com.Droid.Fragments
                         totalUsage = string.IsNullOrEmpty(item.TotalUsg) ? 0 : float.Parse(item.TotalUsg);
                         // "NO" only when both on-peak and off-peak are empty; either one alone is
                         // enough for "YES".
-                        isOnPeakOffPeakAvailable = (string.IsNullOrEmpty(item.OnPeakUsg.ToString()) && string.IsNullOrEmpty(item.OffPeakUsg.ToString())) ? "NO" : "YES";
+                        isOnPeakOffPeakAvailable = (string.IsNullOrEmpty(item.OnPeakUsg) && string.IsNullOrEmpty(item.OffPeakUsg)) ? "NO" : "YES";
                         if (isOnPeakOffPeakAvailable.ToUpper() == "YES")
                         {
                             onPeakUsage = string.IsNullOrEmpty(item.OnPeakUsg) ? 0 : float.Parse(item.OnPeakUsg);
@@ -1062,7 +1062,7 @@ namespace Garmenix.Com.Droid.Fragments
                     // Only a positive difference gets "+"; zero shows as "0.00". N2 uses the
                     // current culture's group separator. Example: 850 - 800 gives "+50.00", and
                     // 780 - 800 gives "-20.00".
-                    oldTotalUsage = float.Parse(Session.PreviousYearSameMonthBill.TotalKWHUsg);
+                    oldTotalUsage = string.IsNullOrEmpty(Session.PreviousYearSameMonthBill.TotalKWHUsg) ? 0 : float.Parse(Session.PreviousYearSameMonthBill.TotalKWHUsg);
                     differenceTotalUsage = totalUsage - oldTotalUsage;
                     if (differenceTotalUsage > 0)
                     {
@@ -1339,7 +1339,7 @@ namespace Garmenix.Com.Droid.Fragments
                 Session.CurrentSession.TotalChargeCost = totalChargeCost.ToString();
                 Session.CurrentSession.Temprature = temprature.ToString();
             }
-            Session.CurrentSession.DiffTotalChargeCost = (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}").Replace("-", ""));
+            Session.CurrentSession.DiffTotalChargeCost = (diffTotalChargesCost >= 0 ? ("+$" + $"{diffTotalChargesCost:N2}") : ("-$" + $"{diffTotalChargesCost:N2}".Replace("-", "")));
             // Zero and above get "+ " with a space, so 0 shows as "+ 0°". A negative value keeps
             // its minus, as in "-3.5°". The text is empty when there is no previous-year
             // temperature.
