@@ -148,8 +148,10 @@ namespace Garmenix.Com.Droid.Fragments
         private void ServiceToGetVerificationCodeToEmailId(string emailID)
         {
             ShowLoading(Activity);
-            // Handlers are attached here rather than in OnViewCreated, so they are added each time
-            // a code is requested.
+            // Handlers are attached here rather than in OnViewCreated, so they are re-attached each
+            // time a code is requested.
+            ResetPasswordViewModel.VerificationCodeResponse.CollectionChanged -= SendCodeCollectionChanged;
+            ResetPasswordViewModel.ErrorResponse.CollectionChanged -= SendCodeErrorCollectionChanged;
             ResetPasswordViewModel.VerificationCodeResponse.CollectionChanged += SendCodeCollectionChanged;
             ResetPasswordViewModel.ErrorResponse.CollectionChanged += SendCodeErrorCollectionChanged;
 
