@@ -232,23 +232,29 @@ namespace Garmenix.Com.Droid.Fragments
 
         void PlaceSuggestionsUpdated(object? sender, NotifyCollectionChangedEventArgs e)
         {
-            // The list is emptied before copying so it mirrors only the latest response and never
-            // accumulates results from earlier queries.
-            suggestions.Clear();
-
             var SuggestionsResponse = PlaceSuggestViewModel.SuggestionsResponse;
 
             if (SuggestionsResponse!= null)
             {
-                foreach (var item in SuggestionsResponse)
-                {
-                    suggestions.Add(item);
-                }
+                var latest = new List<Value>(SuggestionsResponse);
 
                 // View changes have to run on the UI thread because this handler is raised from
                 // the background query.
-                Activity!.RunOnUiThread(() =>
+                var activity = Activity;
+                if (activity == null)
                 {
+                    return;
+                }
+                activity.RunOnUiThread(() =>
+                {
+                    // The list is emptied before copying so it mirrors only the latest response and never
+                    // accumulates results from earlier queries.
+                    suggestions.Clear();
+                    foreach (var item in latest)
+                    {
+                        suggestions.Add(item);
+                    }
+
                     cardSuggestions.Visibility = Android.Views.ViewStates.Visible;
                     btnTransparent.Visibility = Android.Views.ViewStates.Visible;
                     adapter.NotifyDataSetChanged();
@@ -303,6 +309,7 @@ namespace Garmenix.Com.Droid.Fragments
             {
                 PlaceSuggestDataInputModel = new AutoSuggest { Q = etAddress.Text };
                 suggestions.Clear();
+                adapter.NotifyDataSetChanged();
                 Task.Run(() =>
                 {
                     // The command runs on a thread-pool thread, so its response raises
