@@ -161,8 +161,8 @@ namespace Garmenix.Com.Droid.Fragments
                 llReportStreetLightOutage.Visibility = ViewStates.Visible;
                 updateContactInfoLoaderCard.Visibility = ViewStates.Gone;
                 updateContactInfoCard.Visibility = ViewStates.Visible;
-                // The cards above are updated before this check. Only the usage tab and the outage
-                // status lookup need the host activity.
+                // The cards above are updated before this check. Only the usage tab needs the host
+                // activity.
                 if (Activity == null)
                 {
                     return;
@@ -229,7 +229,7 @@ namespace Garmenix.Com.Droid.Fragments
                     text.SetSpan(new CustomURLSpan(AppSettings.OutageCenterUrl), descPart1.Length + 1, descPart1.Length + outageCenterText.Length + 1, 0);
                     tvExtendedOutageDesc.TextFormatted = text;
                     tvExtendedOutageDesc.MovementMethod = global::Android.Text.Method.LinkMovementMethod.Instance;
-                    tvExtendedOutageDesc.SetLinkTextColor(new Android.Graphics.Color(ContextCompat.GetColor(Activity, Resource.Color.colorLink)));
+                    tvExtendedOutageDesc.SetLinkTextColor(new Android.Graphics.Color(ContextCompat.GetColor(tvExtendedOutageDesc.Context, Resource.Color.colorLink)));
                 }
                 else
                 {
