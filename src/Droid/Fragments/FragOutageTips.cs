@@ -104,6 +104,9 @@ namespace Garmenix.Com.Droid.Fragments
                 myHolder.webView.LoadData(OutageTipsDetails[position], "text/html", null);
                 myHolder.webView.SetBackgroundColor(Color.ParseColor("#F3F3F3"));
                 myHolder.llEdit.Tag = position;
+                myHolder.ivArrow.SetImageResource(Resource.Drawable.ic_down_arrow_1x);
+                myHolder.viewBorder.Visibility = ViewStates.Visible;
+                myHolder.llDescription.Visibility = ViewStates.Gone;
                 // Holders are recycled, so the handler is attached only once per holder to stop
                 // rebinds stacking handlers. The lambda captures this holder, not a position, so
                 // it still acts on the right views after rebinding.
