@@ -213,7 +213,7 @@ namespace Garmenix.Com.Droid.Fragments
                             CrossStreetOne =  crossStreetOne,
                             CrossStreetTwo = crossStreetTwo,
                             PoleAdditionalInfo =   Arguments.GetString("AdditionalComment"),
-                            ProblemDescription = "SECOND TRY"
+                            ProblemDescription = ""
                         };
                         CreateSRRequest createSRRequest = new CreateSRRequest
                         {
