@@ -153,17 +153,18 @@ public class ForgotUsernameFragment : BaseFragment, IOnBackPressed
         ShowLoading(Activity);
         forgetUsernameRequestVo.EmailID = emailID;
 
-        ForgetUsernameViewModel.SendUsernameToEmailIDCommand.Execute(forgetUsernameRequestVo);
-
-        // The result and error handlers are attached here, after the command has been executed, on
-        // every submit.
+        // The result and error handlers are attached here, before the command is executed; each is
+        // removed first, so only one of each stays attached.
         ServiceResponse();
+
+        ForgetUsernameViewModel.SendUsernameToEmailIDCommand.Execute(forgetUsernameRequestVo);
     }
 
     private void ServiceResponse()
     {
         try
         {
+            ForgetUsernameViewModel.forgetUsernameResponse.CollectionChanged -= ForgetUsernameCollectionChanged;
             ForgetUsernameViewModel.forgetUsernameResponse.CollectionChanged += ForgetUsernameCollectionChanged;
         }
         catch (Exception ex)
@@ -173,6 +174,7 @@ public class ForgotUsernameFragment : BaseFragment, IOnBackPressed
 
         try
         {
+            ForgetUsernameViewModel.errorResponse.CollectionChanged -= ErrorOccurredCollectionChanged;
             ForgetUsernameViewModel.errorResponse.CollectionChanged += ErrorOccurredCollectionChanged;
         }
         catch (Exception ex)
