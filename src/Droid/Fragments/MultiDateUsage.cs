@@ -18,10 +18,18 @@ namespace Garmenix.Com.Droid.Fragments
 		FragmentCallBack fragmentCallback;
 		CalendarViewMultiSelection calendarViewCustom;
 		private int SELECTED_DATES;
+		private const string ArgSelectedDates = "selected_dates";
+
+		public MultiDateUsage()
+		{
+		}
 
 		public MultiDateUsage(int num)
 		{
 			SELECTED_DATES = num;
+			Bundle args = new Bundle();
+			args.PutInt(ArgSelectedDates, num);
+			Arguments = args;
 		}
 
 		public void SetFragmentCallback(FragmentCallBack callback)
@@ -42,6 +50,10 @@ namespace Garmenix.Com.Droid.Fragments
 			// Limit the calendar to the last 30 days
 			calendarViewCustom.setMinMaxCalendar(DateTime.Now.AddDays(-30), DateTime.Now);
 			//set calendar's scroll limit
+			if (Arguments != null)
+			{
+				SELECTED_DATES = Arguments.GetInt(ArgSelectedDates, SELECTED_DATES);
+			}
 			calendarViewCustom.setitemcount(SELECTED_DATES);
 
 			// Closing pops this popup, lets the host reset its date if a callback is set, and
