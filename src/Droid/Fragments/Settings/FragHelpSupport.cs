@@ -124,6 +124,11 @@ public class WebViewClientClass : WebViewClient
             view.Reload();
             return true;
         }
+        if (!url.StartsWith("http://") && !url.StartsWith("https://"))
+        {
+            Utils.LaunchUrlInBrowser(new Uri(url));
+            return true;
+        }
         view.LoadUrl(url);
         return true;
     }
