@@ -323,6 +323,7 @@ namespace Garmenix.Com.Droid.Fragments.Settings
                 tvPhone.Visibility = ViewStates.Gone;
             }else
             {
+                tvPhone.Visibility = ViewStates.Visible;
                 tvPhone.Text = prefPhnNum;
             }
             
