@@ -114,7 +114,7 @@ namespace Garmenix.Com.Droid.Fragments
             webView.Settings.JavaScriptEnabled = true;
             webView.Settings.AllowFileAccessFromFileURLs = true;
             webView.Settings.AllowFileAccess = true;
-            webView.Settings.AllowUniversalAccessFromFileURLs = true;
+            webView.Settings.AllowUniversalAccessFromFileURLs = false;
             webView.Settings.BuiltInZoomControls = true;
             webView.Settings.SupportZoom();
 
@@ -368,10 +368,17 @@ namespace Garmenix.Com.Droid.Fragments
             {
                 tvErrorText.Click += async (object sender, EventArgs e) =>
                  {
-                     await Launcher.OpenAsync(new OpenFileRequest
+                     try
                      {
-                         File = new ReadOnlyFile(filePath)
-                     });
+                         await Launcher.OpenAsync(new OpenFileRequest
+                         {
+                             File = new ReadOnlyFile(filePath)
+                         });
+                     }
+                     catch (Exception ex)
+                     {
+                         System.Console.WriteLine(ex.Message);
+                     }
                  };
             }
 
