@@ -224,6 +224,8 @@ namespace Garmenix.Com.Droid.Helpers
                 {
                     calendarCell = new CalendarCell();
                     calendarCell.tv = (TextView)convertView.Tag;
+                    calendarCell.tv.Enabled = true;
+                    calendarCell.tv.Background = null;
                 }
 
 
