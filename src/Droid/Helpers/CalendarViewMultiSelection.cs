@@ -539,6 +539,8 @@ namespace Garmenix.Com.Droid.Helpers
                     // inflation.
                     viewCell = new CalendarCell();
                     viewCell.tv = (TextView)convertView.Tag;
+                    viewCell.tv.Enabled = true;
+                    viewCell.tv.Background = null;
                 }
 
                 // Cells before the 1st and after the last day belong to neighbouring months and
