@@ -41,6 +41,7 @@ namespace Garmenix.Com.Droid.Util
         {
             // Only the latest dialog is tracked, so dismiss the previous one before showing
             // another.
+            dismissProgress();
             progressBarDialog = null;
             progressBarDialog = new Dialog(m_Context, Resource.Style.FullscreenDialogStyle);
             progressBarDialog.SetContentView(Resource.Layout.ProgressBarLayout);
