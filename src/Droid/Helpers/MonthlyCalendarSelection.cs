@@ -199,6 +199,7 @@ namespace Garmenix.Com.Droid.Helpers {
                 } else {
                     holder = new CalendarCellAdapter.CalendarCell ();
                     holder.tv = (TextView) convertView.Tag;
+                    holder.tv.Background = null;
                 }
 
                 // These cells hold days of the neighbouring months. They are greyed and disabled
