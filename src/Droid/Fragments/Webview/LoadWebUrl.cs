@@ -209,7 +209,7 @@ namespace Garmenix.Com.Droid.Fragments.Webview
                     return true;
                 }
                 var learnAboutDemand = AppSettings.SitecoreBaseURL + AppSettings.LearnAboutDemand;
-                if (url == learnAboutDemand)//Learn about Demand page
+                if (url == learnAboutDemand || (!url.StartsWith("http://") && !url.StartsWith("https://")))//Learn about Demand page, or a link no web page can show
                 {
                     Utils.LaunchUrlInBrowser(new Uri(url));
                     return true;
