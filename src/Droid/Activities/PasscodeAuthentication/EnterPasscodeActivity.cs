@@ -53,6 +53,7 @@ namespace Garmenix.Com.Droid.Activities.PasscodeAuthentication
 
         public override async void OnViewCreated(View view, Bundle savedInstanceState)
         {
+            objPasscode.passcode = string.Empty;
             passcode = string.Empty;
             image = new ImageView(Activity);
             view.FindViewById<Button>(Resource.Id.number1).Click += Button_Click;
