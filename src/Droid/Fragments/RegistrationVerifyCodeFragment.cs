@@ -445,6 +445,7 @@ namespace Garmenix.Com.Droid.Fragments
             view1.FindViewById<TextView>(Resource.Id.errorLabel).Text = DataDictionary.GetShortSiteCoreDescription("REG_ERR_INCORRECT_CODE");
             view1.FindViewById<TextView>(Resource.Id.buttonOkay).Text = DataDictionary.GetShortSiteCoreDescription("REG_LBL_RSNTEMAILID");
             alert = builder.Create();
+            alert.CancelEvent += (s, e) => alert = null;
             view1.FindViewById<TextView>(Resource.Id.buttonOkay).Click += delegate
             {
                 alert.Dismiss();
