@@ -400,8 +400,8 @@ namespace Garmenix.Com.Droid.Fragments
                                 break;
                             case "Exceeded number of allowed attempts":
                                 // A non-null alertDlg means the popup is already up, so repeated
-                                // errors do not stack popups. It is reset to null only by the
-                                // popup's re-enter-email button.
+                                // errors do not stack popups. It is reset to null by the popup's
+                                // re-enter-email button or when the popup is cancelled with Back.
                                 if (alertDlg == null)
                                 {
                                     ShowPopUpAlert();
@@ -528,6 +528,7 @@ namespace Garmenix.Com.Droid.Fragments
             // The dialog is stored in the field before the click handler is attached, because the
             // handler dismisses and clears that field.
             alertDlg = builder.Create();
+            alertDlg.CancelEvent += (s, e) => alertDlg = null;
             reenterEmail.Click += (object sender, EventArgs b) =>
             {
                 alertDlg.Dismiss();
