@@ -1059,7 +1059,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
             this.inviDataPoints.Clear();
             // Other-peak is labelled by rate plan. Plan code "E-32L SP" on the current service
             // agreement picks USG_LBL_REM; any other code picks USG_LBL_SUP.
-            string energyServiceForOtherPeak = (Session.SAID == null || Session.SASpDetails == null ? "" : Session.SASpDetails.FirstOrDefault(item => item.SaId == Session.SAID).SaRatePlancCode).Equals("E-32L SP") ? DataDictionary.GetShortSiteCoreDescription("USG_LBL_REM") : DataDictionary.GetShortSiteCoreDescription("USG_LBL_SUP");
+            string energyServiceForOtherPeak = (Session.SAID == null || Session.SASpDetails == null ? "" : Session.SASpDetails.FirstOrDefault(item => item.SaId == Session.SAID)?.SaRatePlancCode ?? "").Equals("E-32L SP") ? DataDictionary.GetShortSiteCoreDescription("USG_LBL_REM") : DataDictionary.GetShortSiteCoreDescription("USG_LBL_SUP");
             // Rows are added in this order: on-peak, total, off-peak, overnight, other, read
             // status, then temperature. A row is left out when its text is blank or starts with
             // "-1.00".
@@ -1109,7 +1109,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
         private void ReloadSolarDataPoints(string txtTotalProducedVal, string txtTotalUsedVal, string textView1, string textView2, string otherPeak, string textOvernightPeak, string avgTemperature = null, string estimatedAmountVal = null, string date = null, bool isMissing = false)
         {
             this.solarDataPoints.Clear();
-            string energyServiceForOtherPeak = (Session.SAID == null || Session.SASpDetails == null ? "" : Session.SASpDetails.FirstOrDefault(item => item.SaId == Session.SAID).SaRatePlancCode).Equals("E-32L SP") ? DataDictionary.GetShortSiteCoreDescription("USG_LBL_REM") : DataDictionary.GetShortSiteCoreDescription("USG_LBL_SUP");
+            string energyServiceForOtherPeak = (Session.SAID == null || Session.SASpDetails == null ? "" : Session.SASpDetails.FirstOrDefault(item => item.SaId == Session.SAID)?.SaRatePlancCode ?? "").Equals("E-32L SP") ? DataDictionary.GetShortSiteCoreDescription("USG_LBL_REM") : DataDictionary.GetShortSiteCoreDescription("USG_LBL_SUP");
             // Same rules as the usage grid, with produced and used totals first.
             if (!string.IsNullOrWhiteSpace(txtTotalProducedVal) && !txtTotalProducedVal.StartsWith("-1.00"))
             {
@@ -1509,6 +1509,7 @@ namespace Garmenix.Com.Droid.Activities.Usage
                 // using the axis maximum the chart computed; that second pass is what makes
                 // labelMargin nonzero. A new timer is created on every load and stored in the
                 // static field.
+                aTimer?.Stop();
                 aTimer = new System.Timers.Timer();
                 aTimer.Interval = 500d;
                 aTimer.Elapsed += OnTimedEvent;
