@@ -62,6 +62,11 @@ public class AutoPayTests
         Assert.DoesNotContain("#agreeBtn", app.Execute("tap tvDownload"));
         Assert.Contains("#agreeBtn", app.Execute("back"));
         app.Execute("select tab_layout 0");
+        // Back past a later Savings and Checking pair returns to an earlier Checking form, which still enrols.
+        app.Execute("select tab_layout 1");
+        app.Execute("select tab_layout 0");
+        app.Execute("back");
+        Assert.Contains("#AutoPay_Routing", app.Execute("back"));
         app.Execute("type AutoPay_Routing 122100024");
         app.Execute("type AutoPay_AccNumber 3216549870");
 

@@ -30,10 +30,10 @@ public class EnrollCheckingAccount : BaseFragment, IViewPdf
     bool isRoutingNumValidated = false;
     bool isRoutingNumValidationCalledFromNext = false;
     /// <summary>
-    /// Static, so the handlers read whichever view model the most recent OnCreate assigned here.
+    /// Owned by each instance and created in its OnCreate, so handlers and commands use the same model.
     /// </summary>
-    static BillDiffBankAcctViewModel billDiffBankAcctViewModel { get; set; }
-    static AutoPayViewModel autoPayViewModel { get; set; }
+    BillDiffBankAcctViewModel billDiffBankAcctViewModel { get; set; }
+    AutoPayViewModel autoPayViewModel { get; set; }
     private GBLineClearableInputEditTextLeftAlign editRoutingNumber, editBankAccNumber;
     private TextView tvCancel, tvBankError, tvDownload, tvagreeCheckbox;
     public static EnrollCheckingAccount NewInstance() => new EnrollCheckingAccount { Arguments = new Bundle() };
