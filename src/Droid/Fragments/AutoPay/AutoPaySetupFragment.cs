@@ -70,6 +70,13 @@ namespace Garmenix.Com.Droid.Fragments.AutoPay
             PaymentusViewModel.GetPaymentusUrlResponses.CollectionChanged += GetPaymentusAutoPayUrlCollectionChanged;
             PaymentusViewModel.errorResponse.CollectionChanged += GetPaymentusAutoPayUrlErrorCollectionChanged;
         }
+
+        public override void OnDestroy()
+        {
+            PaymentusViewModel.GetPaymentusUrlResponses.CollectionChanged -= GetPaymentusAutoPayUrlCollectionChanged;
+            PaymentusViewModel.errorResponse.CollectionChanged -= GetPaymentusAutoPayUrlErrorCollectionChanged;
+            base.OnDestroy();
+        }
         
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
