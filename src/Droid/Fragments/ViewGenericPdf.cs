@@ -138,7 +138,7 @@ namespace Garmenix.Com.Droid.Fragments
             webview.Settings.JavaScriptEnabled = true;
             webview.Settings.AllowFileAccessFromFileURLs = true;
             webview.Settings.AllowFileAccess = true;
-            webview.Settings.AllowUniversalAccessFromFileURLs = true;
+            webview.Settings.AllowUniversalAccessFromFileURLs = false;
             webview.Settings.BuiltInZoomControls = true;
             webview.Settings.SupportZoom();
 
@@ -269,10 +269,17 @@ namespace Garmenix.Com.Droid.Fragments
             {
                 tvErrorText.Click += async (object sender, EventArgs e) =>
                 {
-                    await Launcher.OpenAsync(new OpenFileRequest
+                    try
                     {
-                        File = new ReadOnlyFile(filePath)
-                    });
+                        await Launcher.OpenAsync(new OpenFileRequest
+                        {
+                            File = new ReadOnlyFile(filePath)
+                        });
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Console.WriteLine(ex.Message);
+                    }
                 };
             }
 
