@@ -93,7 +93,7 @@ namespace Garmenix.Com.Droid.Helpers
             // The line border follows the text alone, shown when there is text and transparent
             // when empty, whatever the focus.
             TextChanged += delegate (object sender, TextChangedEventArgs e) {
-                UpdateClearButton();
+                UpdateClearButton(HasFocus);
                 if (Text.Length > 0)
                 {
                     SetBackgroundResource(Resource.Drawable.LineEmailBorder);
@@ -157,8 +157,8 @@ namespace Garmenix.Com.Droid.Helpers
             }
         }
         /// <summary>
-        /// hasFocus defaults to true, so a text change shows the button whenever text is non-empty,
-        /// even without focus. The top and bottom drawables are kept.
+        /// hasFocus defaults to true; a text change passes the field's focus, so text set on an
+        /// unfocused field shows no button. The top and bottom drawables are kept.
         /// </summary>
         void UpdateClearButton(bool hasFocus = true)
         {
