@@ -29,6 +29,24 @@ public class QuickLoginTests
     }
 
     [Fact]
+    public void PasscodeKeypadDeletesADigitAndStartsAgainAfterBack()
+    {
+        var app = SignedIn(33, "Create passcode");
+        app.Execute("tap number1");
+        app.Execute("tap buttonDel");
+        Keypad(app, "number", "234");
+        Assert.Contains("toast: Please enter a 4-digit passcode.", app.Execute("tap btnSubmit"));
+        app.Execute("tap number5");
+        Assert.Contains("#txtConfirmPasscode \"Confirm passcode\"", app.Execute("tap btnSubmit"));
+
+        app.Execute("back");
+        Keypad(app, "number", "5678");
+        app.Execute("tap btnSubmit");
+        Keypad(app, "button", "5678");
+        Assert.Contains("activity: HomePageDummyActivity", app.Execute("tap btnSubmit"));
+    }
+
+    [Fact]
     public void BiometricLoginOpensTheDashboardAfterRestart()
     {
         var app = SignedIn(33, "Use biometrics");
