@@ -1,7 +1,7 @@
 namespace Garmenix.Tests;
 
 /// <summary>
-/// The current bill PDF and the bill history of the dashboard (J13, J14).
+/// The current bill PDF and the bill history of the dashboard.
 /// </summary>
 public class BillTests
 {

@@ -4,7 +4,7 @@ using Garmenix.UtilityApi;
 
 namespace Garmenix.Tests;
 
-/// <summary>Contact information (J32) on jsmith, whose email the test puts back.</summary>
+/// <summary>Contact information on jsmith, whose email the test puts back.</summary>
 public class ContactInfoTests
 {
     [Fact]

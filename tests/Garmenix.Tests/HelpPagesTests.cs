@@ -1,6 +1,6 @@
 namespace Garmenix.Tests;
 
-/// <summary>Help, contact us, legal and web pages (J33).</summary>
+/// <summary>Help, contact us, legal and web pages.</summary>
 public class HelpPagesTests
 {
     const string NoInternet = "#tvErrorMessage \"No internet connection. Please check your connection and try again.\"";

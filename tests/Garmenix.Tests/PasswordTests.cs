@@ -4,7 +4,7 @@ using Garmenix.UtilityApi;
 
 namespace Garmenix.Tests;
 
-/// <summary>Forgotten username (J5), forgotten password (J6) and change password (J8), on mlee, whose password each test puts back.</summary>
+/// <summary>Forgotten username, forgotten password and change password, on mlee, whose password each test puts back.</summary>
 public class PasswordTests
 {
     [Fact]

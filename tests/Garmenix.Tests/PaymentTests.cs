@@ -5,7 +5,7 @@ using Garmenix.Device;
 namespace Garmenix.Tests;
 
 /// <summary>
-/// Paying a bill (J15), other ways to pay (J16) and scheduled payments (J17, J18). Payments are
+/// Paying a bill, other ways to pay and scheduled payments. Payments are
 /// dated after today, so no balance the other tests read changes.
 /// </summary>
 public class PaymentTests
