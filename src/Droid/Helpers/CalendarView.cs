@@ -131,14 +131,14 @@ namespace Garmenix.Com.Droid.Helpers
 
         private void initDefaultStyles()
         {
-            DEFAULT_VALID_CELL_TEXTCOLOR = (int)this.Resources.GetColor(2131099730);
-            DEFAULT_INVALID_CELL_TEXTCOLOR = (int)this.Resources.GetColor(2131099727);
-            DEFAULT_DISABLED_CELL_TEXTCOLOR = (int)this.Resources.GetColor(2131099726);
-            DEFAULT_BG_COLOR_TODAY = (int)this.Resources.GetColor(2131099724);
-            DEFAULT_BG_COLOR_NORMAL_CELL = (int)this.Resources.GetColor(2131099722);
-            DEFAULT_BG_COLOR_SELECTED_CELL = (int)this.Resources.GetColor(2131099723);
-            DEFAULT_BG_WEEKLABEL = (int)this.Resources.GetColor(2131099725);
-            DEFAULT_LINE_COLOR = (int)this.Resources.GetColor(2131099728);
+            DEFAULT_VALID_CELL_TEXTCOLOR = (int)this.Resources.GetColor(Resource.Color.calendar_valid_cell_text);
+            DEFAULT_INVALID_CELL_TEXTCOLOR = (int)this.Resources.GetColor(Resource.Color.calendar_invalid_cell_text);
+            DEFAULT_DISABLED_CELL_TEXTCOLOR = (int)this.Resources.GetColor(Resource.Color.calendar_disabled_cell_text);
+            DEFAULT_BG_COLOR_TODAY = (int)this.Resources.GetColor(Resource.Color.calendar_bg_today);
+            DEFAULT_BG_COLOR_NORMAL_CELL = (int)this.Resources.GetColor(Resource.Color.calendar_bg_normal_cell);
+            DEFAULT_BG_COLOR_SELECTED_CELL = (int)this.Resources.GetColor(Resource.Color.calendar_bg_selected_cell);
+            DEFAULT_BG_WEEKLABEL = (int)this.Resources.GetColor(Resource.Color.calendar_bg_week_label);
+            DEFAULT_LINE_COLOR = (int)this.Resources.GetColor(Resource.Color.calendar_line);
 
             isShowWeekLabel = DEFAULT_SHOW_WEEKLABEL;
             bgColorOfWeek = DEFAULT_BG_WEEKLABEL;

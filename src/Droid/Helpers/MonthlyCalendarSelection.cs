@@ -102,14 +102,14 @@ namespace Garmenix.Com.Droid.Helpers {
         /// fields.
         /// </summary>
         private void initDefaultStyles () {
-            DEFAULT_VALID_CELL_TEXTCOLOR = (int) Resources.GetColor (2131099730);
-            DEFAULT_INVALID_CELL_TEXTCOLOR = (int) Resources.GetColor (2131099727);
-            DEFAULT_DISABLED_CELL_TEXTCOLOR = (int) Resources.GetColor (2131099726);
-            DEFAULT_BG_COLOR_TODAY = (int) Resources.GetColor (2131099724);
-            DEFAULT_BG_COLOR_NORMAL_CELL = (int) Resources.GetColor (2131099722);
-            DEFAULT_BG_COLOR_SELECTED_CELL = (int) Resources.GetColor (2131099723);
-            DEFAULT_BG_WEEKLABEL = (int) Resources.GetColor (2131099725);
-            DEFAULT_LINE_COLOR = (int) Resources.GetColor (2131099728);
+            DEFAULT_VALID_CELL_TEXTCOLOR = (int) Resources.GetColor (Resource.Color.calendar_valid_cell_text);
+            DEFAULT_INVALID_CELL_TEXTCOLOR = (int) Resources.GetColor (Resource.Color.calendar_invalid_cell_text);
+            DEFAULT_DISABLED_CELL_TEXTCOLOR = (int) Resources.GetColor (Resource.Color.calendar_disabled_cell_text);
+            DEFAULT_BG_COLOR_TODAY = (int) Resources.GetColor (Resource.Color.calendar_bg_today);
+            DEFAULT_BG_COLOR_NORMAL_CELL = (int) Resources.GetColor (Resource.Color.calendar_bg_normal_cell);
+            DEFAULT_BG_COLOR_SELECTED_CELL = (int) Resources.GetColor (Resource.Color.calendar_bg_selected_cell);
+            DEFAULT_BG_WEEKLABEL = (int) Resources.GetColor (Resource.Color.calendar_bg_week_label);
+            DEFAULT_LINE_COLOR = (int) Resources.GetColor (Resource.Color.calendar_line);
             isShowWeekLabel = DEFAULT_SHOW_WEEKLABEL;
             bgColorOfWeek = DEFAULT_BG_WEEKLABEL;
             invalidCellTextColor = DEFAULT_INVALID_CELL_TEXTCOLOR;
@@ -193,9 +193,9 @@ namespace Garmenix.Com.Droid.Helpers {
                 // A recycled view carries its TextView in Tag (set at the end of this method), so
                 // it needs no FindViewById.
                 if(convertView == null) {
-                    convertView = inflater.Inflate (2131558461, null);
+                    convertView = inflater.Inflate (Resource.Layout.monthly_calendar_cell, null);
                     holder = new CalendarCellAdapter.CalendarCell ();
-                    holder.tv = (TextView) convertView.FindViewById (2131362070);
+                    holder.tv = (TextView) convertView.FindViewById (Resource.Id.monthlyCalendarCellText);
                 } else {
                     holder = new CalendarCellAdapter.CalendarCell ();
                     holder.tv = (TextView) convertView.Tag;
@@ -565,7 +565,7 @@ namespace Garmenix.Com.Droid.Helpers {
                 string[] tempNoStartEmpty = new string[numOfDays];
                 for(int i = 0; i < numOfDays; i++)
                     tempNoStartEmpty[i] = temp[i + 1].Substring (0, 1);
-                ArrayAdapter<string> simpleAdabter = new ArrayAdapter<string> (context, 2131558730, tempNoStartEmpty);
+                ArrayAdapter<string> simpleAdabter = new ArrayAdapter<string> (context, Resource.Layout.calendar_weeklabellayout, tempNoStartEmpty);
                 LayoutParams param = new AbsListView.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
                 LayoutParameters = param;
                 SetGravity (GravityFlags.Center);
