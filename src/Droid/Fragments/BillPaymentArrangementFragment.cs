@@ -454,7 +454,7 @@ namespace Garmenix.Com.Droid.Fragments
                     }              
 
                 }
-                catch (Exception) { DismissDialog(); ShowErrorUI(null); }
+                catch (Exception) { ShowErrorUI(null); }
             }
         }
 
