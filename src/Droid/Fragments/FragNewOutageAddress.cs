@@ -247,8 +247,8 @@ namespace Garmenix.Com.Droid.Fragments
                 }
                 activity.RunOnUiThread(() =>
                 {
-                    // The list is emptied before copying so it mirrors only the latest response and never
-                    // accumulates results from earlier queries.
+                    // The list is emptied before copying so it mirrors only the latest response and
+                    // never accumulates results from earlier queries.
                     suggestions.Clear();
                     foreach (var item in latest)
                     {
