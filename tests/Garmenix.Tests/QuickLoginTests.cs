@@ -11,9 +11,12 @@ public class QuickLoginTests
     [Fact]
     public void PasscodeIsConfirmedThenOpensTheDashboardAfterRestart()
     {
-        var app = SignedIn(33, "Create passcode");
+        var storage = Path.Combine(Path.GetTempPath(), "garmenix-quicklogin-" + Guid.NewGuid().ToString("N"));
+        var app = SignedIn(33, "Create passcode", storage);
         Keypad(app, "number", "1234");
         app.Execute("tap btnSubmit");
+        var prefs = Path.Combine(storage, "shared_prefs");
+        Assert.DoesNotContain("1234", Directory.Exists(prefs) ? string.Concat(Directory.GetFiles(prefs).Select(File.ReadAllText)) : "");
         Keypad(app, "button", "1235");
         Assert.Contains("toast: Incorrect passcode", app.Execute("tap btnSubmit"));
         Keypad(app, "button", "1234");
@@ -123,10 +126,10 @@ public class QuickLoginTests
         Assert.Contains("#currentAccountNum \"Account: 1000000001\"", Keypad(app, "button", "8642"));
     }
 
-    /// <summary>A device of its own at the given API level, signed in as jsmith, with the given quick-login option chosen.</summary>
-    static DeviceHost SignedIn(int apiLevel, string option)
+    /// <summary>A device of its own at the given API level (and storage folder, if given), signed in as jsmith, with the given quick-login option chosen.</summary>
+    static DeviceHost SignedIn(int apiLevel, string option, string storage = null)
     {
-        var app = new DeviceHost(apiLevel, Path.Combine(Path.GetTempPath(), "garmenix-quicklogin-" + Guid.NewGuid().ToString("N")));
+        var app = new DeviceHost(apiLevel, storage ?? Path.Combine(Path.GetTempPath(), "garmenix-quicklogin-" + Guid.NewGuid().ToString("N")));
         Assert.Contains("dialog: Choose a login option", AppHost.SignIn(app, "jsmith", "Sunny#2024"));
         app.Execute($"dialog {option}");
         return app;

@@ -150,8 +150,8 @@ namespace Garmenix.Com.Droid.Activities.PasscodeAuthentication
                 string token = await Session.GetLoginOptionTokenValue();
                 string passcodeToken = await Session.GetPasscodeTokenValue();
                 string changePasscodeToken = await Session.GetChangePasscodeTokenValue();
-                sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(Activity);
-                enteredPasscode = sharedPreferences.GetString("tmp_entered_passcode", "");
+                await Session.GetSecureStorageAsync("tmp_entered_passcode");
+                enteredPasscode = Session.SecureStorageTokenVal;
 
                 if (token == "CREATEPASSCODE" && string.IsNullOrEmpty(changePasscodeToken) && string.IsNullOrEmpty(enteredPasscode))
                 {
@@ -238,9 +238,7 @@ namespace Garmenix.Com.Droid.Activities.PasscodeAuthentication
             }
             Intent intent = new Intent(Activity, typeof(HomePageDummyActivity));
             StartActivity(intent);
-            editor = sharedPreferences.Edit();
-            editor.Remove("tmp_entered_passcode");
-            editor.Apply();
+            SecureStorage.Remove("tmp_entered_passcode");
         }
         private void DisplayAlertDialogForErrorOnPasscode(int imageResourceId, string setTitle, string setMessage)
         {
@@ -382,9 +380,7 @@ namespace Garmenix.Com.Droid.Activities.PasscodeAuthentication
                             await Session.SetLoginOptionTokenValue("CREATEPASSCODE");
                         }
                         await Session.SetRefreshTokenValue(Session.RefreshToken);
-                        editor = sharedPreferences.Edit();
-                        editor.Remove("tmp_entered_passcode");
-                        editor.Apply();
+                        SecureStorage.Remove("tmp_entered_passcode");
                         string changePasscodeFlow = await Session.GetChangePasscodeTokenValue();
                         if (changePasscodeFlow == "CHANGEPASSCODEFLOW")
                         {
@@ -456,9 +452,7 @@ namespace Garmenix.Com.Droid.Activities.PasscodeAuthentication
                     StartActivity(intent);
                 }
 
-                editor = sharedPreferences.Edit();
-                editor.Remove("tmp_entered_passcode");
-                editor.Apply();
+                SecureStorage.Remove("tmp_entered_passcode");
             }
             catch (System.Exception ex)
             {

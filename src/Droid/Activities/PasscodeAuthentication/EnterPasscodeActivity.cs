@@ -133,10 +133,7 @@ namespace Garmenix.Com.Droid.Activities.PasscodeAuthentication
         {
             if (!string.IsNullOrEmpty(passcode) && passcode.Length == 4)
             {
-                sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(Activity);
-                ISharedPreferencesEditor editor = sharedPreferences.Edit();
-                editor.PutString("tmp_entered_passcode", passcode);
-                editor.Apply();
+                await Session.SetSecureStorageAsync("tmp_entered_passcode", passcode);
 
                 var passcodeTokenVal = await Session.GetPasscodeTokenValue();
                 var loginOptionTokenVal = await Session.GetLoginOptionTokenValue();
