@@ -39,7 +39,7 @@ namespace Garmenix.Com.Droid.Helpers
         /// </summary>
         readonly int fpTotalAttemptLimit = 4;
         KeyStore keyStore;
-        Cipher cipher;
+        internal Cipher cipher;
         /// <summary>
         /// Static, so both fields are shared by all handler instances and replaced on each new
         /// request.

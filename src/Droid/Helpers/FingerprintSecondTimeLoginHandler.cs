@@ -34,7 +34,7 @@ namespace Garmenix.Com.Droid.Helpers
     {
         private Context mainActivity;
         private KeyStore keyStore;
-        Javax.Crypto.Cipher cipher;
+        internal Javax.Crypto.Cipher cipher;
         /// <summary>
         /// Failures since this handler was created. It is never reset, so a later scan on the same
         /// instance keeps counting.

@@ -44,7 +44,7 @@ namespace Garmenix.Com.Droid.Activities.FingerprintAuthentication
         private KeyguardManager keyguardManager;
         private FingerprintManager fingerprintManager;
         FingerprintHandler handler;
-        private readonly Cipher cipher;
+        private Cipher cipher => handler.cipher;
         private bool isSuccess;
         /// <summary>
         /// Attaches an empty Bundle so Arguments is never null for code that reads it.

@@ -20,7 +20,7 @@ namespace Garmenix.Com.Droid.Activities.Login
     {
         FingerprintSecondTimeLoginHandler handler;
         FingerprintManager fingerprintManager;
-        readonly Cipher cipher;
+        Cipher cipher => handler.cipher;
         View viewLoginWithFingerprint;
         public static AlertDialog builder;
         TextView txtTouchIdGarmenix, txtAuthProceed;
