@@ -50,9 +50,9 @@ namespace Garmenix.Com.Droid.Activities.Usage
         private TextView tvError;
         private MonthlyCalendarSelection calendarViewCustom;
 
-        public static FragMonthlyDetailed NewInstance()
+        public static MonthlyDatePicker NewInstance()
         {
-            return new FragMonthlyDetailed { Arguments = new Bundle() };
+            return new MonthlyDatePicker { Arguments = new Bundle() };
         }
 
         public static DateTime CurrentDate
