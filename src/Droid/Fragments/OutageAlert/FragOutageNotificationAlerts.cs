@@ -90,7 +90,7 @@ namespace Garmenix.Com.Droid.Fragments.OutageAlert
             layoutSMS = view.FindViewById<RelativeLayout>(Resource.Id.layout_SMS);
             cbTextNotif = view.FindViewById<CheckBox>(Resource.Id.cb_SMS);
             cbEmailNotif = view.FindViewById<CheckBox>(Resource.Id.cb_Email);
-            var imgBanner = view.FindViewById<ImageView>(Resource.Id.ivClose);
+            var imgBanner = view.FindViewById<ImageView>(Resource.Id.ivBanner);
             imgBanner.SetImageResource(Resource.Drawable.b_profile_notifications);
             // Both boxes start disabled. HandleNotificationResponse enables each one only when the
             // response lists an eligible contact of that delivery type.
