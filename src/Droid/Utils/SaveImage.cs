@@ -7,7 +7,9 @@ using Android.Media;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
+using Microsoft.Maui.Storage;
 
 namespace Garmenix.Com.Droid.Util
 {
@@ -110,7 +112,8 @@ namespace Garmenix.Com.Droid.Util
         }
 
         /// <summary>
-        /// "Open" hands a file URI to any image viewer, and a launch failure is only logged.
+        /// "Open" hands the file to a viewer through the launcher, which shares it by a content URI,
+        /// and a launch failure is only logged.
         /// "Cancel" just closes the dialog.
         /// </summary>
         public static void ShowDownloadDialog(string filePath,Activity activity)
@@ -118,16 +121,14 @@ namespace Garmenix.Com.Droid.Util
             AlertDialog.Builder builder = new AlertDialog.Builder(activity);
             builder.SetTitle("Receipt Downloaded");
             builder.SetMessage("Saved in path " + filePath + "\nClik open to show receipt");
-            builder.SetPositiveButton("Open", (object senderAlert, DialogClickEventArgs args1) =>
+            builder.SetPositiveButton("Open", async (object senderAlert, DialogClickEventArgs args1) =>
             {
                 try
                 {
-                    Intent intent = new Intent();
-                    intent.SetAction(Intent.ActionView);
-                    Android.Net.Uri uri = Android.Net.Uri.FromFile(new Java.IO.File(filePath));
-                    intent.SetDataAndType(uri, "image/*");
-                    activity.StartActivity(intent);
-
+                    await Launcher.OpenAsync(new OpenFileRequest
+                    {
+                        File = new ReadOnlyFile(filePath)
+                    });
                 }
                 catch (Exception ex)
                 {
